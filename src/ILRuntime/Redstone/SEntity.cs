@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ILRuntime.Redstone.Bridging;
-using ILRuntime.Redstone.SEC;
 using ILRuntime.Redstone.TimeSystem;
 using UnityEngine;
 
@@ -278,7 +277,7 @@ namespace ILRuntime.Redstone
                 return;
             }
 
-            entity.ParentArea?.RemoveEntity(this);
+            entity.ParentArea?.RemoveEntity(entity);
             entity.ParentArea = null;
             entity.ParentEntity?._children.Remove(entity);
             _children.Add(entity);

@@ -1,4 +1,3 @@
-using ILRuntime.Redstone.SEC;
 using UnityEngine;
 
 namespace ILRuntime.Redstone

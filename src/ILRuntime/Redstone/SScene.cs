@@ -26,7 +26,7 @@ namespace ILRuntime.Redstone
         /// The default area is added before Awake so areas[0] exists for AddEntity calls made in
         /// Awake.
         /// </summary>
-        private void Assemble()
+        internal void Assemble()
         {
             IOC = SWorld.RootIOC.GetChildContainer();
             Time = SWorld.RootTime.GetTime(this);
@@ -129,7 +129,6 @@ namespace ILRuntime.Redstone
                     }
 
                     a.Dispose();
-                    _areas.RemoveAt(n);
                     return;
                 }
             }
@@ -168,9 +167,9 @@ namespace ILRuntime.Redstone
         /// </summary>
         protected override void OnDispose()
         {
-            for (int i = 0; i < _areas.Count; i++)
+            foreach (SArea area in _areas.ToArray())
             {
-                _areas[i].Dispose();
+                area.Dispose();
             }
 
             _areas.Clear();

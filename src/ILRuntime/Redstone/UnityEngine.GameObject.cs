@@ -11,7 +11,7 @@ namespace ILRuntime.Redstone
             _bin.Add(obj);
         }
 
-        static void Dump()
+        internal static void Dump()
         {
             // Null entries and already destroyed objects are skipped, so nothing is disposed twice
             // through this list.

@@ -1,0 +1,153 @@
+// Stand-in for the Unity engine: Mathf, Color, Color32 and a seedable Random.
+using System;
+
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float Epsilon = float.Epsilon;
+
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Acos(float f) => (float)Math.Acos(f);
+        public static float Asin(float f) => (float)Math.Asin(f);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int f) => Math.Abs(f);
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static float Round(float f) => (float)Math.Round(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+        public static float Clamp01(float v) => Clamp(v, 0f, 1f);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
+        public static float InverseLerp(float a, float b, float v) => a == b ? 0f : Clamp01((v - a) / (b - a));
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Abs(t - length);
+        }
+
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            return Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
+        }
+
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = Repeat(target - current, 360f);
+            return d > 180f ? d - 360f : d;
+        }
+
+        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
+
+        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+    }
+
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a = 1f)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static Color black => new Color(0f, 0f, 0f);
+        public static Color white => new Color(1f, 1f, 1f);
+        public static Color red => new Color(1f, 0f, 0f);
+        public static Color green => new Color(0f, 1f, 0f);
+        public static Color blue => new Color(0f, 0f, 1f);
+        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+        public static Color Lerp(Color x, Color y, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
+        }
+
+        public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
+        public static bool operator !=(Color x, Color y) => !(x == y);
+        public static Color operator *(Color x, float f) => new Color(x.r * f, x.g * f, x.b * f, x.a * f);
+
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+
+        public override bool Equals(object o) => o is Color c && this == c;
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
+        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+    }
+
+    public struct Color32
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static implicit operator Color32(Color c) => new Color32(To(c.r), To(c.g), To(c.b), To(c.a));
+
+        private static byte To(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
+    }
+
+    public static class Random
+    {
+        private static System.Random _rng = Seeded();
+
+        private static System.Random Seeded()
+        {
+            string seed = Environment.GetEnvironmentVariable("PLAYER_SEED");
+            return int.TryParse(seed, out int s) ? new System.Random(s) : new System.Random();
+        }
+
+        public static void InitState(int seed) => _rng = new System.Random(seed);
+
+        public static float value => (float)_rng.NextDouble();
+
+        public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
+
+        public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float angle = Range(0f, 2f * Mathf.PI);
+                float r = Mathf.Sqrt(value);
+                return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
+            }
+        }
+    }
+}

@@ -1,0 +1,192 @@
+// Stand-in for the Unity engine: Vector2, Vector3 and Rect with Unity's formulas.
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector3 : IEquatable<Vector3>
+    {
+        public float x;
+        public float y;
+        public float z;
+
+        public Vector3(float x, float y, float z)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+        }
+
+        public Vector3(float x, float y) : this(x, y, 0f)
+        {
+        }
+
+        public static Vector3 zero => new Vector3(0f, 0f, 0f);
+        public static Vector3 one => new Vector3(1f, 1f, 1f);
+        public static Vector3 up => new Vector3(0f, 1f, 0f);
+        public static Vector3 down => new Vector3(0f, -1f, 0f);
+        public static Vector3 left => new Vector3(-1f, 0f, 0f);
+        public static Vector3 right => new Vector3(1f, 0f, 0f);
+        public static Vector3 forward => new Vector3(0f, 0f, 1f);
+        public static Vector3 back => new Vector3(0f, 0f, -1f);
+
+        public float this[int i]
+        {
+            get => i == 0 ? x : i == 1 ? y : z;
+            set
+            {
+                if (i == 0) x = value;
+                else if (i == 1) y = value;
+                else z = value;
+            }
+        }
+
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+
+        public float sqrMagnitude => x * x + y * y + z * z;
+
+        public Vector3 normalized
+        {
+            get
+            {
+                float m = magnitude;
+                return m > 1e-5f ? this / m : zero;
+            }
+        }
+
+        public void Normalize() => this = normalized;
+
+        public void Set(float nx, float ny, float nz)
+        {
+            x = nx;
+            y = ny;
+            z = nz;
+        }
+
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+
+        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+
+        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
+
+        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
+
+        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+        {
+            Vector3 d = target - current;
+            float m = d.magnitude;
+            return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
+        }
+
+        public static float Angle(Vector3 from, Vector3 to)
+        {
+            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+            return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
+        }
+
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator *(float d, Vector3 a) => a * d;
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+
+        public bool Equals(Vector3 o) => x == o.x && y == o.y && z == o.z;
+        public override bool Equals(object o) => o is Vector3 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
+    }
+
+    public struct Vector2 : IEquatable<Vector2>
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static Vector2 zero => new Vector2(0f, 0f);
+        public static Vector2 one => new Vector2(1f, 1f);
+        public static Vector2 up => new Vector2(0f, 1f);
+        public static Vector2 down => new Vector2(0f, -1f);
+        public static Vector2 left => new Vector2(-1f, 0f);
+        public static Vector2 right => new Vector2(1f, 0f);
+
+        public float magnitude => (float)Math.Sqrt(x * x + y * y);
+
+        public float sqrMagnitude => x * x + y * y;
+
+        public Vector2 normalized
+        {
+            get
+            {
+                float m = magnitude;
+                return m > 1e-5f ? this / m : zero;
+            }
+        }
+
+        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+
+        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
+
+        public static float Angle(Vector2 from, Vector2 to)
+        {
+            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+            return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
+        }
+
+        public static float SignedAngle(Vector2 from, Vector2 to)
+        {
+            float sign = Mathf.Sign(from.x * to.y - from.y * to.x);
+            return Angle(from, to) * sign;
+        }
+
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(float d, Vector2 a) => a * d;
+        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
+        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+
+        public bool Equals(Vector2 o) => x == o.x && y == o.y;
+        public override bool Equals(object o) => o is Vector2 v && Equals(v);
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => $"({x:F2}, {y:F2})";
+    }
+
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+
+        public Vector2 size => new Vector2(width, height);
+
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+
+        public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
+    }
+}
