@@ -75,6 +75,7 @@ namespace UnityEngine
                 }
             }
 
+            Physics.UpdateTriggers();
             OnFrame?.Invoke();
             foreach (MonoBehaviour mb in _behaviours.ToArray())
             {
@@ -225,6 +226,7 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private float _waitUntil;
         private Coroutine _waitFor;
+        private AsyncOperation _waitOp;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -248,12 +250,13 @@ namespace UnityEngine
                 return;
             }
 
-            if (Time.time < _waitUntil - 1e-4f || (_waitFor != null && !_waitFor.done))
+            if (Time.time < _waitUntil - 1e-4f || (_waitFor != null && !_waitFor.done) || (_waitOp != null && !_waitOp.isDone))
             {
                 return;
             }
 
             _waitFor = null;
+            _waitOp = null;
             while (_stack.Count > 0)
             {
                 IEnumerator top = _stack.Peek();
@@ -287,6 +290,9 @@ namespace UnityEngine
                         return;
                     case Coroutine c:
                         _waitFor = c;
+                        return;
+                    case AsyncOperation op:
+                        _waitOp = op;
                         return;
                     case IEnumerator nested:
                         _stack.Push(nested);

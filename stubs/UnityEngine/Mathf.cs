@@ -95,6 +95,16 @@ namespace UnityEngine
         public static bool operator !=(Color x, Color y) => !(x == y);
         public static Color operator *(Color x, float f) => new Color(x.r * f, x.g * f, x.b * f, x.a * f);
 
+        public static Color HSVToRGB(float h, float s, float v)
+        {
+            float h6 = Mathf.Repeat(h, 1f) * 6f;
+            float c = v * s;
+            float x = c * (1f - Mathf.Abs(h6 % 2f - 1f));
+            float m = v - c;
+            (float r, float g, float b) = h6 < 1f ? (c, x, 0f) : h6 < 2f ? (x, c, 0f) : h6 < 3f ? (0f, c, x) : h6 < 4f ? (0f, x, c) : h6 < 5f ? (x, 0f, c) : (c, 0f, x);
+            return new Color(r + m, g + m, b + m);
+        }
+
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 
         public override bool Equals(object o) => o is Color c && this == c;

@@ -55,6 +55,8 @@ namespace UnityEngine
 
         public void Normalize() => this = normalized;
 
+        public static Vector3 Normalize(Vector3 v) => v.normalized;
+
         public void Set(float nx, float ny, float nz)
         {
             x = nx;

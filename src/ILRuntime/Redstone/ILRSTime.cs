@@ -13,6 +13,11 @@ namespace ILRuntime.Redstone
         private readonly List<ILRSTimeHandlerBase> _handlers = new List<ILRSTimeHandlerBase>();
 
         /// <summary>
+        /// The time of the last frame that this time was ticked with.
+        /// </summary>
+        public float DeltaTime { get; private set; }
+
+        /// <summary>
         /// A child time that this time ticks; it ends with its owner.
         /// </summary>
         public ILRSTime GetTime(object owner)
@@ -75,6 +80,7 @@ namespace ILRuntime.Redstone
         /// </summary>
         public void Tick(float deltaTime)
         {
+            DeltaTime = deltaTime;
             foreach (ILRSTimeHandlerBase h in _handlers.ToArray())
             {
                 if (Destroyed)

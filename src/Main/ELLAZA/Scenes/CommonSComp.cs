@@ -137,6 +137,16 @@ namespace Main.ELLAZA.Scenes
 			_commonTipCoroutine = MonoSingleton<MyCoroutine>.Ins.StartCoroutine(CommonTip(startWait, reStartWait, action));
 		}
 
+		public T GetComponent<T>()
+		{
+			return gameObject.GetComponent<T>();
+		}
+
+		public void AddTimeout(Action action, float seconds)
+		{
+			Time.AddTimeout(this, action, seconds);
+		}
+
 		public void StopCommonTip()
 		{
 			if (_commonTipCoroutine != null)

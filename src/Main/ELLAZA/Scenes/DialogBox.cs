@@ -1,6 +1,5 @@
 using UnityEngine;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using RectTransform = UnityEngine.RectTransform;

@@ -1,4 +1,3 @@
-using Talmenix;
 using Talmenix.CodingTools;
 using Talmenix.CodingTools.LitJson;
 using Talmenix.Uno;
@@ -891,7 +890,7 @@ namespace Main.ELLAZA.Scenes
         /// <summary>
         /// 播放2次声音
         /// </summary>
-        public void PlayTwiceSound(string soundName, float time)
+        public void PlayTwiceSound(string soundName, float time = 2f)
         {
             if (_twiceSounds == null)
             {

@@ -1,4 +1,3 @@
-using Talmenix;
 using Talmenix.CodingTools;
 using DG.Tweening;
 using ILRuntime.Redstone;

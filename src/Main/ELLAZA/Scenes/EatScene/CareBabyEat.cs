@@ -1,8 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
-using Talmenix.Uno;
 using Talmenix.CodingTools;
-using static Global;
+using static Main.ELLAZA.Scenes.Global;
 using ILRuntime.Redstone;
 
 namespace Main.ELLAZA.Scenes.EatScene

@@ -1,4 +1,3 @@
-using Talmenix;
 using Talmenix.CodingTools;
 using UnityEngine;
 using DG.Tweening;

@@ -1,6 +1,5 @@
 using ILRuntime.Redstone;
 using Talmenix.CodingTools;
-using UniApi;
 
 namespace Main.ELLAZA.Scenes.EatScene
 {

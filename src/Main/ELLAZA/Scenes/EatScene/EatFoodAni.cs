@@ -1,5 +1,4 @@
 using System;
-using Talmenix;
 using Talmenix.CodingTools;
 using UnityEngine;
 using Random = UnityEngine.Random;

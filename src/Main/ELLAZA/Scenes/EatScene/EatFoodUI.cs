@@ -1,4 +1,3 @@
-using ILRuntime.CLR.TypeSystem;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -6,7 +5,6 @@ using Talmenix.CodingTools;
 using DG.Tweening;
 using Talmenix;
 using Talmenix.Uno;
-using Talmenix.Core;
 using TMPro;
 using ILRuntime.Redstone;
 

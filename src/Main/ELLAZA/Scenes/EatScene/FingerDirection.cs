@@ -1,5 +1,4 @@
 using System;
-using Talmenix.CodingTools;
 using Talmenix.Uno;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,3 @@
-using Talmenix;
 using Talmenix.CodingTools;
 using DG.Tweening;
 using ILRuntime.Redstone;
@@ -225,7 +224,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             {
                 /////////////初始化
                 case MakeEggSoupType.初始化:
-                    AudioManager.Ins.PlaySound("YX1902044", Talmenix.Uno.AudioPlayMode.反复循环);
+                    AudioManager.Ins.PlaySound("YX1902044", AudioPlayMode.反复循环);
                     Towl.gameObject.SetActive(true);
                     Towl.GOPMove("玻璃碗桌上位置", 1f).OnComplete(() =>
                     {
@@ -235,7 +234,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 /////////////点击鸡蛋
                 case MakeEggSoupType.点击鸡蛋开始:
                     ClickEgg.gameObject.SetActive(true);
-                    AudioManager.Ins.PlaySound("YX1902059", Talmenix.Uno.AudioPlayMode.反复循环);
+                    AudioManager.Ins.PlaySound("YX1902059", AudioPlayMode.反复循环);
                     ClickEgg.GOPMove("鸡蛋相机前位置", 1f).OnComplete(() =>
                     {
                         _eggClick.Init();
@@ -243,7 +242,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     break;
                 /////////////点击鸡蛋点击完成
                 case MakeEggSoupType.点击鸡蛋结束:
-                    AudioManager.Ins.PlaySound("YX1902043", Talmenix.Uno.AudioPlayMode.反复循环);
+                    AudioManager.Ins.PlaySound("YX1902043", AudioPlayMode.反复循环);
                     // The egg is made non-kinematic before being shown so it falls into the bowl
                     // under physics.
                     Towl_Egg.transform.GetComponent<UnityEngine.Rigidbody>().isKinematic = false;
@@ -253,7 +252,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 /////////////倒水
                 case MakeEggSoupType.倒水开始:
                     WaterTowl.gameObject.SetActive(true);
-                    AudioManager.Ins.PlaySound("YX1904010", Talmenix.Uno.AudioPlayMode.反复循环);
+                    AudioManager.Ins.PlaySound("YX1904010", AudioPlayMode.反复循环);
                     WaterTowl.GOPMove("道具相机前位置", 1f).OnComplete(() =>
                     {
                         _pourWaterTowl.Init();
@@ -269,7 +268,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 /////////////撒盐
                 case MakeEggSoupType.撒盐开始:
                     Salt.gameObject.SetActive(true);
-                    AudioManager.Ins.PlaySound("YX1904010", Talmenix.Uno.AudioPlayMode.反复循环);
+                    AudioManager.Ins.PlaySound("YX1904010", AudioPlayMode.反复循环);
                     Salt.GOPMove("道具相机前位置", 1f).OnComplete(() =>
                     {
                         _pourSalt.Init();
@@ -284,13 +283,13 @@ namespace Main.ELLAZA.Scenes.EatScene
                     // Flag so the splash sound plays only once, on the first frame the spoon drops
                     // to 0.068 or below.
                     bool isPlayEnterWaterSound = false;
-                    AudioManager.Ins.PlaySound("YX1902059", Talmenix.Uno.AudioPlayMode.反复循环);
+                    AudioManager.Ins.PlaySound("YX1902059", AudioPlayMode.反复循环);
                     shaoZi.DOLocalMove(UnityEngine.Vector3.zero, 1f).OnUpdate(() =>
                     {
                         if (!isPlayEnterWaterSound && shaoZi.localPosition.y <= 0.068f)
                         {
                             isPlayEnterWaterSound = true;
-                            AudioManager.Ins.PlaySound("YX1902049", Talmenix.Uno.AudioPlayMode.反复循环);
+                            AudioManager.Ins.PlaySound("YX1902049", AudioPlayMode.反复循环);
                         }
                     }).OnComplete(() =>
                    {
@@ -301,7 +300,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 case MakeEggSoupType.搅拌开始:                  
                     _careBabyEat.MAINCAM.transform.GOPMove("鸡蛋羹-鸡蛋搅拌镜头", 1f).OnComplete(() =>
                     {
-                        AudioManager.Ins.PlayVoice("vYX1902004", Talmenix.Uno.AudioPlayMode.不打断当前的通用音效);
+                        AudioManager.Ins.PlayVoice("vYX1902004", AudioPlayMode.不打断当前的通用音效);
                         // The egg is frozen again before stirring so the rotation trigger does not
                         // push it around physically.
                         Towl.Find("碗内物体父节点/碗内鸡蛋").GetComponent<UnityEngine.Rigidbody>().isKinematic = true;
@@ -310,7 +309,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     });
                     break;
                 case MakeEggSoupType.搅拌结束:
-                    AudioManager.Ins.PlaySound("YX1902005", Talmenix.Uno.AudioPlayMode.反复循环);
+                    AudioManager.Ins.PlaySound("YX1902005", AudioPlayMode.反复循环);
                     Towl.Find("搅拌完成特效").gameObject.SetActive(true);
                     // The finished mesh is shown as fully mixed (_MixValue 1) right when stirring
                     // ends; the microwave end state resets it to 0.
@@ -325,7 +324,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                         {
                             _eatFoodAni.PlayName("餐厅_宝宝_小开心1");
                             Towl.Find("搅拌完成特效").gameObject.SetActive(false);
-                            AudioManager.Ins.PlaySound("YX1902062", Talmenix.Uno.AudioPlayMode.反复循环);
+                            AudioManager.Ins.PlaySound("YX1902062", AudioPlayMode.反复循环);
                             Towl.Find("搅拌/搅拌木勺子").DOMoveY(1f, 1f).OnComplete(() =>
                             {
                                 Towl.Find("搅拌/搅拌木勺子").gameObject.SetActive(false);
@@ -338,7 +337,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     MicroWave.gameObject.SetActive(true);
                     Towl.GOPMove("玻璃碗桌上位置右移", 1f).OnComplete(() =>
                   {
-                      AudioManager.Ins.PlaySound("YX1902050", Talmenix.Uno.AudioPlayMode.反复循环);
+                      AudioManager.Ins.PlaySound("YX1902050", AudioPlayMode.反复循环);
                       MicroWave.GOPMove("微波炉桌上位置", 1f).OnComplete(() =>
                       {
                           _microWave.Init();
@@ -358,7 +357,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                         MicroWave.DOMoveX(1, 1);
                         Towl.GOPMove("吹风扇位置", 1f).OnComplete(() =>
                         {
-                            AudioManager.Ins.PlaySound("YX1902011", Talmenix.Uno.AudioPlayMode.反复循环);
+                            AudioManager.Ins.PlaySound("YX1902011", AudioPlayMode.反复循环);
                             Towl.Find("食物展示特效").gameObject.SetActive(true);
                             // After 1 second of the showcase effect the water is hidden and
                             // cooling starts.
@@ -372,14 +371,14 @@ namespace Main.ELLAZA.Scenes.EatScene
                     });
                     break;
                 case MakeEggSoupType.风扇吹凉:
-                    AudioManager.Ins.PlayVoice("vYX1902014", Talmenix.Uno.AudioPlayMode.不打断当前的通用音效);
+                    AudioManager.Ins.PlayVoice("vYX1902014", AudioPlayMode.不打断当前的通用音效);
                     this._fan.UnityObject.gameObject.SetActive(true);
                     // The first callback runs the showcase effect and sound; the second plays the
                     // baby's reaction and moves the bowl into view before feeding.
                     _fan.Init("吹鸡蛋羹位置", Towl.Find("风扇吹凉目标"), () =>
                     {
                         Towl.Find("食物展示特效").gameObject.SetActive(true);
-                        AudioManager.Ins.PlaySound("YX1902011", Talmenix.Uno.AudioPlayMode.反复循环);
+                        AudioManager.Ins.PlaySound("YX1902011", AudioPlayMode.反复循环);
                     }, () =>
                     {
                         _eatFoodAni.PlayName("餐厅_宝宝_小开心2");
@@ -393,7 +392,7 @@ namespace Main.ELLAZA.Scenes.EatScene
 
                     break;
                 case MakeEggSoupType.喂食开始:
-                    AudioManager.Ins.PlayVoice("vYX1902005", Talmenix.Uno.AudioPlayMode.不打断当前的通用音效);
+                    AudioManager.Ins.PlayVoice("vYX1902005", AudioPlayMode.不打断当前的通用音效);
                     // DragToFeed was added to the bowl child entity in OnAwake; here it is only
                     // enabled and started.
                     var dragToFeed = GetCompInChildren<DragToFeed>();

@@ -1,13 +1,9 @@
 using Talmenix.CodingTools;
-using Talmenix.Union;
-using BBSdk;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UnityAssets;
-using Talmenix.Uno;
 
 namespace Main.ELLAZA.Scenes.EatScene
 {

@@ -1,12 +1,9 @@
-using Talmenix;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Main.ELLAZA.UI;
 using Object = UnityEngine.Object;
 namespace Main.ELLAZA.Scenes.EatScene
 {

@@ -1,4 +1,3 @@
-using ILRuntime.CLR.TypeSystem;
 using UnityEngine;
 using Talmenix.CodingTools;
 using DG.Tweening;

@@ -1,6 +1,3 @@
-using ILRuntime.CLR.Method;
-using ILRuntime.Runtime.Enviorment;
-using ILRuntime.Runtime.Intepreter;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Talmenix.CodingTools;
@@ -8,7 +5,6 @@ using DG.Tweening;
 using Talmenix;
 using Talmenix.Uno;
 using UnityEngine.Events;
-using Talmenix.Core;
 using ILRuntime.Redstone;
 
 namespace Main.ELLAZA.Scenes.EatScene

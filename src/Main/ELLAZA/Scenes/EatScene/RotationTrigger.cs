@@ -35,7 +35,6 @@ namespace Main.ELLAZA.Scenes.EatScene
         protected override void OnAwake(object[] args)
         {
             SceneData sceneData = args[0] as SceneData;
-            Transform towlInTransform = Entity.ParentArea;
             _careBabyEat = SSingleton<EatCommon>.Ins.CareBabyEat;
             _makeEggSoup = SSingleton<EatCommon>.Ins.MakeEggSoup;
             _mixProgressUI = SSingleton<EatCommon>.Ins.MixProgressUI;

@@ -1,10 +1,8 @@
-using ILRuntime.CLR.TypeSystem;
 using UnityEngine.UI;
 using UnityEngine;
 using TMPro;
 using Talmenix.CodingTools;
 using DG.Tweening;
-using Talmenix;
 using Talmenix.Uno;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

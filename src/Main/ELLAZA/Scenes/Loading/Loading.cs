@@ -1,5 +1,4 @@
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using ILRuntime.Redstone;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Talmenix.CodingTools;
 using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
-using Protocol;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

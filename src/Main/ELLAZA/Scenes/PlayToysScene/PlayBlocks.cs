@@ -1,4 +1,3 @@
-using Talmenix;
 using Talmenix.CodingTools;
 using DG.Tweening;
 using UnityEngine;
@@ -38,7 +37,7 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
                 // The repeating house sound is hooked to the effect's animation start, so it
                 // begins only when the effect is activated 6.5 s later.
                 _sceneData.GetGameObject("积木房子特效").GetComponent<Animator>().AddAnimationStartEvent("积木房子特效",
-                    () => AudioManager.Ins.PlaySound("YX1903005",Talmenix.Uno.AudioPlayMode.Repeat));
+                    () => AudioManager.Ins.PlaySound("YX1903005",AudioPlayMode.Repeat));
                 MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                 {
                     _sceneData.GetGameObject("积木房子特效").SetActive(true);
@@ -47,8 +46,8 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
                 var g = _sceneData.GetGameObject("庆祝特效");
                 showEffect.SetActive(true);
                 g.SetActive(true);
-                AudioManager.Ins.PlaySound("YX1903013",Talmenix.Uno.AudioPlayMode.Repeat);
-                AudioManager.Ins.PlaySound("YX1903004",Talmenix.Uno.AudioPlayMode.Repeat);
+                AudioManager.Ins.PlaySound("YX1903013",AudioPlayMode.Repeat);
+                AudioManager.Ins.PlaySound("YX1903004",AudioPlayMode.Repeat);
                 AudioManager.Ins.PlayVoice("vYX1903003");
                 MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                 {

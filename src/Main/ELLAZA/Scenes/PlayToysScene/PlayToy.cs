@@ -1,6 +1,4 @@
-using Talmenix;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +8,6 @@ using UnityEngine.UI;
 
 using TinyIoC;
 using ILRuntime.Redstone;
-using Main.ELLAZA.Scenes.CookingScene;
 
 namespace Main.ELLAZA.Scenes.PlayToysScene
 {

@@ -1,11 +1,9 @@
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using UnityEngine;
 
 using TinyIoC;
-using Main.ELLAZA.Scenes.CookingScene;
 
 namespace Main.ELLAZA.Scenes.PlayToysScene
 {

@@ -1,7 +1,6 @@
 using System;
 using Talmenix.CodingTools;
 using DG.Tweening;
-using Protocol;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,6 +1,5 @@
 using Talmenix.CodingTools;
 using DG.Tweening;
-using Protocol;
 using UnityEngine;
 
 namespace Main.ELLAZA.Scenes.PlayToysScene

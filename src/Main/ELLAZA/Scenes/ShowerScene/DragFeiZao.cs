@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Talmenix;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using DG.Tweening;
 
 

@@ -1,7 +1,5 @@
 using System;
-using Talmenix;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using UnityEngine;
 using DG.Tweening;
 

@@ -1,6 +1,5 @@
 namespace Main.ELLAZA.Scenes.ShowerScene
 {
-    using Talmenix;
     using Talmenix.CodingTools;
     using DG.Tweening;
     using ILRuntime.Redstone;

@@ -2,7 +2,6 @@ using System;
 using Talmenix.CodingTools;
 using DG.Tweening;
 using ILRuntime.Redstone;
-using Main.Business;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

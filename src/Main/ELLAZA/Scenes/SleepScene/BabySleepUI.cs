@@ -44,7 +44,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
         /// <summary>
         /// The panel is switched on before the hint starts, because the arrow lives inside it.
         /// </summary>
-        public void Sleep_ShowLeftTip(float start,float end)
+        public void Sleep_ShowLeftTip(float start = 100f, float end = -100f)
         {
             SleepPanel.SetActive(true);
            _sleepPanel.ShowTip_Left(start,end);

@@ -1,7 +1,4 @@
-using Talmenix;
-using Talmenix.Base;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using UnityEngine;

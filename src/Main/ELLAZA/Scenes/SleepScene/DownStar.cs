@@ -1,5 +1,3 @@
-using Talmenix;
-using Talmenix.Base;
 using Talmenix.CodingTools;
 using ILRuntime.Redstone;
 using System.Collections.Generic;

@@ -1,11 +1,7 @@
 using System.Collections;
-using Talmenix;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
-using Talmenix.Uno.Lib;
 using DG.Tweening;
 using ILRuntime.Redstone;
-using Main.Common;
 using Main.ELLAZA.Scenes;
 using TinyIoC;
 using UnityEngine;

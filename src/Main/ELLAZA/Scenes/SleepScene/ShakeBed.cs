@@ -1,4 +1,3 @@
-using Talmenix.Base;
 using Talmenix.CodingTools;
 using DG.Tweening;
 using ILRuntime.Redstone;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using ILRuntime.Redstone;
-using Main.ELLAZA.Scripts.SpriteScene;
 using UnityEngine;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 
 namespace Main.ELLAZA.Scenes.SleepScene
 {

@@ -1,8 +1,6 @@
 using System.Collections;
-using Talmenix;
 using Talmenix.CodingTools;
 using DG.Tweening;
-using SleepSysytem;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -4,8 +4,6 @@ namespace Main.ELLAZA.Scenes.SleepScene
     using UnityEngine;
     using Talmenix.CodingTools;
     using DG.Tweening;
-    using AssetScripts.JOJO.Scene.SleepScene;
-    using Talmenix.Uno;
     /// <summary>
     /// 泡奶粉
     /// </summary>

@@ -1,9 +1,7 @@
 using System;
 using Talmenix.CodingTools;
-using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
-using Main.ELLAZA.Scenes.FeedingScene;
 using Main.ELLAZA.Scenes.PlayToysScene;
 using UnityEngine;
 using UnityEngine.UI;
@@ -34,7 +32,7 @@ namespace Main.ELLAZA.Scenes.StartScene
             });
             AudioManager.Ins.PlayBgm("bgm4");
             var mainCamera = ILRSObjectRegistry.GetByID("MainCamera");
-            PlayStartSound(SSingleton<Global>.Ins.SaveData.StartJOJOCryIndex);
+            PlayStartSound(SSingleton<Global>.Ins.SaveData.StartELLAZACryIndex);
             // The next activity decides the floating UI element, the baby's starting state and
             // which voice line the baby speaks; a name outside the three cases leaves _elementName
             // null.
@@ -116,7 +114,7 @@ namespace Main.ELLAZA.Scenes.StartScene
             PlayJOJOAni(_nextSceneName, () =>
             {
                 SSingleton<Global>.Ins.ShowNextScene(this, _nextSceneName, "开始场景", 3, "开场卧室", _elementName);
-                PlayStartSound(SSingleton<Global>.Ins.SaveData.StartJOJOCryIndex, true);
+                PlayStartSound(SSingleton<Global>.Ins.SaveData.StartELLAZACryIndex, true);
             });
         }
 

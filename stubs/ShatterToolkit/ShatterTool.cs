@@ -1,0 +1,56 @@
+// Stand-in for the Shatter Toolkit: splits an object at planes into new halves; no mesh is cut, each half is a copy moved to its side.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ShatterTool : MonoBehaviour
+{
+    private const float HalfOffset = 0.05f;
+
+    /// <summary>
+    /// Splits the object at each plane in turn; the result lists, for each plane, the half on
+    /// the plane's positive side first. The original object is destroyed.
+    /// </summary>
+    public GameObject[] Split(Plane[] planes)
+    {
+        List<GameObject> pieces = new List<GameObject> { gameObject };
+        foreach (Plane plane in planes)
+        {
+            List<GameObject> next = new List<GameObject>();
+            foreach (GameObject piece in pieces)
+            {
+                foreach (float side in new[] { 1f, -1f })
+                {
+                    GameObject half = Instantiate(piece, piece.transform.parent);
+                    half.name = piece.name;
+                    half.transform.position = piece.transform.position + plane.normal * (side * HalfOffset);
+                    if (!half.GetComponent<Rigidbody>())
+                    {
+                        half.AddComponent<Rigidbody>().isKinematic = true;
+                    }
+
+                    if (!half.GetComponent<TargetUvMapper>())
+                    {
+                        half.AddComponent<TargetUvMapper>();
+                    }
+
+                    next.Add(half);
+                }
+
+                Destroy(piece);
+            }
+
+            pieces = next;
+        }
+
+        return pieces.ToArray();
+    }
+}
+
+/// <summary>
+/// The UV tiling and offset for the cut faces of the pieces; kept as values only.
+/// </summary>
+public class TargetUvMapper : MonoBehaviour
+{
+    public Vector2 tiling = Vector2.one;
+    public Vector2 offset = Vector2.zero;
+}

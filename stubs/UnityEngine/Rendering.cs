@@ -1,0 +1,125 @@
+// Stand-in for the Unity engine: renderers, materials, textures and sprites keep values only; nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Texture : Asset
+    {
+    }
+
+    public class Texture2D : Texture
+    {
+    }
+
+    public class Sprite : Asset
+    {
+    }
+
+    public class Shader : Asset
+    {
+    }
+
+    public class Material : Asset
+    {
+        private Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        public Material()
+        {
+        }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            _values = new Dictionary<string, object>(source._values);
+        }
+
+        public Color color
+        {
+            get => GetColor("_Color");
+            set => SetColor("_Color", value);
+        }
+
+        public Texture mainTexture
+        {
+            get => GetTexture("_MainTex");
+            set => SetTexture("_MainTex", value);
+        }
+
+        public void SetColor(string property, Color value) => _values[property] = value;
+
+        public Color GetColor(string property) => _values.TryGetValue(property, out object v) ? (Color)v : Color.white;
+
+        public void SetFloat(string property, float value) => _values[property] = value;
+
+        public float GetFloat(string property) => _values.TryGetValue(property, out object v) ? (float)v : 0f;
+
+        public void SetTexture(string property, Texture value) => _values[property] = value;
+
+        public Texture GetTexture(string property) => _values.TryGetValue(property, out object v) ? (Texture)v : null;
+
+        internal override Asset Clone() => new Material(this);
+    }
+
+    public class Renderer : Component
+    {
+        private Material[] _materials = { new Material { name = "Default-Material" } };
+
+        public bool enabled { get; set; } = true;
+
+        public Material material
+        {
+            get => _materials[0];
+            set => _materials[0] = value;
+        }
+
+        public Material sharedMaterial
+        {
+            get => _materials[0];
+            set => _materials[0] = value;
+        }
+
+        public Material[] materials
+        {
+            get => _materials;
+            set => _materials = value;
+        }
+
+        public Material[] sharedMaterials
+        {
+            get => _materials;
+            set => _materials = value;
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        private readonly Dictionary<int, float> _weights = new Dictionary<int, float>();
+
+        public void SetBlendShapeWeight(int index, float value) => _weights[index] = value;
+
+        public float GetBlendShapeWeight(int index) => _weights.TryGetValue(index, out float v) ? v : 0f;
+
+        internal IEnumerable<KeyValuePair<int, float>> Weights => _weights;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play() => isPlaying = true;
+
+        public void Play(bool withChildren) => Play();
+
+        public void Stop() => isPlaying = false;
+
+        public void Stop(bool withChildren) => Stop();
+
+        public void Clear()
+        {
+        }
+    }
+}
