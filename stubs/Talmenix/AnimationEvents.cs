@@ -24,6 +24,7 @@ namespace Talmenix.CodingTools
         internal void Add(Animator animator, string state, float time, Action action, bool once)
         {
             _animator = animator;
+            animator.defaultState ??= state;
             _entries.Add(new Entry { state = state, time = time, action = action, once = once, firedEntry = animator.state == state ? animator.entries : 0 });
         }
 

@@ -43,14 +43,19 @@ namespace Talmenix.CodingTools
     }
 
     /// <summary>
-    /// A named array is the children of the child at that path; an array of assets has one blank
-    /// placeholder for each child, one at least.
+    /// A named array is the children of the child at that path (a placeholder entry gets one blank
+    /// child); an array of assets has one blank placeholder for each child.
     /// </summary>
     public class SceneDataArray : MonoBehaviour
     {
         private Transform[] Entries(string[] path)
         {
             Transform entry = transform.Find(string.Join("/", path));
+            if (entry.childCount == 0 && entry.gameObject._placeholder)
+            {
+                entry.GetChild(0);
+            }
+
             List<Transform> list = new List<Transform>();
             foreach (Transform child in entry)
             {
@@ -64,7 +69,7 @@ namespace Talmenix.CodingTools
 
         private T[] Placeholders<T>(string[] path) where T : UnityEngine.Object, new()
         {
-            int n = Math.Max(1, Entries(path).Length);
+            int n = Entries(path).Length;
             T[] assets = new T[n];
             for (int i = 0; i < n; i++)
             {
@@ -90,7 +95,7 @@ namespace Talmenix.CodingTools
 
         public Color[] GetColor(params string[] path)
         {
-            Color[] colors = new Color[Math.Max(1, Entries(path).Length)];
+            Color[] colors = new Color[Entries(path).Length];
             Array.Fill(colors, Color.white);
             return colors;
         }

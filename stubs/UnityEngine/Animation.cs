@@ -5,7 +5,9 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        internal readonly SortedDictionary<string, object> _parameters = new SortedDictionary<string, object>();
+        private readonly SortedDictionary<string, object> _parameters = new SortedDictionary<string, object>();
+
+        public IEnumerable<KeyValuePair<string, object>> Parameters => _parameters;
 
         private string _state = "";
 
@@ -15,11 +17,31 @@ namespace UnityEngine
         internal int entries;
         internal float enteredAt;
 
+        /// <summary>
+        /// No controller asset exists, so the default state is the first state that the scripts
+        /// play or hang events on; enabling the animator enters it.
+        /// </summary>
+        internal string defaultState;
+
+        public new bool enabled
+        {
+            get => base.enabled;
+            set
+            {
+                base.enabled = value;
+                if (value && defaultState != null)
+                {
+                    state = defaultState;
+                }
+            }
+        }
+
         public string state
         {
             get => _state;
             private set
             {
+                defaultState ??= value;
                 _state = value;
                 entries++;
                 enteredAt = Time.time;

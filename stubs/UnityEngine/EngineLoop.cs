@@ -71,7 +71,14 @@ namespace UnityEngine
                 if (d.at <= Time.time)
                 {
                     _delayed.Remove(d);
-                    d.action();
+                    try
+                    {
+                        d.action();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
                 }
             }
 
@@ -326,7 +333,7 @@ namespace UnityEngine
 
         public static void LogError(object message, Object context) => Print("[error] ", message);
 
-        public static void LogException(Exception e) => Print("[exception] ", e.GetType().Name + ": " + e.Message);
+        public static void LogException(Exception e) => Print("[exception] ", e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim());
     }
 
     public static class Application

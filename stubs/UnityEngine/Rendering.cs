@@ -103,7 +103,7 @@ namespace UnityEngine
 
         public float GetBlendShapeWeight(int index) => _weights.TryGetValue(index, out float v) ? v : 0f;
 
-        internal IEnumerable<KeyValuePair<int, float>> Weights => _weights;
+        public IEnumerable<KeyValuePair<int, float>> BlendShapeWeights => _weights;
     }
 
     public class ParticleSystem : Component

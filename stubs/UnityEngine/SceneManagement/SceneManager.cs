@@ -57,7 +57,15 @@ namespace UnityEngine.SceneManagement
                 }
 
                 _active = new Scene(name);
-                sceneLoaded?.Invoke(_active, LoadSceneMode.Single);
+                try
+                {
+                    sceneLoaded?.Invoke(_active, LoadSceneMode.Single);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e);
+                }
+
                 op.Finish();
             }
         }
