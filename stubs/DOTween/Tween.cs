@@ -283,6 +283,7 @@ namespace DG.Tweening
         static TweenManager()
         {
             EngineLoop.OnFrame += Update;
+            Application.quitting += () => _tweens.Clear();
         }
 
         internal static void Add(Tween t) => _tweens.Add(t);

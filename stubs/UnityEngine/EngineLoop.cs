@@ -96,6 +96,9 @@ namespace UnityEngine
             _context.Pump();
         }
 
+        /// <summary>
+        /// Runs the quit callbacks, then destroys every object, as the player does when it exits.
+        /// </summary>
         public static void Quit()
         {
             foreach (MonoBehaviour mb in _behaviours.ToArray())
@@ -107,6 +110,15 @@ namespace UnityEngine
             }
 
             Application.RaiseQuitting();
+            foreach (GameObject go in SceneManager.AllObjects())
+            {
+                if (go && go.transform.parent == null)
+                {
+                    Object.Destroy(go);
+                }
+            }
+
+            _delayed.Clear();
         }
 
         internal static void Register(MonoBehaviour mb) => _behaviours.Add(mb);

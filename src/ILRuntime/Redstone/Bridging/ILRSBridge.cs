@@ -13,11 +13,23 @@ namespace ILRuntime.Redstone.Bridging
     public static class ILRSBridge
     {
         private static bool _started;
+        private static GameObject _driver;
 
         public static object CurrentScene { get; private set; }
 
+        /// <summary>
+        /// Called by the Unity side at start-up; the frame driver is made again if the player
+        /// destroyed it on quitting.
+        /// </summary>
         public static void Start()
         {
+            if (!_driver)
+            {
+                _driver = new GameObject("[ILRSDriver]");
+                _driver.AddComponent<ILRSDriver>();
+                UnityEngine.Object.DontDestroyOnLoad(_driver);
+            }
+
             if (_started)
             {
                 return;
@@ -25,9 +37,6 @@ namespace ILRuntime.Redstone.Bridging
 
             _started = true;
             SWorld.Init();
-            GameObject driver = new GameObject("[ILRSDriver]");
-            driver.AddComponent<ILRSDriver>();
-            UnityEngine.Object.DontDestroyOnLoad(driver);
             SceneManager.sceneLoaded += OnSceneLoaded;
             Application.quitting += ExitBin.Dump;
         }
