@@ -176,7 +176,7 @@ namespace Talmenix.CodingTools
 
     /// <summary>
     /// Turns its object around an axis as the pointer circles it on screen; reports each turn's
-    /// angle in degrees.
+    /// angle in degrees, counter-clockwise on screen positive.
     /// </summary>
     public class TurnEvent : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
     {
@@ -215,7 +215,8 @@ namespace Talmenix.CodingTools
         }
 
         /// <summary>
-        /// Reads screen turns as seen from the camera even when the axis points away from it.
+        /// Turns the object the way the pointer turns as seen from the camera, also when the axis
+        /// points away from it.
         /// </summary>
         public TurnEvent DirectionRectify()
         {
@@ -234,18 +235,14 @@ namespace Talmenix.CodingTools
             Vector2 now = eventData.position - Center();
             float angle = Vector2.SignedAngle(_last, now);
             _last = now;
-            Vector3 axis = _shaft == TurnShaftType.X ? transform.right : _shaft == TurnShaftType.Y ? transform.up : transform.forward;
-            if (_rectify && Vector3.Dot(axis, Cam().transform.forward) > 0f)
-            {
-                angle = -angle;
-            }
-
             if (_direction == TurnDirectionType.逆时针 && angle < 0f || _direction == TurnDirectionType.顺时针 && angle > 0f)
             {
                 return;
             }
 
-            transform.rotation = Quaternion.AngleAxis(angle, axis) * transform.rotation;
+            Vector3 axis = _shaft == TurnShaftType.X ? transform.right : _shaft == TurnShaftType.Y ? transform.up : transform.forward;
+            bool away = _rectify && Vector3.Dot(axis, Cam().transform.forward) > 0f;
+            transform.rotation = Quaternion.AngleAxis(away ? -angle : angle, axis) * transform.rotation;
             turn?.Invoke(angle);
         }
 
@@ -339,6 +336,17 @@ namespace Talmenix.CodingTools
     {
         private static T Get<T>(GameObject go) where T : Component => go.GetComponent<T>() ?? go.AddComponent<T>();
 
+        /// <summary>
+        /// Dragged and trigger objects need a collider; a placeholder gets a blank box.
+        /// </summary>
+        internal static void EnsureCollider(GameObject go)
+        {
+            if (go.GetComponent<Collider>() == null)
+            {
+                go.GetComponent<BoxCollider>();
+            }
+        }
+
         public static DownEvent OnDown(this GameObject go, Action<DownEvent> handler)
         {
             DownEvent e = Get<DownEvent>(go);
@@ -368,6 +376,7 @@ namespace Talmenix.CodingTools
 
         public static DragEvent3D OnDrag3D(this GameObject go, Camera camera, Action<DragEvent3D> down, Action<DragEvent3D> drag, Action<DragEvent3D> up)
         {
+            EnsureCollider(go);
             DragEvent3D e = Get<DragEvent3D>(go);
             e.camera = camera;
             e.down = down;
@@ -401,6 +410,7 @@ namespace Talmenix.CodingTools
 
         public static MonoOnTrigger OnTrigger(this Component c, Action<Collider> enter, Action<Collider> stay = null, Action<Collider> exit = null)
         {
+            EnsureCollider(c.gameObject);
             MonoOnTrigger e = Get<MonoOnTrigger>(c.gameObject);
             e.enter = enter;
             e.exit = exit;
@@ -411,14 +421,19 @@ namespace Talmenix.CodingTools
     public static class RayExtension
     {
         /// <summary>
-        /// Whether the camera's ray through the screen point hits the target's collider boxes; a
+        /// Whether the camera's ray through the world point hits the target's collider boxes; a
         /// placeholder target gets a unit box.
         /// </summary>
-        public static bool IsRayHit(this GameObject target, Camera camera, Vector3 screenPosition)
+        public static bool IsRayHit(this GameObject target, Camera camera, Vector3 worldPosition) => target.IsRayHit(camera, (Vector2)camera.WorldToScreenPoint(worldPosition));
+
+        /// <summary>
+        /// The same through a screen point.
+        /// </summary>
+        public static bool IsRayHit(this GameObject target, Camera camera, Vector2 screenPosition)
         {
             Ray ray = camera.ScreenPointToRay(screenPosition);
-            Collider[] colliders = target.GetComponentsInChildren<Collider>();
-            foreach (Collider c in colliders.Length > 0 ? colliders : new[] { target.GetComponent<Collider>() })
+            PointerEventExtension.EnsureCollider(target);
+            foreach (Collider c in target.GetComponentsInChildren<Collider>())
             {
                 if (c.enabled && c.Raycast(ray, out RaycastHit hit, float.MaxValue))
                 {
@@ -429,6 +444,6 @@ namespace Talmenix.CodingTools
             return false;
         }
 
-        public static bool IsRayHit(this Component target, Camera camera, Vector3 screenPosition) => target.gameObject.IsRayHit(camera, screenPosition);
+        public static bool IsRayHit(this Component target, Camera camera, Vector3 worldPosition) => target.gameObject.IsRayHit(camera, worldPosition);
     }
 }

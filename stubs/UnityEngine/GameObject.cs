@@ -232,9 +232,13 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>
+        /// A copy of a blank placeholder is blank the same way: it stands for the same missing
+        /// content.
+        /// </summary>
         private GameObject CloneInto(Dictionary<Object, Object> map, Transform parent)
         {
-            GameObject copy = new GameObject(name, false) { _activeSelf = _activeSelf, layer = layer, tag = tag };
+            GameObject copy = new GameObject(name, _placeholder) { _activeSelf = _activeSelf, layer = layer, tag = tag };
             map[this] = copy;
             map[transform] = copy.transform;
             copy.transform.CopyPose(transform);

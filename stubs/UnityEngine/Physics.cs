@@ -80,7 +80,7 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         private bool _enabled = true;
 

@@ -76,6 +76,11 @@ namespace UnityEngine.EventSystems
         {
             Input.SetPointer(screenPosition, true);
             _data = new PointerEventData { position = screenPosition, pressPosition = screenPosition };
+            if (target != null && !Reachable(target))
+            {
+                target = null;
+            }
+
             Raycast(target);
             _pressed = Handler<IPointerDownHandler>(target) ?? Handler<IPointerClickHandler>(target) ?? Handler<IDragHandler>(target) ?? target;
             _data.pointerPress = _pressed;
@@ -123,6 +128,15 @@ namespace UnityEngine.EventSystems
             {
                 Send<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
             }
+        }
+
+        /// <summary>
+        /// The ray passes through an object whose colliders are all disabled.
+        /// </summary>
+        private static bool Reachable(GameObject target)
+        {
+            Collider[] colliders = target.GetComponents<Collider>();
+            return colliders.Length == 0 || System.Array.Exists(colliders, c => c.enabled);
         }
 
         private static void Raycast(GameObject target)
