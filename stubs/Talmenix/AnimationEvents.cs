@@ -1,4 +1,4 @@
-// Stand-in for the maker's Talmenix runtime library: events at the start, at a time into, or at the end of an animator state (a placeholder clip lasts 1 s).
+// Stand-in for the maker's Talmenix runtime library: events at the start, at a time into, or at the end of an animator state.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,8 +7,6 @@ namespace Talmenix.CodingTools
 {
     public class AnimationEvents : MonoBehaviour
     {
-        private const float ClipLength = 1f;
-
         private class Entry
         {
             public string state;
@@ -51,7 +49,6 @@ namespace Talmenix.CodingTools
             }
         }
 
-        internal static float EndTime => ClipLength;
     }
 
     public static class AnimationEventExtension
@@ -68,7 +65,7 @@ namespace Talmenix.CodingTools
             => Add(animator, state, 0f, () => action(param), once);
 
         public static void AddAnimationEndEvent(this Animator animator, string state, Action<string> action, string param)
-            => Add(animator, state, AnimationEvents.EndTime, () => action(param), false);
+            => Add(animator, state, Animator.ClipLength, () => action(param), false);
 
         public static void AddAnimationEvent(this Animator animator, string state, float time, Action action) => Add(animator, state, time, action, false);
 

@@ -1,10 +1,22 @@
-// Stand-in for the Unity engine: Animator keeps its state and parameters; AnimationCurve evaluates its keys.
+// Stand-in for the Unity engine: Animator keeps its state and parameters and follows the game's controller transitions; AnimationCurve evaluates its keys.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
+        /// <summary>
+        /// No clip asset exists, so every state lasts this long.
+        /// </summary>
+        internal const float ClipLength = 1f;
+
+        private static readonly List<Animator> _animators = new List<Animator>();
+        private static List<Transition> _transitions;
+
         private readonly SortedDictionary<string, object> _parameters = new SortedDictionary<string, object>();
 
         public IEnumerable<KeyValuePair<string, object>> Parameters => _parameters;
@@ -72,11 +84,92 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => _parameters[name] = true;
 
+        public Animator()
+        {
+            _animators.Add(this);
+        }
+
         /// <summary>
         /// States apply at once here, so there is nothing left to evaluate.
         /// </summary>
         public void Update(float deltaTime)
         {
+        }
+
+        /// <summary>
+        /// Run once a frame by the engine loop: each animator takes the first controller
+        /// transition out of its state whose conditions hold (an exit transition once the state's
+        /// clip has played).
+        /// </summary>
+        internal static void UpdateAll()
+        {
+            _transitions ??= Transition.Load(Path.Combine(AppContext.BaseDirectory, "AnimatorControllers.json"));
+            _animators.RemoveAll(a => a._destroyed);
+            foreach (Animator a in _animators.ToArray())
+            {
+                if (!a.isActiveAndEnabled)
+                {
+                    continue;
+                }
+
+                Transition t = _transitions.FirstOrDefault(t => t.Leads(a));
+                if (t != null)
+                {
+                    a.state = t.to;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A transition of the game's animator controllers, read from AnimatorControllers.json: from
+        /// one of the states ("*" for any) to a state when the parameters have the given values.
+        /// </summary>
+        private sealed class Transition
+        {
+            public string[] from;
+            public string to;
+            public bool exit;
+            public Dictionary<string, JsonElement> when;
+
+            public static List<Transition> Load(string file)
+            {
+                if (!File.Exists(file))
+                {
+                    return new List<Transition>();
+                }
+
+                return JsonSerializer.Deserialize<List<Transition>>(File.ReadAllText(file), new JsonSerializerOptions { IncludeFields = true });
+            }
+
+            public bool Leads(Animator a)
+            {
+                if (to == a.state || !(from.Contains(a.state) || from.Contains("*") && a.state != ""))
+                {
+                    return false;
+                }
+
+                if (exit && Time.time - a.enteredAt < ClipLength - 1e-4f)
+                {
+                    return false;
+                }
+
+                return when.All(c => a._parameters.TryGetValue(c.Key, out object v) && Matches(v, c.Value));
+            }
+
+            private static bool Matches(object value, JsonElement expected)
+            {
+                switch (value)
+                {
+                    case bool b:
+                        return expected.ValueKind == (b ? JsonValueKind.True : JsonValueKind.False);
+                    case int i:
+                        return expected.ValueKind == JsonValueKind.Number && expected.GetDouble() == i;
+                    case float f:
+                        return expected.ValueKind == JsonValueKind.Number && Math.Abs(expected.GetDouble() - f) < 1e-4;
+                    default:
+                        return false;
+                }
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo(state);

@@ -83,6 +83,7 @@ namespace UnityEngine
             }
 
             Physics.UpdateTriggers();
+            Animator.UpdateAll();
             OnFrame?.Invoke();
             foreach (MonoBehaviour mb in _behaviours.ToArray())
             {

@@ -18,18 +18,45 @@ namespace Tests.Game
 
         public string DataDir { get; }
 
-        public string Play(string scene, string commands, bool debugBuild = false)
+        /// <summary>
+        /// The before action runs once the save folder is set, as a scene that hands a choice on
+        /// to the next one would.
+        /// </summary>
+        public string Play(string scene, string commands, bool debugBuild = false, Action before = null)
         {
             Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", DataDir);
             Environment.SetEnvironmentVariable("PLAYER_DEBUG_BUILD", debugBuild ? "1" : null);
             try
             {
+                before?.Invoke();
                 return Player.Runner.Run(scene, commands);
             }
             finally
             {
                 Environment.SetEnvironmentVariable("PLAYER_DEBUG_BUILD", null);
             }
+        }
+
+        public static string Commands(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Game", "commands", name + ".txt"));
+
+        /// <summary>
+        /// Writes a save in the game's format: the day's scene order index and what is left of the
+        /// dish lists (FoodType numbers).
+        /// </summary>
+        public void WriteSave(int sceneChangeIndex, int[] foods1, int[] foods2)
+        {
+            string data = System.Text.Json.JsonSerializer.Serialize(new
+            {
+                IsFirstEnterMainScene = false,
+                SceneChangeIndex = sceneChangeIndex,
+                StartVoiceContentIndex = 0,
+                StartELLAZACryIndex = 0,
+                StaticFoodTypes1 = foods1,
+                StaticFoodTypes2 = foods2,
+                StaticToyTypes = new int[0]
+            });
+            Directory.CreateDirectory(DataDir);
+            File.WriteAllText(Path.Combine(DataDir, "datasave.json"), System.Text.Json.JsonSerializer.Serialize(new System.Collections.Generic.Dictionary<string, string> { { Main.ELLAZA.Scenes.Global.DATA_DESC, data } }));
         }
 
         /// <summary>
