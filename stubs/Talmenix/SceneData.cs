@@ -43,17 +43,20 @@ namespace Talmenix.CodingTools
     }
 
     /// <summary>
-    /// A named array is the children of the child at that path (a placeholder entry gets one blank
-    /// child); an array of assets has one blank placeholder for each child.
+    /// A named array is the children of the child at that path; a placeholder entry gets four blank
+    /// children, the most that the scripts' arrays hold. An array of assets has one blank
+    /// placeholder for each child.
     /// </summary>
     public class SceneDataArray : MonoBehaviour
     {
+        private const int PlaceholderArrayLength = 4;
+
         private Transform[] Entries(string[] path)
         {
             Transform entry = transform.Find(string.Join("/", path));
             if (entry.childCount == 0 && entry.gameObject._placeholder)
             {
-                entry.GetChild(0);
+                entry.GetChild(PlaceholderArrayLength - 1);
             }
 
             List<Transform> list = new List<Transform>();

@@ -41,9 +41,9 @@ namespace Tests.Game
 
         /// <summary>
         /// Writes a save in the game's format: the day's scene order index and what is left of the
-        /// dish lists (FoodType numbers).
+        /// dish and toy lists (FoodType and ToyType numbers).
         /// </summary>
-        public void WriteSave(int sceneChangeIndex, int[] foods1, int[] foods2)
+        public void WriteSave(int sceneChangeIndex, int[] foods1, int[] foods2, int[] toys = null)
         {
             string data = System.Text.Json.JsonSerializer.Serialize(new
             {
@@ -53,7 +53,7 @@ namespace Tests.Game
                 StartELLAZACryIndex = 0,
                 StaticFoodTypes1 = foods1,
                 StaticFoodTypes2 = foods2,
-                StaticToyTypes = new int[0]
+                StaticToyTypes = toys ?? new int[0]
             });
             Directory.CreateDirectory(DataDir);
             File.WriteAllText(Path.Combine(DataDir, "datasave.json"), System.Text.Json.JsonSerializer.Serialize(new System.Collections.Generic.Dictionary<string, string> { { Main.ELLAZA.Scenes.Global.DATA_DESC, data } }));

@@ -181,7 +181,7 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
             // The drop counts as a match only if the trigger named like the dragged part is hit by
             // a ray from the part's screen point; a part with no trigger of that name would make
             // Find return null.
-            if (_triggers.ToList().Find(n => n.name == dragObjName).IsRayHit(_mainCamera, _uiCamera.WorldToScreenPoint(tf.position)))//检测拼合
+            if (_triggers.ToList().Find(n => n.name == dragObjName).IsRayHit(_mainCamera, (Vector2)_uiCamera.WorldToScreenPoint(tf.position)))//检测拼合
             {
                 BackToNormalColor();
                 tf.gameObject.SetActive(false);
