@@ -143,7 +143,7 @@ namespace UnityEngine
 
             public bool Leads(Animator a)
             {
-                if (to == a.state || !(from.Contains(a.state) || from.Contains("*") && a.state != ""))
+                if (to == a.state || !(from.Contains(a.state) || from.Contains("*")))
                 {
                     return false;
                 }

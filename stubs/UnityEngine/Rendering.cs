@@ -60,9 +60,13 @@ namespace UnityEngine
         internal override Asset Clone() => new Material(this);
     }
 
+    /// <summary>
+    /// No mesh asset exists, so a renderer has two blank material slots, the most that the
+    /// scripts index.
+    /// </summary>
     public class Renderer : Component
     {
-        private Material[] _materials = { new Material { name = "Default-Material" } };
+        private Material[] _materials = { new Material { name = "Default-Material" }, new Material { name = "Default-Material" } };
 
         public bool enabled { get; set; } = true;
 
