@@ -44,9 +44,16 @@ namespace Player
                     }
 
                     output.WriteLine("> " + command);
+                    string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if ((words[0] == "tap" || words[0] == "drag" || words[0] == "show") && words.Length > 1 && Find(words[1]) == null)
+                    {
+                        output.WriteLine("no object " + words[1]);
+                        continue;
+                    }
+
                     try
                     {
-                        Execute(command.Split(' ', StringSplitOptions.RemoveEmptyEntries), output);
+                        Execute(words, output);
                     }
                     catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
                     {
@@ -105,7 +112,44 @@ namespace Player
             }
         }
 
-        private static GameObject Find(string name) => GameObject.Find(name);
+        /// <summary>
+        /// The object at the path from a root, or of that name anywhere when the name has no
+        /// path, an active one first; null when there is none (nothing is made for it).
+        /// </summary>
+        private static GameObject Find(string name)
+        {
+            string[] path = name.Split('/');
+            List<Transform> found = new List<Transform>();
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+            {
+                Collect(root.transform, path, 0, path.Length == 1, found);
+            }
+
+            Transform best = found.FirstOrDefault(t => t.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
+            return best ? best.gameObject : null;
+        }
+
+        private static void Collect(Transform t, string[] path, int depth, bool anywhere, List<Transform> found)
+        {
+            bool match = t.name == path[depth];
+            if (match && depth == path.Length - 1)
+            {
+                found.Add(t);
+            }
+
+            foreach (Transform child in t)
+            {
+                if (match && depth < path.Length - 1)
+                {
+                    Collect(child, path, depth + 1, false, found);
+                }
+
+                if (anywhere)
+                {
+                    Collect(child, path, 0, true, found);
+                }
+            }
+        }
 
         private static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
 

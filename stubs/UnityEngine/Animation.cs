@@ -31,7 +31,7 @@ namespace UnityEngine
 
         /// <summary>
         /// No controller asset exists, so the default state is the first state that the scripts
-        /// play or hang events on; enabling the animator enters it.
+        /// play or hang events on; enabling the animator or activating its object enters it.
         /// </summary>
         internal string defaultState;
 
@@ -41,10 +41,18 @@ namespace UnityEngine
             set
             {
                 base.enabled = value;
-                if (value && defaultState != null)
+                if (value)
                 {
-                    state = defaultState;
+                    Restart();
                 }
+            }
+        }
+
+        internal void Restart()
+        {
+            if (defaultState != null)
+            {
+                state = defaultState;
             }
         }
 

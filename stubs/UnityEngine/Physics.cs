@@ -98,22 +98,21 @@ namespace UnityEngine
 
         internal bool Live => _enabled && !_destroyed && gameObject.activeInHierarchy;
 
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-                Vector3 max = -min;
-                for (int i = 0; i < 8; i++)
-                {
-                    Vector3 corner = BoxCenter + Vector3.Scale(BoxSize / 2f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                    Vector3 w = transform.TransformPoint(corner);
-                    min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
-                    max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
-                }
+        public Bounds bounds => BoxBounds(transform, BoxCenter, BoxSize);
 
-                return new Bounds((min + max) / 2f, max - min);
+        internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size)
+        {
+            Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+            Vector3 max = -min;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = center + Vector3.Scale(size / 2f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+                Vector3 w = t.TransformPoint(corner);
+                min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
+                max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
             }
+
+            return new Bounds((min + max) / 2f, max - min);
         }
 
         /// <summary>
@@ -232,20 +231,35 @@ namespace UnityEngine
 
         /// <summary>
         /// Run once a frame by the engine loop: sends OnTriggerEnter and OnTriggerExit for pairs of
-        /// colliders that began or ceased to overlap.
+        /// colliders that began or ceased to overlap, where a behaviour on one side listens. A
+        /// blank placeholder that such a collider overlaps gets a blank box collider then.
         /// </summary>
         internal static void UpdateTriggers()
         {
             List<Collider> colliders = Colliders();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            Bounds[] bounds = colliders.ConvertAll(c => c.bounds).ToArray();
-            for (int i = 0; i < colliders.Count; i++)
+            foreach (Collider listener in colliders.FindAll(Listens))
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                Bounds bounds = listener.bounds;
+                foreach (GameObject go in SceneManagement.SceneManager.AllObjects())
                 {
-                    if (colliders[i].gameObject != colliders[j].gameObject && bounds[i].Intersects(bounds[j]))
+                    if (go == listener.gameObject || !go.activeInHierarchy)
                     {
-                        now.Add((colliders[i], colliders[j]));
+                        continue;
+                    }
+
+                    Collider[] others = go.GetComponents<Collider>();
+                    if (others.Length == 0 && go._placeholder && bounds.Intersects(Collider.BoxBounds(go.transform, Vector3.zero, Vector3.one)))
+                    {
+                        others = new Collider[] { go.GetComponent<BoxCollider>() };
+                    }
+
+                    foreach (Collider other in others)
+                    {
+                        if (other.Live && bounds.Intersects(other.bounds))
+                        {
+                            now.Add(listener.GetInstanceID() < other.GetInstanceID() ? (listener, other) : (other, listener));
+                        }
                     }
                 }
             }
@@ -268,6 +282,19 @@ namespace UnityEngine
 
             _touching.Clear();
             _touching.UnionWith(now);
+        }
+
+        private static bool Listens(Collider c)
+        {
+            foreach (MonoBehaviour mb in c.gameObject.GetComponents<MonoBehaviour>())
+            {
+                if (mb.Handles("OnTriggerEnter") || mb.Handles("OnTriggerExit"))
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         private static void Send(Collider a, Collider b, string message)

@@ -201,6 +201,11 @@ namespace UnityEngine
         {
             foreach (Component c in gameObject._components.ToArray())
             {
+                if (c is Animator animator && active)
+                {
+                    animator.Restart();
+                }
+
                 if (c is MonoBehaviour mb)
                 {
                     if (active)

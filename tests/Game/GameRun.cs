@@ -40,16 +40,16 @@ namespace Tests.Game
         public static string Commands(string name) => File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Game", "commands", name + ".txt"));
 
         /// <summary>
-        /// Writes a save in the game's format: the day's scene order index and what is left of the
+        /// Writes a save in the game's format: the day's scene order and mom line indexes and what is left of the
         /// dish and toy lists (FoodType and ToyType numbers).
         /// </summary>
-        public void WriteSave(int sceneChangeIndex, int[] foods1, int[] foods2, int[] toys = null)
+        public void WriteSave(int sceneChangeIndex, int[] foods1, int[] foods2, int[] toys = null, int voiceIndex = 0)
         {
             string data = System.Text.Json.JsonSerializer.Serialize(new
             {
                 IsFirstEnterMainScene = false,
                 SceneChangeIndex = sceneChangeIndex,
-                StartVoiceContentIndex = 0,
+                StartVoiceContentIndex = voiceIndex,
                 StartELLAZACryIndex = 0,
                 StaticFoodTypes1 = foods1,
                 StaticFoodTypes2 = foods2,

@@ -19,6 +19,11 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
 
         public bool isLoaded => name != null;
+
+        /// <summary>
+        /// The root objects, those kept across loads included.
+        /// </summary>
+        public GameObject[] GetRootGameObjects() => System.Array.FindAll(SceneManager.AllObjects(), go => go.transform.parent == null);
     }
 
     public static class SceneManager
