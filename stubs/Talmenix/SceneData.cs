@@ -113,9 +113,27 @@ namespace Talmenix.CodingTools
     }
 
     /// <summary>
-    /// World poses saved by name; a pose never recorded is the object's pose when first asked.
+    /// Poses saved by name; a pose never recorded is the object's pose when first asked.
     /// </summary>
-    public class TransformInfo : MonoBehaviour
+    public abstract class SavedPoses<TInformation> : MonoBehaviour
+    {
+        private readonly Dictionary<string, TInformation> _infos = new Dictionary<string, TInformation>();
+
+        internal TInformation Get(string desc)
+        {
+            if (!_infos.TryGetValue(desc, out TInformation info))
+            {
+                info = Record();
+                _infos[desc] = info;
+            }
+
+            return info;
+        }
+
+        protected abstract TInformation Record();
+    }
+
+    public class TransformInfo : SavedPoses<TransformInfo.Information>
     {
         public class Information
         {
@@ -124,21 +142,10 @@ namespace Talmenix.CodingTools
             public Vector3 localScale;
         }
 
-        private readonly Dictionary<string, Information> _infos = new Dictionary<string, Information>();
-
-        internal Information Get(string desc)
-        {
-            if (!_infos.TryGetValue(desc, out Information info))
-            {
-                info = new Information { position = transform.position, eulerAngles = transform.eulerAngles, localScale = transform.localScale };
-                _infos[desc] = info;
-            }
-
-            return info;
-        }
+        protected override Information Record() => new Information { position = transform.position, eulerAngles = transform.eulerAngles, localScale = transform.localScale };
     }
 
-    public class LocalTransformInfo : MonoBehaviour
+    public class LocalTransformInfo : SavedPoses<LocalTransformInfo.Information>
     {
         public class Information
         {
@@ -147,21 +154,10 @@ namespace Talmenix.CodingTools
             public Vector3 localScale;
         }
 
-        private readonly Dictionary<string, Information> _infos = new Dictionary<string, Information>();
-
-        internal Information Get(string desc)
-        {
-            if (!_infos.TryGetValue(desc, out Information info))
-            {
-                info = new Information { localPosition = transform.localPosition, localEulerAngles = transform.localEulerAngles, localScale = transform.localScale };
-                _infos[desc] = info;
-            }
-
-            return info;
-        }
+        protected override Information Record() => new Information { localPosition = transform.localPosition, localEulerAngles = transform.localEulerAngles, localScale = transform.localScale };
     }
 
-    public class CameraInfo : MonoBehaviour
+    public class CameraInfo : SavedPoses<CameraInfo.Information>
     {
         public class Information
         {
@@ -169,18 +165,7 @@ namespace Talmenix.CodingTools
             public Vector3 eulerAngles;
         }
 
-        private readonly Dictionary<string, Information> _infos = new Dictionary<string, Information>();
-
-        internal Information Get(string desc)
-        {
-            if (!_infos.TryGetValue(desc, out Information info))
-            {
-                info = new Information { position = transform.position, eulerAngles = transform.eulerAngles };
-                _infos[desc] = info;
-            }
-
-            return info;
-        }
+        protected override Information Record() => new Information { position = transform.position, eulerAngles = transform.eulerAngles };
     }
 
     public static class TransformInfoExtension
