@@ -189,8 +189,6 @@ namespace DG.Tweening
 
         public static int DOKill(this Component target, bool complete = false) => TweenManager.Kill(target, complete);
 
-        public static int DOKill(this Material target, bool complete = false) => TweenManager.Kill(target, complete);
-
         public static int DOComplete(this Component target) => TweenManager.Complete(target);
     }
 }

@@ -87,8 +87,6 @@ namespace DG.Tweening
 
         public bool IsPlaying() => !killed && _started;
 
-        public bool IsActive() => !killed;
-
         public int CompletedLoops() => _completedLoops;
 
         public void Kill(bool complete = false)

@@ -358,8 +358,6 @@ namespace Talmenix.CodingTools
 
         public static DownEvent OnDown(this Component c, Action<DownEvent> handler) => c.gameObject.OnDown(handler);
 
-        public static DownEvent OnDown(this Component c, Action handler) => c.gameObject.OnDown(handler);
-
         public static UpEvent OnUp(this Component c, Action<UpEvent> handler)
         {
             UpEvent e = Get<UpEvent>(c.gameObject);

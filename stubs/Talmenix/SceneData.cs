@@ -88,8 +88,6 @@ namespace Talmenix.CodingTools
 
         public Camera[] GetCamera(params string[] path) => Components<Camera>(path);
 
-        public Animator[] GetAnimator(params string[] path) => Components<Animator>(path);
-
         public RectTransform[] GetRectTransform(params string[] path) => Components<RectTransform>(path);
 
         public MeshRenderer[] GetMeshRenderer(params string[] path) => Components<MeshRenderer>(path);

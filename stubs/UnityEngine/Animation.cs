@@ -68,29 +68,15 @@ namespace UnityEngine
             }
         }
 
-        public float speed { get; set; } = 1f;
-
         public void Play(string stateName) => state = stateName;
-
-        public void Play(string stateName, int layer) => state = stateName;
 
         public void Play(string stateName, int layer, float normalizedTime) => state = stateName;
 
         public void CrossFade(string stateName, float duration) => state = stateName;
 
-        public void CrossFade(string stateName, float duration, int layer) => state = stateName;
-
-        public void CrossFade(string stateName, float duration, int layer, float normalizedTime) => state = stateName;
-
         public void SetBool(string name, bool value) => _parameters[name] = value;
 
-        public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && (bool)v;
-
         public void SetInteger(string name, int value) => _parameters[name] = value;
-
-        public void SetFloat(string name, float value) => _parameters[name] = value;
-
-        public void SetTrigger(string name) => _parameters[name] = true;
 
         public Animator()
         {
@@ -194,7 +180,6 @@ namespace UnityEngine
 
         public bool IsName(string name) => _name == name;
 
-        public float normalizedTime => 1f;
     }
 
     public struct Keyframe

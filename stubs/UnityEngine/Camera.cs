@@ -9,10 +9,6 @@ namespace UnityEngine
 
         public float farClipPlane { get; set; } = 1000f;
 
-        public float orthographicSize { get; set; } = 5.4f;
-
-        public float fieldOfView { get; set; } = 60f;
-
         public static Camera main
         {
             get

@@ -338,13 +338,7 @@ namespace UnityEngine
 
         public static void Log(object message) => Print("", message);
 
-        public static void Log(object message, Object context) => Print("", message);
-
-        public static void LogWarning(object message) => Print("[warning] ", message);
-
         public static void LogError(object message) => Print("[error] ", message);
-
-        public static void LogError(object message, Object context) => Print("[error] ", message);
 
         public static void LogException(Exception e) => Print("[exception] ", e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim());
     }

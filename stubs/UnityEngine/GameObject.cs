@@ -50,8 +50,6 @@ namespace UnityEngine
 
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public Scene scene => SceneManager.GetActiveScene();
-
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)

@@ -8,42 +8,23 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
         public const float Epsilon = float.Epsilon;
 
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Tan(float f) => (float)Math.Tan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Asin(float f) => (float)Math.Asin(f);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int f) => Math.Abs(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
-        public static float Round(float f) => (float)Math.Round(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float v) => a == b ? 0f : Clamp01((v - a) / (b - a));
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Abs(t - length);
-        }
 
         public static float MoveTowards(float current, float target, float maxDelta)
         {
@@ -55,10 +36,6 @@ namespace UnityEngine
             float d = Repeat(target - current, 360f);
             return d > 180f ? d - 360f : d;
         }
-
-        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
-
-        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
     }
 
     public struct Color
@@ -79,11 +56,6 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f);
         public static Color white => new Color(1f, 1f, 1f);
         public static Color red => new Color(1f, 0f, 0f);
-        public static Color green => new Color(0f, 1f, 0f);
-        public static Color blue => new Color(0f, 0f, 1f);
-        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color x, Color y, float t)
         {
@@ -142,22 +114,11 @@ namespace UnityEngine
             return int.TryParse(seed, out int s) ? new System.Random(s) : new System.Random();
         }
 
-        public static void InitState(int seed) => _rng = new System.Random(seed);
-
         public static float value => (float)_rng.NextDouble();
 
         public static float Range(float min, float max) => min + (float)_rng.NextDouble() * (max - min);
 
         public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
-            }
-        }
     }
 }

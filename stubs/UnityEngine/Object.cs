@@ -63,8 +63,6 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
-        public static void DestroyImmediate(Object obj) => Destroy(obj);
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

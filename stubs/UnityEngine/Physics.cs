@@ -27,7 +27,6 @@ namespace UnityEngine
 
         public Collider collider { get; set; }
 
-        public Transform transform => collider ? collider.transform : null;
     }
 
     public struct Plane
@@ -41,8 +40,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
 
         public float distance { get; set; }
-
-        public bool GetSide(Vector3 point) => Vector3.Dot(normal, point) + distance > 0f;
 
         public bool Raycast(Ray ray, out float enter)
         {
@@ -89,8 +86,6 @@ namespace UnityEngine
             get => _enabled;
             set => _enabled = value;
         }
-
-        public bool isTrigger { get; set; }
 
         internal virtual Vector3 BoxCenter => Vector3.zero;
 
@@ -181,9 +176,6 @@ namespace UnityEngine
     {
         public bool isKinematic { get; set; }
 
-        public bool useGravity { get; set; } = true;
-
-        public Vector3 velocity { get; set; }
     }
 
     public static class Physics
@@ -209,8 +201,6 @@ namespace UnityEngine
 
             return found;
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray, out hitInfo, maxDistance);
 
         private static List<Collider> Colliders()
         {

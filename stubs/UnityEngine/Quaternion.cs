@@ -74,8 +74,6 @@ namespace UnityEngine
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Slerp(a, b, t);
-
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             float dot = Dot(a, b);
@@ -105,11 +103,6 @@ namespace UnityEngine
             return new Quaternion(r.x / n, r.y / n, r.z / n, r.w / n);
         }
 
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            return angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
 
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {

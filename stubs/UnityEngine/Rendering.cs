@@ -68,19 +68,12 @@ namespace UnityEngine
     {
         private Material[] _materials = { new Material { name = "Default-Material" }, new Material { name = "Default-Material" } };
 
-        public bool enabled { get; set; } = true;
-
         public Material material
         {
             get => _materials[0];
             set => _materials[0] = value;
         }
 
-        public Material sharedMaterial
-        {
-            get => _materials[0];
-            set => _materials[0] = value;
-        }
 
         public Material[] materials
         {
@@ -88,11 +81,6 @@ namespace UnityEngine
             set => _materials = value;
         }
 
-        public Material[] sharedMaterials
-        {
-            get => _materials;
-            set => _materials = value;
-        }
     }
 
     public class MeshRenderer : Renderer
@@ -116,11 +104,7 @@ namespace UnityEngine
 
         public void Play() => isPlaying = true;
 
-        public void Play(bool withChildren) => Play();
-
         public void Stop() => isPlaying = false;
-
-        public void Stop(bool withChildren) => Stop();
 
         public void Clear()
         {

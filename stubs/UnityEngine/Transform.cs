@@ -66,10 +66,6 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -152,8 +148,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null)
@@ -165,21 +159,9 @@ namespace UnityEngine
             _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
         }
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void Translate(Vector3 translation) => localPosition += localRotation * translation;
-
         public void Rotate(Vector3 eulers) => localRotation *= Quaternion.Euler(eulers);
 
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-
-        public void Rotate(Vector3 axis, float angle) => localRotation *= Quaternion.AngleAxis(angle, axis);
-
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-
-        public void LookAt(Transform target) => LookAt(target.position);
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
@@ -241,6 +223,5 @@ namespace UnityEngine
 
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
 }

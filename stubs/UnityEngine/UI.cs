@@ -12,7 +12,6 @@ namespace UnityEngine.UI
     {
         public Sprite sprite { get; set; }
 
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class Text : Graphic
@@ -38,8 +37,6 @@ namespace UnityEngine.Events
         private System.Action _listeners;
 
         public void AddListener(UnityAction call) => _listeners += call.Invoke;
-
-        public void RemoveAllListeners() => _listeners = null;
 
         public void Invoke() => _listeners?.Invoke();
     }

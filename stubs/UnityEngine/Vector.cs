@@ -24,10 +24,8 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
 
         public float this[int i]
         {
@@ -53,8 +51,6 @@ namespace UnityEngine
             }
         }
 
-        public void Normalize() => this = normalized;
-
         public static Vector3 Normalize(Vector3 v) => v.normalized;
 
         public void Set(float nx, float ny, float nz)
@@ -71,8 +67,6 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
@@ -119,10 +113,6 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0f, 0f);
         public static Vector2 one => new Vector2(1f, 1f);
-        public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
-        public static Vector2 right => new Vector2(1f, 0f);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
 
@@ -185,10 +175,5 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Vector2 size => new Vector2(width, height);
-
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-        public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
     }
 }

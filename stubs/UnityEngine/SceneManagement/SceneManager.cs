@@ -18,8 +18,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
 
-        public bool isLoaded => name != null;
-
         /// <summary>
         /// The root objects, those kept across loads included.
         /// </summary>
