@@ -123,12 +123,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -168,20 +162,6 @@ namespace UnityEngine
             {
                 Collect(t.GetChildAt(i), includeInactive, list);
             }
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T[] found = t.gameObject.GetComponents<T>();
-                if (found.Length > 0)
-                {
-                    return found[0];
-                }
-            }
-
-            return default;
         }
 
         internal void RemoveComponent(Component c)

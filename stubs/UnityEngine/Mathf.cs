@@ -26,16 +26,6 @@ namespace UnityEngine
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        }
-
-        public static float DeltaAngle(float current, float target)
-        {
-            float d = Repeat(target - current, 360f);
-            return d > 180f ? d - 360f : d;
-        }
     }
 
     public struct Color

@@ -72,8 +72,6 @@ namespace UnityEngine
             return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             float dot = Dot(a, b);
@@ -103,61 +101,6 @@ namespace UnityEngine
             return new Quaternion(r.x / n, r.y / n, r.z / n, r.w / n);
         }
 
-
-        public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            Vector3 axis = Vector3.Cross(from, to);
-            float angle = Vector3.Angle(from, to);
-            if (axis.sqrMagnitude < 1e-10f)
-            {
-                axis = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
-            }
-
-            return AngleAxis(angle, axis);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-        {
-            Vector3 f = forward.normalized;
-            if (f.sqrMagnitude < 1e-10f)
-            {
-                return identity;
-            }
-
-            Vector3 r = Vector3.Cross(up, f).normalized;
-            if (r.sqrMagnitude < 1e-10f)
-            {
-                return FromToRotation(Vector3.forward, f);
-            }
-
-            Vector3 u = Vector3.Cross(f, r);
-            float trace = r.x + u.y + f.z;
-            Quaternion q;
-            if (trace > 0f)
-            {
-                float s = (float)Math.Sqrt(trace + 1f) * 2f;
-                q = new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
-            }
-            else if (r.x > u.y && r.x > f.z)
-            {
-                float s = (float)Math.Sqrt(1f + r.x - u.y - f.z) * 2f;
-                q = new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-            }
-            else if (u.y > f.z)
-            {
-                float s = (float)Math.Sqrt(1f + u.y - r.x - f.z) * 2f;
-                q = new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
-            }
-            else
-            {
-                float s = (float)Math.Sqrt(1f + f.z - r.x - u.y) * 2f;
-                q = new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
-            }
-
-            return q;
-        }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,

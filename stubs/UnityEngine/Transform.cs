@@ -148,21 +148,6 @@ namespace UnityEngine
             return current;
         }
 
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null)
-            {
-                return;
-            }
-
-            _parent._children.Remove(this);
-            _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
-        }
-
-        public void Rotate(Vector3 eulers) => localRotation *= Quaternion.Euler(eulers);
-
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
-
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         internal void CopyPose(Transform from)

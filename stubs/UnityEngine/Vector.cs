@@ -70,19 +70,6 @@ namespace UnityEngine
 
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float m = d.magnitude;
-            return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
-        }
-
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
