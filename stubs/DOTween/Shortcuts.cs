@@ -125,22 +125,39 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Moves through the waypoints from the current position; OnWaypointChange gets the index
-        /// of each waypoint reached.
+        /// Moves at constant speed through the waypoints, from the current position unless it is the
+        /// first; OnWaypointChange gets the index of each waypoint reached.
         /// </summary>
         public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear)
         {
             return new Tweener(target, duration, tw =>
             {
-                Vector3[] points = new Vector3[path.Length + 1];
-                points[0] = target.localPosition;
-                Array.Copy(path, 0, points, 1, path.Length);
+                Vector3[] points = path;
+                if (path[0] != target.localPosition)
+                {
+                    points = new Vector3[path.Length + 1];
+                    points[0] = target.localPosition;
+                    Array.Copy(path, 0, points, 1, path.Length);
+                }
+
+                float[] at = new float[points.Length];
+                for (int k = 1; k < points.Length; k++)
+                {
+                    at[k] = at[k - 1] + Vector3.Distance(points[k - 1], points[k]);
+                }
+
                 int reached = 0;
                 return (t =>
                 {
-                    float f = Mathf.Clamp01(t) * (points.Length - 1);
-                    int i = Mathf.Min((int)f, points.Length - 2);
-                    float u = f - i;
+                    float d = Mathf.Clamp01(t) * at[points.Length - 1];
+                    int i = 0;
+                    while (i < points.Length - 2 && at[i + 1] <= d)
+                    {
+                        i++;
+                    }
+
+                    float leg = at[i + 1] - at[i];
+                    float u = leg > 0f ? Mathf.Clamp01((d - at[i]) / leg) : 1f;
                     target.localPosition = pathType == PathType.CatmullRom
                         ? CatmullRom(points[Math.Max(i - 1, 0)], points[i], points[i + 1], points[Math.Min(i + 2, points.Length - 1)], u)
                         : Vector3.LerpUnclamped(points[i], points[i + 1], u);
@@ -150,7 +167,7 @@ namespace DG.Tweening
                         reached++;
                         tw.onWaypointChange?.Invoke(reached);
                     }
-                }, points.Length);
+                }, at[points.Length - 1]);
             });
         }
 

@@ -85,21 +85,15 @@ namespace DG.Tweening
             TweenManager.Add(this);
         }
 
-        public bool IsPlaying() => !killed && _started;
+        public bool IsPlaying() => !killed;
 
         public int CompletedLoops() => _completedLoops;
 
         public void Kill(bool complete = false)
         {
-            if (killed)
-            {
-                return;
-            }
-
             if (complete)
             {
                 Complete();
-                return;
             }
 
             killed = true;
@@ -107,7 +101,7 @@ namespace DG.Tweening
 
         public void Complete()
         {
-            if (killed)
+            if (killed || loops < 0)
             {
                 return;
             }
@@ -306,7 +300,7 @@ namespace DG.Tweening
             int n = 0;
             foreach (Tween t in _tweens.ToArray())
             {
-                if (!t.killed && Equals(t.target, target))
+                if (!t.killed && t.loops >= 0 && Equals(t.target, target))
                 {
                     t.Complete();
                     n++;

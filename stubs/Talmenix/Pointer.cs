@@ -216,7 +216,7 @@ namespace Talmenix.CodingTools
 
         /// <summary>
         /// Turns the object the way the pointer turns as seen from the camera, also when the axis
-        /// points away from it.
+        /// points toward it.
         /// </summary>
         public TurnEvent DirectionRectify()
         {
@@ -241,8 +241,8 @@ namespace Talmenix.CodingTools
             }
 
             Vector3 axis = _shaft == TurnShaftType.X ? transform.right : _shaft == TurnShaftType.Y ? transform.up : transform.forward;
-            bool away = _rectify && Vector3.Dot(axis, Cam().transform.forward) > 0f;
-            transform.rotation = Quaternion.AngleAxis(away ? -angle : angle, axis) * transform.rotation;
+            bool toward = _rectify && Vector3.Dot(axis, Cam().transform.forward) < 0f;
+            transform.rotation = Quaternion.AngleAxis(toward ? -angle : angle, axis) * transform.rotation;
             turn?.Invoke(angle);
         }
 

@@ -111,9 +111,10 @@ namespace Talmenix.CodingTools
     }
 
     /// <summary>
-    /// Poses saved by name; a pose never recorded is the object's pose when first asked.
+    /// Poses saved by name; a pose never recorded is the pose the object was made with: the
+    /// origin, unrotated, at unit scale.
     /// </summary>
-    public abstract class SavedPoses<TInformation> : MonoBehaviour
+    public abstract class SavedPoses<TInformation> : MonoBehaviour where TInformation : new()
     {
         private readonly Dictionary<string, TInformation> _infos = new Dictionary<string, TInformation>();
 
@@ -121,14 +122,12 @@ namespace Talmenix.CodingTools
         {
             if (!_infos.TryGetValue(desc, out TInformation info))
             {
-                info = Record();
+                info = new TInformation();
                 _infos[desc] = info;
             }
 
             return info;
         }
-
-        protected abstract TInformation Record();
     }
 
     public class TransformInfo : SavedPoses<TransformInfo.Information>
@@ -137,10 +136,8 @@ namespace Talmenix.CodingTools
         {
             public Vector3 position;
             public Vector3 eulerAngles;
-            public Vector3 localScale;
+            public Vector3 localScale = Vector3.one;
         }
-
-        protected override Information Record() => new Information { position = transform.position, eulerAngles = transform.eulerAngles, localScale = transform.localScale };
     }
 
     public class LocalTransformInfo : SavedPoses<LocalTransformInfo.Information>
@@ -149,10 +146,8 @@ namespace Talmenix.CodingTools
         {
             public Vector3 localPosition;
             public Vector3 localEulerAngles;
-            public Vector3 localScale;
+            public Vector3 localScale = Vector3.one;
         }
-
-        protected override Information Record() => new Information { localPosition = transform.localPosition, localEulerAngles = transform.localEulerAngles, localScale = transform.localScale };
     }
 
     public class CameraInfo : SavedPoses<CameraInfo.Information>
@@ -162,8 +157,6 @@ namespace Talmenix.CodingTools
             public Vector3 position;
             public Vector3 eulerAngles;
         }
-
-        protected override Information Record() => new Information { position = transform.position, eulerAngles = transform.eulerAngles };
     }
 
     public static class TransformInfoExtension

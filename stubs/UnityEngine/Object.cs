@@ -72,25 +72,23 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
+        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
+        /// <summary>
+        /// Without a parent the copy keeps the original's world pose; under one, its local pose.
+        /// </summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                return original is Asset asset ? (T)(Object)asset.Clone() : original;
-            }
-
+            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             GameObject copy = source.CloneHierarchy();
-            copy.transform.SetParent(parent, instantiateInWorldSpace);
-            if (!instantiateInWorldSpace || parent == null)
+            if (parent == null)
             {
-                copy.transform.localPosition = source.transform.localPosition;
-                copy.transform.localRotation = source.transform.localRotation;
-                copy.transform.localScale = source.transform.localScale;
+                copy.transform.position = source.transform.position;
+                copy.transform.rotation = source.transform.rotation;
+            }
+            else
+            {
+                copy.transform.SetParent(parent, false);
             }
 
             copy.ActivateTree();
@@ -100,24 +98,6 @@ namespace UnityEngine
             }
 
             return (T)(Object)copy.GetComponent(original.GetType());
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T copy = Instantiate(original, parent, false);
-            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-
-            return copy;
         }
 
         /// <summary>
@@ -147,11 +127,6 @@ namespace UnityEngine
     /// </summary>
     public class Asset : Object
     {
-        internal virtual Asset Clone()
-        {
-            Asset a = (Asset)MemberwiseClone();
-            return a;
-        }
     }
 
     public static class Assets

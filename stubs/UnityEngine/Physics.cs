@@ -95,14 +95,20 @@ namespace UnityEngine
 
         public Bounds bounds => BoxBounds(transform, BoxCenter, BoxSize);
 
+        internal static IEnumerable<Vector3> BoxCorners(Transform t, Vector3 center, Vector3 size)
+        {
+            for (int i = 0; i < 8; i++)
+            {
+                yield return t.TransformPoint(center + Vector3.Scale(size / 2f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+            }
+        }
+
         internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size)
         {
             Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
             Vector3 max = -min;
-            for (int i = 0; i < 8; i++)
+            foreach (Vector3 w in BoxCorners(t, center, size))
             {
-                Vector3 corner = center + Vector3.Scale(size / 2f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                Vector3 w = t.TransformPoint(corner);
                 min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
                 max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
             }

@@ -23,16 +23,6 @@ namespace UnityEngine
     {
         private Dictionary<string, object> _values = new Dictionary<string, object>();
 
-        public Material()
-        {
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            _values = new Dictionary<string, object>(source._values);
-        }
-
         public Color color
         {
             get => GetColor("_Color");
@@ -56,8 +46,6 @@ namespace UnityEngine
         public void SetTexture(string property, Texture value) => _values[property] = value;
 
         public Texture GetTexture(string property) => _values.TryGetValue(property, out object v) ? (Texture)v : null;
-
-        internal override Asset Clone() => new Material(this);
     }
 
     /// <summary>
