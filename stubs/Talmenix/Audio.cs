@@ -40,20 +40,14 @@ namespace Talmenix.CodingTools
         SE
     }
 
+    /// <summary>
+    /// Fades are not heard: nothing is output.
+    /// </summary>
     public class AudioFadeOptions
     {
         public AudioFadeOptions(float fadeIn, float fadeOut, float volume)
         {
-            FadeIn = fadeIn;
-            FadeOut = fadeOut;
-            Volume = volume;
         }
-
-        public float FadeIn { get; }
-
-        public float FadeOut { get; }
-
-        public float Volume { get; }
     }
 
     public class AudioPlayOptions

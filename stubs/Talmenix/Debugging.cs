@@ -30,14 +30,6 @@ namespace Talmenix.CodingTools
     /// </summary>
     public static class DebugBuild
     {
-        public static void Log(object message)
-        {
-            if (Debug.isDebugBuild)
-            {
-                Debug.Log(message);
-            }
-        }
-
         public static void LogError(object message)
         {
             if (Debug.isDebugBuild)

@@ -48,9 +48,7 @@ namespace Talmenix.CodingTools
     public enum LimitShaft
     {
         None,
-        X,
         Y,
-        Z,
         Normal
     }
 
@@ -81,7 +79,7 @@ namespace Talmenix.CodingTools
         public DragEvent3D SetLimitShaft(LimitShaft limit)
         {
             _limit = limit;
-            _axis = limit == LimitShaft.X ? Vector3.right : limit == LimitShaft.Y ? Vector3.up : Vector3.forward;
+            _axis = limit == LimitShaft.Y ? Vector3.up : Vector3.forward;
             return this;
         }
 
@@ -182,14 +180,11 @@ namespace Talmenix.CodingTools
     {
         public enum TurnShaftType
         {
-            X,
-            Y,
             Z
         }
 
         public enum TurnDirectionType
         {
-            顺时针,
             逆时针
         }
 
@@ -197,16 +192,14 @@ namespace Talmenix.CodingTools
         internal Action down;
         internal Action<float> turn;
         internal Action end;
-        private TurnShaftType _shaft = TurnShaftType.Z;
         private TurnDirectionType? _direction;
         private bool _rectify;
         private Vector2 _last;
 
-        public TurnEvent SetShaft(TurnShaftType shaft)
-        {
-            _shaft = shaft;
-            return this;
-        }
+        /// <summary>
+        /// Z, the object's forward axis, is the only shaft.
+        /// </summary>
+        public TurnEvent SetShaft(TurnShaftType shaft) => this;
 
         public TurnEvent SetTurnDirection(TurnDirectionType direction)
         {
@@ -235,12 +228,12 @@ namespace Talmenix.CodingTools
             Vector2 now = eventData.position - Center();
             float angle = Vector2.SignedAngle(_last, now);
             _last = now;
-            if (_direction == TurnDirectionType.逆时针 && angle < 0f || _direction == TurnDirectionType.顺时针 && angle > 0f)
+            if (_direction == TurnDirectionType.逆时针 && angle < 0f)
             {
                 return;
             }
 
-            Vector3 axis = _shaft == TurnShaftType.X ? transform.right : _shaft == TurnShaftType.Y ? transform.up : transform.forward;
+            Vector3 axis = transform.forward;
             bool toward = _rectify && Vector3.Dot(axis, Cam().transform.forward) < 0f;
             transform.rotation = Quaternion.AngleAxis(toward ? -angle : angle, axis) * transform.rotation;
             turn?.Invoke(angle);
@@ -441,7 +434,5 @@ namespace Talmenix.CodingTools
 
             return false;
         }
-
-        public static bool IsRayHit(this Component target, Camera camera, Vector3 worldPosition) => target.gameObject.IsRayHit(camera, worldPosition);
     }
 }

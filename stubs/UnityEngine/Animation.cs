@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator keeps its state and parameters and follows the game's controller transitions; AnimationCurve evaluates its keys.
+// Stand-in for the Unity engine: Animator keeps its state and parameters and follows the game's controller transitions; a blank AnimationCurve is the identity line.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -182,57 +182,11 @@ namespace UnityEngine
 
     }
 
-    public struct Keyframe
-    {
-        public float time;
-        public float value;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
-    }
-
     /// <summary>
-    /// Evaluates linearly between its keys; a curve with no keys is the line from (0,0) to (1,1).
+    /// No curve asset exists, so a curve is the line from (0,0) to (1,1).
     /// </summary>
     public class AnimationCurve : Asset
     {
-        public Keyframe[] keys = new Keyframe[0];
-
-        public AnimationCurve()
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys;
-        }
-
-        public float Evaluate(float time)
-        {
-            if (keys.Length == 0)
-            {
-                return time;
-            }
-
-            if (time <= keys[0].time)
-            {
-                return keys[0].value;
-            }
-
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    Keyframe a = keys[i - 1];
-                    Keyframe b = keys[i];
-                    return Mathf.Lerp(a.value, b.value, (time - a.time) / (b.time - a.time));
-                }
-            }
-
-            return keys[keys.Length - 1].value;
-        }
+        public float Evaluate(float time) => time;
     }
 }

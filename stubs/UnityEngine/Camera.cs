@@ -9,26 +9,23 @@ namespace UnityEngine
 
         public float farClipPlane { get; set; } = 1000f;
 
+        /// <summary>
+        /// No object is tagged, so the main camera is the first enabled one.
+        /// </summary>
         public static Camera main
         {
             get
             {
-                Camera first = null;
                 foreach (GameObject go in SceneManagement.SceneManager.AllObjects())
                 {
                     Camera c = go.GetComponents<Camera>().Length > 0 ? go.GetComponents<Camera>()[0] : null;
                     if (c && c.enabled && go.activeInHierarchy)
                     {
-                        if (go.CompareTag("MainCamera"))
-                        {
-                            return c;
-                        }
-
-                        first ??= c;
+                        return c;
                     }
                 }
 
-                return first ?? GameObject.Find("Main Camera").GetComponent<Camera>();
+                return GameObject.Find("Main Camera").GetComponent<Camera>();
             }
         }
 

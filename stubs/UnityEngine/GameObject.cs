@@ -12,10 +12,6 @@ namespace UnityEngine
         internal bool _keepOnLoad;
         internal bool _placeholder;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false)
         {
         }
@@ -44,13 +40,9 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public string tag { get; set; } = "Untagged";
-
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -137,12 +129,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -216,7 +202,7 @@ namespace UnityEngine
         /// </summary>
         private GameObject CloneInto(Dictionary<Object, Object> map, Transform parent)
         {
-            GameObject copy = new GameObject(name, _placeholder) { _activeSelf = _activeSelf, layer = layer, tag = tag };
+            GameObject copy = new GameObject(name, _placeholder) { _activeSelf = _activeSelf, layer = layer };
             map[this] = copy;
             map[transform] = copy.transform;
             copy.transform.CopyPose(transform);

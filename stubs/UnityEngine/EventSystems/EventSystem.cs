@@ -10,55 +10,41 @@ namespace UnityEngine.EventSystems
         public Vector3 worldPosition { get; set; }
     }
 
-    public class BaseEventData
-    {
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position { get; set; }
 
-        public Vector2 pressPosition { get; set; }
-
-        public Vector2 delta { get; set; }
-
         public RaycastResult pointerCurrentRaycast { get; set; }
-
-        public GameObject pointerPress { get; set; }
 
         public bool dragging { get; set; }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IBeginDragHandler : IEventSystemHandler
+    public interface IBeginDragHandler
     {
         void OnBeginDrag(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
 
-    public interface IEndDragHandler : IEventSystemHandler
+    public interface IEndDragHandler
     {
         void OnEndDrag(PointerEventData eventData);
     }
@@ -75,7 +61,7 @@ namespace UnityEngine.EventSystems
         public static void PointerDown(GameObject target, Vector2 screenPosition)
         {
             Input.SetPointer(screenPosition, true);
-            _data = new PointerEventData { position = screenPosition, pressPosition = screenPosition };
+            _data = new PointerEventData { position = screenPosition };
             if (target != null && !Reachable(target))
             {
                 target = null;
@@ -83,7 +69,6 @@ namespace UnityEngine.EventSystems
 
             Raycast(target);
             _pressed = Handler<IPointerDownHandler>(target) ?? Handler<IPointerClickHandler>(target) ?? Handler<IDragHandler>(target) ?? target;
-            _data.pointerPress = _pressed;
             Send<IPointerDownHandler>(_pressed, h => h.OnPointerDown(_data));
         }
 
@@ -95,7 +80,6 @@ namespace UnityEngine.EventSystems
                 return;
             }
 
-            _data.delta = screenPosition - _data.position;
             _data.position = screenPosition;
             Raycast(null);
             if (!_data.dragging)
