@@ -51,15 +51,15 @@ namespace DG.Tweening
             });
         }
 
-        internal static Tweener Rotation(Transform target, Func<Quaternion> getter, Action<Quaternion> setter, Vector3 endValue, float duration, RotateMode mode)
+        internal static Tweener Rotation(Transform target, Func<Quaternion> getter, Action<Quaternion> setter, Vector3 endValue, float duration)
         {
             return new Tweener(target, duration, tw =>
             {
                 Quaternion start = getter();
-                if (tw.relative || mode != RotateMode.Fast)
+                if (tw.relative)
                 {
                     Vector3 from = start.eulerAngles;
-                    Vector3 to = tw.relative || mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd ? from + endValue : endValue;
+                    Vector3 to = from + endValue;
                     return (t => setter(Quaternion.Euler(Vector3.LerpUnclamped(from, to, t))), Vector3.Distance(from, to));
                 }
 
@@ -102,10 +102,10 @@ namespace DG.Tweening
             => DOTween.Axis(target, () => target.localScale, v => target.localScale = v, 1, endValue, duration);
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => DOTween.Rotation(target, () => target.rotation, q => target.rotation = q, endValue, duration, mode);
+            => DOTween.Rotation(target, () => target.rotation, q => target.rotation = q, endValue, duration);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-            => DOTween.Rotation(target, () => target.localRotation, q => target.localRotation = q, endValue, duration, mode);
+            => DOTween.Rotation(target, () => target.localRotation, q => target.localRotation = q, endValue, duration);
 
         /// <summary>
         /// Shakes around the start rotation with a strength that fades out, then returns to it.

@@ -10,27 +10,16 @@ namespace DG.Tweening
         Unset,
         Linear,
         InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
-        OutQuad,
-        InOutQuad,
         InCubic,
-        OutCubic,
-        InOutCubic,
-        InBack,
         OutBack,
         InOutBack,
-        InBounce,
-        OutBounce,
-        InOutBounce
+        OutBounce
     }
 
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public enum PathType
@@ -41,10 +30,7 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast,
-        FastBeyond360,
-        WorldAxisAdd,
-        LocalAxisAdd
+        Fast
     }
 
     public class Tween
@@ -342,22 +328,8 @@ namespace DG.Tweening
                     return t;
                 case Ease.InSine:
                     return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-                case Ease.OutSine:
-                    return Mathf.Sin(t * Mathf.PI / 2f);
-                case Ease.InOutSine:
-                    return -(Mathf.Cos(Mathf.PI * t) - 1f) / 2f;
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - Mathf.Pow(-2f * t + 2f, 2f) / 2f;
                 case Ease.InCubic:
                     return t * t * t;
-                case Ease.OutCubic:
-                    return 1f - Mathf.Pow(1f - t, 3f);
-                case Ease.InOutCubic:
-                    return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(-2f * t + 2f, 3f) / 2f;
-                case Ease.InBack:
-                    return (s + 1f) * t * t * t - s * t * t;
                 case Ease.OutBack:
                     return 1f + (s + 1f) * Mathf.Pow(t - 1f, 3f) + s * Mathf.Pow(t - 1f, 2f);
                 case Ease.InOutBack:
@@ -365,12 +337,8 @@ namespace DG.Tweening
                     return t < 0.5f
                         ? Mathf.Pow(2f * t, 2f) * ((s2 + 1f) * 2f * t - s2) / 2f
                         : (Mathf.Pow(2f * t - 2f, 2f) * ((s2 + 1f) * (t * 2f - 2f) + s2) + 2f) / 2f;
-                case Ease.InBounce:
-                    return 1f - OutBounce(1f - t);
                 case Ease.OutBounce:
                     return OutBounce(t);
-                case Ease.InOutBounce:
-                    return t < 0.5f ? (1f - OutBounce(1f - 2f * t)) / 2f : (1f + OutBounce(2f * t - 1f)) / 2f;
                 default:
                     return 1f - (1f - t) * (1f - t);
             }

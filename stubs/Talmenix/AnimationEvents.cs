@@ -48,7 +48,6 @@ namespace Talmenix.CodingTools
                 }
             }
         }
-
     }
 
     public static class AnimationEventExtension

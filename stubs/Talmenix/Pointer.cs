@@ -130,11 +130,10 @@ namespace Talmenix.CodingTools
     }
 
     /// <summary>
-    /// Drags a UI object after the pointer in its canvas.
+    /// Drags a UI object after the pointer; the stand-in's canvases have no camera.
     /// </summary>
     public class DragEvent2D : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
     {
-        internal Canvas canvas;
         internal Action<DragEvent2D> down;
         internal Action<DragEvent2D> drag;
         internal Action<DragEvent2D> up;
@@ -157,7 +156,7 @@ namespace Talmenix.CodingTools
         public void OnDrag(PointerEventData eventData)
         {
             PointerEventData = eventData;
-            if (_updatePosition && RectTransformUtility.ScreenPointToWorldPointInRectangle((RectTransform)transform, eventData.position, canvas ? canvas.worldCamera : null, out Vector3 world))
+            if (_updatePosition && RectTransformUtility.ScreenPointToWorldPointInRectangle((RectTransform)transform, eventData.position, null, out Vector3 world))
             {
                 transform.position = world;
             }
@@ -382,7 +381,6 @@ namespace Talmenix.CodingTools
         public static DragEvent2D OnDrag2D(this Component c, Canvas canvas, Action<DragEvent2D> down, Action<DragEvent2D> drag, Action<DragEvent2D> up)
         {
             DragEvent2D e = Get<DragEvent2D>(c.gameObject);
-            e.canvas = canvas;
             e.down = down;
             e.drag = drag;
             e.up = up;

@@ -179,7 +179,6 @@ namespace UnityEngine
         }
 
         public bool IsName(string name) => _name == name;
-
     }
 
     /// <summary>

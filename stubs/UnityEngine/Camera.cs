@@ -49,7 +49,6 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        public Camera worldCamera { get; set; }
     }
 
     public static class Screen

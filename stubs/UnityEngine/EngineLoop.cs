@@ -142,17 +142,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in _routines)
-            {
-                if (c.owner == owner && c.root == routine)
-                {
-                    c.done = true;
-                }
-            }
-        }
-
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in _routines)
@@ -242,7 +231,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private float _waitUntil;
         private Coroutine _waitFor;
@@ -252,7 +240,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             _stack.Push(routine);
             _waitUntil = float.MinValue;
         }

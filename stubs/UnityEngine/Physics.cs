@@ -26,7 +26,6 @@ namespace UnityEngine
         public float distance { get; set; }
 
         public Collider collider { get; set; }
-
     }
 
     public struct Plane
@@ -40,19 +39,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
 
         public float distance { get; set; }
-
-        public bool Raycast(Ray ray, out float enter)
-        {
-            float denom = Vector3.Dot(ray.direction, normal);
-            if (Math.Abs(denom) < 1e-6f)
-            {
-                enter = 0f;
-                return false;
-            }
-
-            enter = -(Vector3.Dot(ray.origin, normal) + distance) / denom;
-            return enter > 0f;
-        }
     }
 
     public struct Bounds
@@ -181,7 +167,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-
     }
 
     public static class Physics

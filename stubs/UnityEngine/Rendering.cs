@@ -15,10 +15,6 @@ namespace UnityEngine
     {
     }
 
-    public class Shader : Asset
-    {
-    }
-
     public class Material : Asset
     {
         private Dictionary<string, object> _values = new Dictionary<string, object>();
@@ -62,13 +58,11 @@ namespace UnityEngine
             set => _materials[0] = value;
         }
 
-
         public Material[] materials
         {
             get => _materials;
             set => _materials = value;
         }
-
     }
 
     public class MeshRenderer : Renderer
@@ -88,13 +82,11 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
+        public void Play()
+        {
+        }
 
-        public void Play() => isPlaying = true;
-
-        public void Stop() => isPlaying = false;
-
-        public void Clear()
+        public void Stop()
         {
         }
     }

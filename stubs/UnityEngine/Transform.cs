@@ -51,8 +51,6 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
-        public Vector3 right => rotation * Vector3.right;
-
         public Vector3 up => rotation * Vector3.up;
 
         public Vector3 forward => rotation * Vector3.forward;
@@ -205,8 +203,5 @@ namespace UnityEngine
             get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-
     }
 }

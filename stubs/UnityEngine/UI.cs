@@ -11,7 +11,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-
     }
 
     public class Text : Graphic

@@ -5,8 +5,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -87,14 +86,9 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
 
-        public float progress => isDone ? 1f : 0f;
-
-        public event System.Action<AsyncOperation> completed;
-
         internal void Finish()
         {
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 }
