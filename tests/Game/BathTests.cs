@@ -12,7 +12,7 @@ namespace Tests.Game
             string output = new GameRun().Play("洗澡", GameRun.Commands("take-off-diaper"));
             GameRun.InOrder(output, "[audio] bgm bgm3", "洗澡场景 脱尿布", "[audio] sound YX1904001", "[audio] voice vYX1904009", "[audio] voice vYX1904001",
                 WrongSwipe, "> swipe 960 540 760 540", "[audio] sound YX1904009", "> swipe 960 540 960 340", "[audio] sound YX1904018",
-                "> drag 纸尿裤 0 0 0", "[audio] sound YX1904008", "[event] Sends JOJO028", "洗澡场景 洗澡");
+                "[show] 纸尿裤 active=True position=(0.00, 0.00, 0.00)", "> drag 纸尿裤 0 0 0", "[audio] sound YX1904008", "[event] Sends JOJO028", "洗澡场景 洗澡");
             Assert.DoesNotContain("YX1904009", GameRun.After(output, WrongSwipe).Split("> swipe 960 540 760 540")[0]);
         }
 
