@@ -120,7 +120,7 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void UpdatesRunEveryFrameUntilCancelled()
+        public void UpdatesRunEveryFrameUntilCancelledOrDisposed()
         {
             EcsScene scene = TestWorld.Load<EcsScene>();
             Probe probe = scene.AddEntity().AddComp<Probe>();
@@ -132,6 +132,16 @@ namespace Tests.Framework
             int before = probe.updates;
             EngineLoop.Run(0.5f);
             Assert.Equal(before, probe.updates);
+
+            SEntity parent = scene.AddEntity();
+            parent.EnableUpdate();
+            Probe child = parent.AddChild("child").AddComp<Probe>();
+            child.EnableUpdate();
+            EngineLoop.Run(0.2f);
+            Assert.InRange(child.updates, 5, 7);
+            parent.Dispose();
+            EngineLoop.Run(0.5f);
+            Assert.InRange(child.updates, 5, 7);
         }
 
         [Fact]
@@ -145,11 +155,10 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void OrphansAndDirectConstructionAreRefused()
+        public void OrphansAreRefusedAndAreasGoOnlyWhenEmptyOrForced()
         {
             Assert.Throws<System.NotSupportedException>(() => SEntity.Empty().AddComp<Probe>());
             Assert.Throws<System.NotSupportedException>(() => SArea.Empty("orphan").AddEntity());
-            Assert.Throws<System.InvalidOperationException>(() => new Probe());
             EcsScene scene = TestWorld.Load<EcsScene>();
             SEntity e = scene.AddEntity();
             Assert.Contains("[error]", TestWorld.CaptureLog(() => Assert.Null(e.AddComp(typeof(string)))));

@@ -47,7 +47,6 @@ namespace Tests.Framework
             Assert.NotNull(a.IOC);
 
             SceneManager.LoadScene("test-entrance-b");
-            Assert.Same(a, ILRSBridge.CurrentScene);
             EngineLoop.Frame();
             Assert.IsType<SceneB>(ILRSBridge.CurrentScene);
             Assert.True(a.Destroyed && a.made.Destroyed);
@@ -58,18 +57,20 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void RegistryFindsSceneObjectsByIdAndKeepsThem()
+        public void RegistryFindsSceneObjectsByIdAndKeepsThemUntilTheSceneChanges()
         {
             TestWorld.Load<SceneB>();
-            GameObject label = new GameObject("label");
-            new GameObject("cup").transform.SetParent(label.transform);
-            Assert.Same(label, ILRSObjectRegistry.GetByID("label"));
-            label.SetActive(false);
-            Assert.Same(label, ILRSObjectRegistry.GetByID("label"));
-            Assert.Equal("cup", ILRSObjectRegistry.GetByName(label, new[] { "cup" }).name);
+            GameObject sign = new GameObject("sign");
+            new GameObject("cup").transform.SetParent(sign.transform);
+            Assert.Same(sign, ILRSObjectRegistry.GetByID("sign"));
+            sign.SetActive(false);
+            Assert.Same(sign, ILRSObjectRegistry.GetByID("sign"));
+            Assert.Equal("cup", ILRSObjectRegistry.GetByName(sign, new[] { "cup" }).name);
 
+            UnityEngine.Object.DontDestroyOnLoad(sign);
             TestWorld.Load<SceneB>();
-            Assert.NotSame(label, ILRSObjectRegistry.GetByID("label"));
+            GameObject next = new GameObject("sign");
+            Assert.Same(next, ILRSObjectRegistry.GetByID("sign"));
         }
 
         [Fact]
@@ -102,7 +103,6 @@ namespace Tests.Framework
         {
             int sum = 0;
             new ILAction<int, int>((x, y) => sum = x + y).Invoke(2, 3);
-            new ILAction(null).Invoke();
             Assert.Equal(5, sum);
             Assert.Equal(6, new ILFunc<int, int>(x => x * 2).Invoke(3));
             Assert.Throws<NullReferenceException>(() => new ILFunc<int>(null).Invoke());

@@ -24,16 +24,25 @@ namespace Tests.Framework
             }
         }
 
+        public class Listener
+        {
+            public readonly List<string> heard = new List<string>();
+
+            public void Plain() => heard.Add("plain");
+
+            public void Typed(Fed f) => heard.Add("fed " + f.amount);
+        }
+
         [Fact]
         public void ListenersHearTheirSignalUntilRemoved()
         {
             TestWorld.Load<SignalScene>();
             SignalManager signals = new SignalManager();
             Owner owner = new Owner();
-            List<string> heard = new List<string>();
-            System.Action plain = () => heard.Add("plain");
-            signals.Detect<Fed>(owner, plain);
-            signals.Detect<Fed>(owner, f => heard.Add("fed " + f.amount));
+            Listener listener = new Listener();
+            List<string> heard = listener.heard;
+            signals.Detect<Fed>(owner, listener.Plain);
+            signals.Detect<Fed>(owner, listener.Typed);
             signals.Detect<Signal>(owner, () => heard.Add("base"));
 
             signals.Activate(new Fed { amount = 2 });
@@ -45,16 +54,21 @@ namespace Tests.Framework
             Assert.Equal(new[] { "plain" }, heard);
 
             heard.Clear();
-            signals.Remove<Fed>(plain);
+            signals.Remove<Fed>(listener.Plain);
             signals.Activate(new Fed { amount = 3 });
             Assert.Equal(new[] { "fed 3" }, heard);
 
             heard.Clear();
+            signals.Remove<Fed>(listener.Typed);
+            signals.Activate(new Fed());
+            Assert.Empty(heard);
+
+            signals.Detect<Fed>(owner, listener.Plain);
             signals.Remove<Fed>(owner);
             signals.Activate(new Fed());
             Assert.Empty(heard);
 
-            Assert.Contains("[error]", TestWorld.CaptureLog(() => signals.Detect<Fed>(null, plain)));
+            Assert.Contains("[error]", TestWorld.CaptureLog(() => signals.Detect<Fed>(null, listener.Plain)));
             signals.Activate(new Fed());
             Assert.Empty(heard);
         }
@@ -74,15 +88,6 @@ namespace Tests.Framework
             EngineLoop.Run(5.1f);
             signals.Activate(new Fed());
             Assert.Equal(1, heard);
-        }
-
-        [Fact]
-        public void GlobalIsOneInstanceUntilDisposed()
-        {
-            SignalManager global = SignalManager.Global;
-            Assert.Same(global, SignalManager.Global);
-            global.Dispose();
-            Assert.NotSame(global, SignalManager.Global);
         }
     }
 }

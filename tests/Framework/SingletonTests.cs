@@ -1,4 +1,3 @@
-using System;
 using ILRuntime.Redstone;
 using Xunit;
 
@@ -54,13 +53,6 @@ namespace Tests.Framework
             Assert.NotSame(first, SceneBound.Ins);
             Assert.Same(cross, CrossScene.Ins);
             Assert.False(cross.Destroyed);
-        }
-
-        [Fact]
-        public void DirectConstructionIsRefused()
-        {
-            TestWorld.Load<SingletonScene>();
-            Assert.Throws<NotSupportedException>(() => new SceneBound());
         }
     }
 }

@@ -84,7 +84,6 @@ namespace Tests.Framework
             TimeScene scene = TestWorld.Load<TimeScene>();
             int fired = 0;
             scene.Time.AddTimeout(this, () => fired++, 0.2f);
-            scene.Coroutine.Remove(this);
             TestWorld.Load<TimeScene>();
             EngineLoop.Run(0.5f);
             Assert.Equal(0, fired);

@@ -64,6 +64,7 @@ namespace Tests.Game
                 "> drag Root/制作果汁/水杯/拖动物体/0 3 3 0", "> drag Root/制作果汁/水杯/拖动物体/0 0 0 0", "[audio] sound YX1902083", "[audio] voice vYX1901008",
                 "[audio] sound YX1905030", "[event] Sends ELLAZA016", "> tap UI切换气泡/0", "[event] PageBegin 玩玩具场景");
             Assert.DoesNotContain("YX1902083", GameRun.After(output, "> drag Root/制作果汁/水杯/拖动物体/0 3 3 0").Split("> drag Root/制作果汁/水杯/拖动物体/0 0 0 0")[0]);
+            Assert.Equal(2, GameRun.Count(output.Split("> tap Root/制作果汁/制作果汁/榨汁机/0 2")[0], "[audio] sound YX1902029"));
         }
 
         [Fact]

@@ -20,22 +20,15 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void CoaxingFromQuiltToNightLightThenSleep()
-        {
-            string output = new GameRun().Play("睡觉", GameRun.Commands("milk") + GameRun.Commands("coax-sleep"));
-            GameRun.InOrder(output, "[event] Sends JOJO039", "[audio] voice vYX1905010", "> tap Root/通用/哄睡觉/通用/被子", "[audio] sound YX1905011",
-                "[audio] sound YX1905012", "> tap Root/通用/哄睡觉/通用/小夜灯CD", "[audio] sound YX1905013", "> tap Root/通用/哄睡觉/通用/小夜灯",
-                "[audio] sound YX1905019", "[audio] sound YX1905016", "[audio] voice vYX1905011", "[audio] sound YX1905097", "[event] Sends JOJO040");
-        }
-
-        [Fact]
-        public void GoodnightByTheSavedLineThenTheNextDay()
+        public void CoaxingFromQuiltToNightLightThenGoodnightByTheSavedLineAndTheNextDay()
         {
             GameRun run = new GameRun();
             run.WriteSave(0, new int[0], new int[0], voiceIndex: 1);
             string output = run.Play("睡觉", GameRun.Commands("milk") + GameRun.Commands("coax-sleep"));
-            GameRun.InOrder(output, "[audio] sound YX1905097", "[audio] voice vYX1905008", "[event] Sends JOJO040", "[event] PageBegin 开场卧室",
-                "[audio] voice vYX1901002", "[audio] voice vYX1901006");
+            GameRun.InOrder(output, "[event] Sends JOJO039", "[audio] voice vYX1905010", "> tap Root/通用/哄睡觉/通用/被子", "[audio] sound YX1905011",
+                "[audio] sound YX1905012", "> tap Root/通用/哄睡觉/通用/小夜灯CD", "[audio] sound YX1905013", "> tap Root/通用/哄睡觉/通用/小夜灯",
+                "[audio] sound YX1905019", "[audio] sound YX1905016", "[audio] voice vYX1905011", "[audio] sound YX1905097", "[audio] voice vYX1905008",
+                "[event] Sends JOJO040", "[event] PageBegin 开场卧室", "[audio] voice vYX1901002", "[audio] voice vYX1901006");
             Assert.DoesNotContain("[event] PageBegin 开场卧室", output.Split("[event] Sends JOJO040")[0]);
         }
 

@@ -209,7 +209,7 @@ namespace ILRuntime.Redstone
         {
             private readonly Action<float> _action;
 
-            public FrameLoop(object owner, Action<float> action) : base(owner, false)
+            public FrameLoop(object owner, Action<float> action) : base(owner, true)
             {
                 _action = action;
             }

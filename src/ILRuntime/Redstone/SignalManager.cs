@@ -158,7 +158,7 @@ namespace ILRuntime.Redstone
         /// <typeparam name="T">信号类型</typeparam>
         public void Remove<T>(Action action) where T : Signal
         {
-            Remove<T>(dw => dw.action == action);
+            Remove<T>(dw => Equals(dw.action, action));
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace ILRuntime.Redstone
         {
             // Delegate equality compares target and method, so a fresh lambda never matches the
             // one that was registered.
-            Remove<T>(dw => dw.action == action);
+            Remove<T>(dw => Equals(dw.action, action));
         }
 
         /// <summary>

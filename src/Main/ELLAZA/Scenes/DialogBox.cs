@@ -1,5 +1,6 @@
 using UnityEngine;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using RectTransform = UnityEngine.RectTransform;

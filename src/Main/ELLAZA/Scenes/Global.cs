@@ -1,3 +1,4 @@
+using Talmenix;
 using Talmenix.CodingTools;
 using Talmenix.CodingTools.LitJson;
 using Talmenix.Uno;
@@ -890,7 +891,7 @@ namespace Main.ELLAZA.Scenes
         /// <summary>
         /// 播放2次声音
         /// </summary>
-        public void PlayTwiceSound(string soundName, float time = 2f)
+        public void PlayTwiceSound(string soundName, float time = 3.44f)
         {
             if (_twiceSounds == null)
             {

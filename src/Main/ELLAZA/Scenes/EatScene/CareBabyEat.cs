@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using Talmenix.Uno;
 using Talmenix.CodingTools;
 using static Main.ELLAZA.Scenes.Global;
 using ILRuntime.Redstone;

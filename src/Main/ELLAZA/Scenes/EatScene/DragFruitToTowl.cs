@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Talmenix;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System;
+using Talmenix;
 using Talmenix.CodingTools;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,4 +1,5 @@
 using System;
+using Talmenix.CodingTools;
 using Talmenix.Uno;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -4,6 +4,7 @@ using ILRuntime.Redstone;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Talmenix.Uno;
 
 namespace Main.ELLAZA.Scenes.EatScene
 {

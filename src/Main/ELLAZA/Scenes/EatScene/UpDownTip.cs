@@ -3,6 +3,7 @@ using UnityEngine;
 using TMPro;
 using Talmenix.CodingTools;
 using DG.Tweening;
+using Talmenix;
 using Talmenix.Uno;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

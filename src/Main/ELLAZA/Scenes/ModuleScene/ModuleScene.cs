@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using ILRuntime.Redstone;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,3 +1,4 @@
+using Talmenix;
 using Talmenix.CodingTools;
 using DG.Tweening;
 using UnityEngine;

@@ -1,4 +1,6 @@
+using Talmenix;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using UnityEngine;

@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
+using Talmenix;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using DG.Tweening;
 
 

@@ -1,5 +1,7 @@
 using System;
+using Talmenix;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,5 +1,6 @@
 namespace Main.ELLAZA.Scenes.ShowerScene
 {
+    using Talmenix;
     using Talmenix.CodingTools;
     using DG.Tweening;
     using ILRuntime.Redstone;

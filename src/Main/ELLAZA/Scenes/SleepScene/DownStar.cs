@@ -1,3 +1,4 @@
+using Talmenix;
 using Talmenix.CodingTools;
 using ILRuntime.Redstone;
 using System.Collections.Generic;

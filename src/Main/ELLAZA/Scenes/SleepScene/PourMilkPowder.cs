@@ -1,5 +1,8 @@
 using System.Collections;
+using Talmenix;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
+using Talmenix.Uno.Lib;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using Main.ELLAZA.Scenes;

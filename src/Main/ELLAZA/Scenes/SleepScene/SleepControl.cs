@@ -3,6 +3,7 @@ using DG.Tweening;
 using ILRuntime.Redstone;
 using UnityEngine;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 
 namespace Main.ELLAZA.Scenes.SleepScene
 {

@@ -1,4 +1,5 @@
 using System.Collections;
+using Talmenix;
 using Talmenix.CodingTools;
 using DG.Tweening;
 using UnityEngine;

@@ -4,6 +4,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
     using UnityEngine;
     using Talmenix.CodingTools;
     using DG.Tweening;
+    using Talmenix.Uno;
     /// <summary>
     /// 泡奶粉
     /// </summary>

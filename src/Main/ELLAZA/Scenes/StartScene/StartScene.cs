@@ -1,5 +1,6 @@
 using System;
 using Talmenix.CodingTools;
+using Talmenix.Uno;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using Main.ELLAZA.Scenes.PlayToysScene;
