@@ -60,7 +60,7 @@ namespace Tests.Game
             string output = run.Play("喂食", GameRun.Commands("juice"), before: () => Global.Ins.FoodType = FoodType.果汁);
             GameRun.InOrder(output, "做饭喂食场景 做果汁", "> drag Root/制作果汁/制作果汁/苹果盘/0 2 2 0", "> drag Root/制作果汁/制作果汁/苹果盘/0 -0.05", "[audio] voice vYX1902013",
                 "[audio] voice vYX1902011", "[audio] voice vYX1902012", "[audio] sound YX1902029", "> tap Root/制作果汁/制作果汁/榨汁机/0 2", "[audio] sound YX1902030",
-                "> tap Root/制作果汁/制作果汁/榨汁机/0 3", "[audio] sound YX1902031", "[audio] sound YX1902032", "[audio] voice vYX1902007",
+                "[show] 进度 active=True position=(0.00, -147.92, 0.00)", "> tap Root/制作果汁/制作果汁/榨汁机/0 3", "[audio] sound YX1902031", "[show] 进度 active=False", "[audio] sound YX1902032", "[audio] voice vYX1902007",
                 "> drag Root/制作果汁/水杯/拖动物体/0 3 3 0", "> drag Root/制作果汁/水杯/拖动物体/0 0 0 0", "[audio] sound YX1902083", "[audio] voice vYX1901008",
                 "[audio] sound YX1905030", "[event] Sends ELLAZA016", "> tap UI切换气泡/0", "[event] PageBegin 玩玩具场景");
             Assert.DoesNotContain("YX1902083", GameRun.After(output, "> drag Root/制作果汁/水杯/拖动物体/0 3 3 0").Split("> drag Root/制作果汁/水杯/拖动物体/0 0 0 0")[0]);

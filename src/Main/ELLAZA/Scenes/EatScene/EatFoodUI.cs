@@ -62,10 +62,16 @@ namespace Main.ELLAZA.Scenes.EatScene
         }
         public void ShowJuiceProgress(float tempvalue)
         {
+            if (tempvalue == 0)
+            {
+                SSingleton<EatCommon>.Ins.MixProgressUI.Init();
+            }
+            SSingleton<EatCommon>.Ins.MixProgressUI.AddProgressFill(tempvalue);
         }
 
         public void HideJuiceProgress()
         {
+            SSingleton<EatCommon>.Ins.MixProgressUI.Close();
         }
     }
 }
