@@ -90,15 +90,20 @@ namespace Tests.Framework
         }
 
         [Fact]
-        public void MovingAnEntityUnderAParentKeepsTheParentInItsArea()
+        public void MovingAnEntityUnderAParentKeepsTheParentInItsAreaAndUpdatesTheChildOnce()
         {
             EcsScene scene = TestWorld.Load<EcsScene>();
             SEntity parent = scene.AddEntity("parent");
             SEntity moved = scene.AddEntity("moved");
+            Probe probe = moved.AddComp<Probe>();
+            probe.EnableUpdate();
+            parent.EnableUpdate();
             parent.AddChild(moved);
             SArea area = scene.GetArea(SArea.DEFAULT_NAME);
             Assert.Same(parent, area.GetEntity("parent"));
             Assert.Null(area.GetEntity("moved"));
+            EngineLoop.Run(0.5f);
+            Assert.InRange(probe.updates, 14, 16);
         }
 
         [Fact]
@@ -130,6 +135,9 @@ namespace Tests.Framework
 
             probe.Entity.CancelUpdate = true;
             int before = probe.updates;
+            EngineLoop.Run(0.5f);
+            Assert.Equal(before, probe.updates);
+            scene.AddArea("elsewhere").AddEntity(probe.Entity);
             EngineLoop.Run(0.5f);
             Assert.Equal(before, probe.updates);
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ILRuntime.Redstone;
 using UnityEngine;
@@ -51,7 +52,7 @@ namespace Tests.Framework
             heard.Clear();
             Signal asBase = new Fed { amount = 1 };
             signals.Activate(asBase);
-            Assert.Equal(new[] { "plain" }, heard);
+            Assert.Equal(new[] { "plain", "fed 1" }, heard);
 
             heard.Clear();
             signals.Remove<Fed>(listener.Plain);
@@ -71,6 +72,26 @@ namespace Tests.Framework
             Assert.Contains("[error]", TestWorld.CaptureLog(() => signals.Detect<Fed>(null, listener.Plain)));
             signals.Activate(new Fed());
             Assert.Empty(heard);
+        }
+
+        [Fact]
+        public void AListenerThatRemovesItselfLetsTheNextOneHearTheSignal()
+        {
+            TestWorld.Load<SignalScene>();
+            SignalManager signals = new SignalManager();
+            Owner owner = new Owner();
+            List<string> heard = new List<string>();
+            Action once = null;
+            once = () =>
+            {
+                heard.Add("once");
+                signals.Remove<Fed>(once);
+            };
+            signals.Detect<Fed>(owner, once);
+            signals.Detect<Fed>(owner, () => heard.Add("next"));
+            signals.Activate(new Fed());
+            signals.Activate(new Fed());
+            Assert.Equal(new[] { "once", "next", "next" }, heard);
         }
 
         [Fact]

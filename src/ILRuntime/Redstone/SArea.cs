@@ -59,6 +59,8 @@ namespace ILRuntime.Redstone
         internal void IntoScene(SScene scene)
         {
             this.Scene = scene;
+            ((SObjectInternal)_coroutine)?.Dispose();
+            this._coroutine = null;
             ((SObjectInternal)Time)?.Dispose();
             this.Time = scene.Time.GetTime(this);
         }

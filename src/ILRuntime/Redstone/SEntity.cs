@@ -278,6 +278,7 @@ namespace ILRuntime.Redstone
             }
 
             entity.ParentArea?.RemoveEntity(entity);
+            entity.ResetUpdateCycle(entity.ParentArea, null);
             entity.ParentArea = null;
             entity.ParentEntity?._children.Remove(entity);
             _children.Add(entity);
@@ -331,9 +332,14 @@ namespace ILRuntime.Redstone
                 lock (SECSLimiter.compLock)
                 {
                     SECSLimiter.bypassSCompCtor = true;
-                    object o = Activator.CreateInstance(t);
-                    SECSLimiter.bypassSCompCtor = false;
-                    comp = (SComp)o;
+                    try
+                    {
+                        comp = (SComp)Activator.CreateInstance(t);
+                    }
+                    finally
+                    {
+                        SECSLimiter.bypassSCompCtor = false;
+                    }
                 }
             }
             catch (Exception e)
@@ -722,13 +728,13 @@ namespace ILRuntime.Redstone
 
         /// <summary>
         /// Always unregisters from the old area, but registers in the new one only if updates were
-        /// enabled.
+        /// enabled and not cancelled.
         /// </summary>
         private void ResetUpdateCycle(SArea oldArea, SArea newArea)
         {
             oldArea?.Coroutine.Remove(this);
             oldArea?.Time.Remove(_updateLoop);
-            if (_updateEnabled)
+            if (_updateEnabled && !_cancelUpdate)
             {
                 _updateLoop = newArea?.Time.AddFrameLoop(this, Update);
                 if (_updateLoop is ILRSTimeHandlerBase hb)

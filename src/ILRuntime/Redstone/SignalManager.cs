@@ -190,15 +190,26 @@ namespace ILRuntime.Redstone
             // in this same pass.
             for (var i = 0; i < list.Count; i++)
             {
-                // Handlers that take the signal are tried first. If the stored delegate fits
-                // neither shape, it is skipped silently.
-                if (list[i].action is Action<T> action)
+                // Handlers that take the signal are tried first. A handler typed for the derived
+                // signal, reached through a base-typed variable, is invoked dynamically.
+                var listener = list[i];
+                if (listener.action is Action<T> action)
                 {
                     action(info);
                 }
+                else if (listener.action is Action plain)
+                {
+                    plain();
+                }
                 else
                 {
-                    (list[i].action as Action)?.Invoke();
+                    listener.action.DynamicInvoke(info);
+                }
+
+                // A handler that removed itself or an earlier listener moved the rest down a slot.
+                if (i >= list.Count || list[i] != listener)
+                {
+                    i--;
                 }
             }
         }
