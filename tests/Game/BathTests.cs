@@ -28,6 +28,7 @@ namespace Tests.Game
                 "> drag 沐浴/纸尿裤 0 0 0", "[audio] sound YX1904009", "> swipe 960 540 960 740", "[audio] sound YX1904009",
                 "> swipe 960 540 1160 540", "[audio] sound YX1904009", "[event] Sends JOJO034", "[audio] voice vYX1904005",
                 "[audio] sound YX1903013", "[audio] voice vYX1904007", "> tap UI切换气泡/0", "[event] PageBegin 睡觉场景");
+            Assert.Equal(2, GameRun.Count(GameRun.After(output, "> drag 沐浴/香皂"), "[audio] sound YX1904023"));
         }
 
         [Fact]

@@ -51,6 +51,7 @@ namespace Tests.Game
                 "[audio] sound YX1902038", "[audio] voice vYX1901008", "[audio] voice vYX1902017", "[audio] sound YX1905030", "[event] Sends JOJO013",
                 "> tap UI切换气泡/0", "[event] PageBegin 玩玩具场景");
             Assert.Equal(1, GameRun.Count(GameRun.After(output, "> drag Root/制作水果沙拉/制作水果沙拉/香蕉/0 2 2 0").Split("> drag Root/制作水果沙拉/制作水果沙拉/苹果/0")[0], "[audio] sound YX1902024"));
+            Assert.Equal(1, GameRun.Count(GameRun.After(output, "> drag Root/制作水果沙拉/制作水果沙拉/草莓A/0").Split("> drag Root/制作水果沙拉/制作水果沙拉/草莓B/0")[0], "[audio] sound YX1902023"));
         }
 
         [Fact]

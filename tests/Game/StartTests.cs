@@ -38,7 +38,7 @@ namespace Tests.Game
                 wait 0.5
                 tap 模块
                 wait 3", debugBuild: true);
-            GameRun.InOrder(output, "[show] 返回 active=True", "[native] GameBack", "> tap 模块", "[event] PageEnd 欢迎界面", "[native] Welcome.Leave");
+            GameRun.InOrder(output, "[show] 返回 active=True", "[native] GameBack", "> tap 模块", "[event] PageEnd 欢迎页面", "[native] Welcome.Leave");
         }
 
         [Fact]

@@ -123,6 +123,7 @@ namespace Main.ELLAZA.Scenes
 		public override void Dispose()
 		{
 			OnDisable();
+			StopCommonTip();
 
 			base.Dispose();
 		}

@@ -107,7 +107,7 @@ namespace Main.ELLAZA.Scenes
             if (!enabled) return;
             if (!_isDragging) return;
             // Dropping on the target runs NearAction only once per drag. With isOnce, dragging is
-            // also shut off after it.
+            // also shut off after it; without, the item goes back for the next drag.
             if (_isEnter && !_isDragComplete)
             {
                 _isDragComplete = true;
@@ -118,6 +118,10 @@ namespace Main.ELLAZA.Scenes
                 {
                     NearAction = null;
                     CancelDrag();
+                }
+                else
+                {
+                    MoveBack();
                 }
                 
                 

@@ -273,7 +273,7 @@ namespace Main.ELLAZA.Scenes
             // begin is sent once.
             if (!_isEnter)
             {
-                _umengSceneName = "欢迎界面";
+                _umengSceneName = "欢迎页面";
                 CollectPageBegin(_umengSceneName);
             }
             _isEnter = true;
@@ -902,12 +902,13 @@ namespace Main.ELLAZA.Scenes
             PlaySound(soundName, () => { MonoSingleton<AudioManager>.Ins.PlaySound(soundName, AudioPlayMode.OnceIfExist); });///播放一次
             var coroutine = MonoSingleton<MyCoroutine>.Ins.InvokeRepeatingWaitForSeconds(() => { PlaySound(soundName, () => { MonoSingleton<AudioManager>.Ins.PlaySound(soundName, AudioPlayMode.OnceIfExist); }); }, time);
 
-            // Only the first coroutine per sound name is kept. Calling this again for the same
-            // name starts another repeater that StopTwiceSound cannot stop.
-            if (!_twiceSounds.ContainsKey(soundName))
+            // Calling this again for the same name replaces the earlier repeater, so
+            // StopTwiceSound always stops the one that runs.
+            if (_twiceSounds.ContainsKey(soundName))
             {
-                _twiceSounds.Add(soundName, coroutine);
+                MonoSingleton<MyCoroutine>.Ins.StopCoroutine(_twiceSounds[soundName]);
             }
+            _twiceSounds[soundName] = coroutine;
         }
         /// <summary>
         /// 停止播放

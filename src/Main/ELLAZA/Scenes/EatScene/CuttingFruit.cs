@@ -142,8 +142,9 @@ namespace Main.ELLAZA.Scenes.EatScene
             //记录位置
             endExitPos = eventData.position;
             
-            // Runs on every release while isBegin is true. Whether it counts as a cut is decided
-            // inside CheckIsCut.
+            // Runs on every release while isBegin is true, until the fruit is fully cut. Whether it
+            // counts as a cut is decided inside CheckIsCut.
+            if (cutCount >= CompeleteCutCount) return;
             CheckIsCut(startEnterPos, endExitPos);
         }
         /// <summary>
@@ -200,7 +201,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                         // The left half stays kinematic and is still the fruit being cut.
                         go[0].transform.localPosition = go[0].transform.localPosition-(new Vector3(0.005f,0,0));
                         go[1].GetComponent<Rigidbody>().isKinematic = false;
-                        go[1].transform.localPosition = go[1].transform.localPosition+(new Vector3(0,0,0.005f));
+                        go[1].transform.localPosition = go[1].transform.localPosition+(new Vector3(0.005f,0,0));
                         //如果超过次数
                         if (cutCount >= CompeleteCutCount)
                         {
@@ -304,6 +305,8 @@ namespace Main.ELLAZA.Scenes.EatScene
                                 MonoSingleton<AudioManager>.Ins.PlaySound(Sound.YX1902090, AudioPlayMode.OverlapSelf);
                                 //禁止计算坐标
                                 _mouseFollower._listen = false;
+                                _showClickTip.StopTip();
+                                ShowCuttingTip.gameObject.SetActive(false);
                                 // Third cut finishes the apple. Unlike the strawberry stage, the
                                 // next stage starts at once.
                                 _makeSaLad.CurrentSaladType++;

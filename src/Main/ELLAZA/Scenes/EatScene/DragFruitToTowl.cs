@@ -103,7 +103,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 return;
             }
             // Enlarges the fruit by 10% while held; OnEndDrag restores the scale captured in Init.
-            transform.localScale = Vector3.one * 1.1f;
+            transform.localScale = _origiScale * 1.1f;
             // Completes any running hint shake so the bowl snaps back to its resting rotation
             // before the drop is checked.
             Target.DOComplete();

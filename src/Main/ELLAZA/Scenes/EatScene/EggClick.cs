@@ -94,7 +94,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             clickCount++;
             //进行裂开之类操作
             var tweener = transform.DOLocalMove(_eggEndPos, 0.08f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.InCubic);
-            tweener.OnUpdate(() =>
+            tweener.OnStepComplete(() =>
                 {
                     //检测动画是否播放完成一次
                     if (tweener.CompletedLoops() == 1)

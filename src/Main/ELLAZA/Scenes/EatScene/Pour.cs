@@ -185,7 +185,10 @@ namespace Main.ELLAZA.Scenes.EatScene
                             AudioManager.Ins.PlaySound("YX1902035");
                             break;
                     }
-                    PourEffect.SetActive(true);
+                    if (PourEffect != null)
+                    {
+                        PourEffect.SetActive(true);
+                    }
                     // Cancel any earlier pending start so only one delayed switch to pouring is
                     // ever live.
                     if (_invokeCoroutine != null)

@@ -155,6 +155,9 @@ namespace Main.ELLAZA.Scenes.EatScene
             {
                 dragEvent3D.enabled = false;
                 _candrag = false;
+                // The release no longer reaches OnPointerUp, so the drag ends here.
+                _isDraging = false;
+                MonoSingleton<AudioManager>.Ins.DestroyAudio("YX1902026");
                 transform.GetComponent<BoxCollider>().enabled = false;
                 Entity.UnityObject.SetLayer(0);
                 // The salad step advances only from 摇晃沙拉开始, so extra shakes cannot skip later

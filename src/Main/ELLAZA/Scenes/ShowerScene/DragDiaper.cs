@@ -33,6 +33,8 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         
         private void OnDown(DragEvent3D dragEvent3D)
         {
+            // Kills the tip's yoyo scale loop so it cannot fight the 1.1 grab scale.
+            transform.DOKill();
             transform.DOScale(1.1f * Vector3.one, 0.15f);
             StopTip();
             AudioManager.Ins.PlaySound("YX1902045", AudioPlayMode.OnlyPlayOne);

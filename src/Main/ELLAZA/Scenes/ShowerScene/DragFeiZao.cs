@@ -94,6 +94,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         private void OnDragEnd(DragEvent3D dragEvent3D)
         {
             AudioManager.Ins.DestroyAudio("YX1904004");
+            AudioManager.Ins.DestroyAudio("YX1904023");
             // Dragging stays off until the 0.3 s return ends, so a grab cannot interrupt the tween
             // home.
             dragEvent3D.enabled = false;

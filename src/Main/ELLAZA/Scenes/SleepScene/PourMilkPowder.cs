@@ -39,6 +39,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
         private bool _isComplete;
 
         private bool _canMove;
+        private ILRuntime.Redstone.TimeSystem.ITimeHandler _completeCheck;
 
         protected override void OnAwake(params object[] args)
         {
@@ -135,16 +136,19 @@ namespace Main.ELLAZA.Scenes.SleepScene
                 return;
             }
             // During a pour the release arrives before the pour finishes; the check is retried
-            // once after 0.2 s, and if the pour has completed by then, dragging is re-enabled.
+            // every 0.2 s until the pour has completed, then dragging is re-enabled and the check
+            // removed.
             if (!_canMove)
             {
-                Time.AddInterval(this, () =>
+                Time.Remove(_completeCheck);
+                _completeCheck = Time.AddInterval(this, () =>
                 {
                     if (_isComplete)
                     {
                         _dragEvent3D.SetUpdatePositionState(true);
                         _isComplete = false;
                         _canMove = true;
+                        Time.Remove(_completeCheck);
                     }
                 }, 0.2f);
                 return;
@@ -157,6 +161,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             }
             
             transform.DOComplete();
+            _milkPowderInBox.DOComplete();
             // The tin's powder height is read before the return move and raised 0.01 above it once
             // the spoon is back.
             float curY = _milkPowderInBox.localPosition.y;

@@ -60,13 +60,13 @@ namespace Main.ELLAZA.Scenes.SleepScene
         }
 
         /// <summary>
-        /// Complete jumps only the current leg to its end; its OnComplete then starts the next leg.
+        /// Kills the current leg where it is, so its OnComplete does not start the next one.
         /// </summary>
         public void StopShakeRotBed()
         {
             if (_shakeTweener!=null)
             {
-                _shakeTweener.Complete();
+                _shakeTweener.Kill();
             }
         }
 

@@ -112,6 +112,8 @@ namespace Main.ELLAZA.Scenes.SleepScene
             }
             if (_isDragComplete)
             {
+                // Fires once; dragging stays off until the next Init.
+                _candrag = false;
                 NearNotify?.Invoke();
                 if (_isSetLayer)
                 {
