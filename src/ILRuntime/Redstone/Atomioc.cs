@@ -20,7 +20,7 @@ namespace ILRuntime.Redstone
     public class Atomioc : SObject
     {
         private static object _lock = new object();
-        private readonly Dictionary<Type, List<Atomioc.Rule>> _rules = new Dictionary<Type, List<Atomioc.Rule>>();
+        private readonly Dictionary<Type, List<Rule>> _rules = new Dictionary<Type, List<Rule>>();
         private Atomioc _parent = null;
 
         public bool autoRules = false;
@@ -248,13 +248,13 @@ namespace ILRuntime.Redstone
                         throw new NotSupportedException("当前规则既无法创建单例，也没有目标类型，甚至无法实例化原始类型！");
                     }
 
-                    ConstructorInfo _toTypeDefaultConstructor = GetDefaultConstructor(_toType);
-                    if (_toTypeDefaultConstructor == null)
+                    ConstructorInfo toTypeDefaultConstructor = GetDefaultConstructor(_toType);
+                    if (toTypeDefaultConstructor == null)
                     {
                         throw new NotSupportedException("当前规则既无法创建单例，也没有目标类型，甚至无法实例化原始类型！");
                     }
 
-                    return (TOrigin)_toTypeDefaultConstructor.Invoke(null);
+                    return (TOrigin)toTypeDefaultConstructor.Invoke(null);
                 }
 
                 //第四优先级，原始类型

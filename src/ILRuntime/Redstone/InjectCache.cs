@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Tuple=System.Tuple;
 
 namespace ILRuntime.Redstone
 {
@@ -18,7 +17,7 @@ namespace ILRuntime.Redstone
             // used.
             _cacheVault.Clear();
         }
-        public static InjectCache.InjectFieldInfo GetCacheFields(Type t)
+        public static InjectFieldInfo GetCacheFields(Type t)
         {
             if (_cacheVault.ContainsKey(t))
             {
@@ -69,7 +68,7 @@ namespace ILRuntime.Redstone
                 }
             }
 
-            var info = new InjectCache.InjectFieldInfo
+            var info = new InjectFieldInfo
             {
                 fields = fieldInfos.ToArray(),
                 injectAttrs = interestFields.ToArray(),
@@ -79,8 +78,8 @@ namespace ILRuntime.Redstone
             return info;
         }
 
-        static readonly Dictionary<Type, InjectCache.InjectFieldInfo> _cacheVault =
-            new Dictionary<Type, InjectCache.InjectFieldInfo>();
+        static readonly Dictionary<Type, InjectFieldInfo> _cacheVault =
+            new Dictionary<Type, InjectFieldInfo>();
 
         public class InjectFieldInfo
         {

@@ -59,9 +59,9 @@ namespace ILRuntime.Redstone
         internal void IntoScene(SScene scene)
         {
             this.Scene = scene;
-            ((SObjectInternal)_coroutine)?.Dispose();
+            _coroutine?.Dispose();
             this._coroutine = null;
-            ((SObjectInternal)Time)?.Dispose();
+            Time?.Dispose();
             this.Time = scene.Time.GetTime(this);
         }
 
@@ -127,9 +127,9 @@ namespace ILRuntime.Redstone
                 this._entities[i].Dispose();
             }
 
-            ((SObjectInternal)_coroutine)?.Dispose();
+            _coroutine?.Dispose();
             this._coroutine = null;
-            ((SObjectInternal)this.Time)?.Dispose();
+            this.Time?.Dispose();
             this.Time = null;
             // Leaves the scene last, after time and coroutine are released.
             this.Scene?.RemoveArea(this);

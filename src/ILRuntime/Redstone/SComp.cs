@@ -122,8 +122,6 @@ namespace ILRuntime.Redstone
                         {
                             targetField.SetValue(this, fvalue);
                         }
-
-                        targetField.GetValue(this);
                     }
                 }
             }

@@ -39,7 +39,7 @@ namespace ILRuntime.Redstone
         /// </summary>
         private static readonly string[] nameCache = new string[1]; //防止GC
         private ITimeHandler _updateLoop;
-        private bool _unityObjeRefInitialized;
+        private bool _unityObjectRefInitialized;
 
         private bool _assembled;
         /// <summary>
@@ -285,10 +285,10 @@ namespace ILRuntime.Redstone
             entity.ParentEntity = this;
             // The Unity object lookup by name is done only the first time the entity gets a
             // parent.
-            if (!entity._unityObjeRefInitialized)
+            if (!entity._unityObjectRefInitialized)
             {
                 entity.UpdateUnityObjectReference();
-                entity._unityObjeRefInitialized = true;
+                entity._unityObjectRefInitialized = true;
             }
 
             //区域内自动组装

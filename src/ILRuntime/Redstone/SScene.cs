@@ -174,10 +174,10 @@ namespace ILRuntime.Redstone
 
             _areas.Clear();
 
-            ((SObjectInternal)_coroutine)?.Dispose();
+            _coroutine?.Dispose();
             _coroutine = null;
 
-            ((SObjectInternal)Time).Dispose();
+            Time.Dispose();
             Time = null;
 
             IOC.Dispose();

@@ -62,13 +62,11 @@ namespace ILRuntime.Redstone
             }
 
             SScene scene = (SScene)ILRSBridge.CurrentScene;
-            SArea area;
-            SEntity e;
             // Scene-bound singletons hang off a shared root entity in an internal area and are
             // disposed when that entity's SObjectDieTogether is.
-            area = scene.GetOrCreateArea("{ilrs-internal}");
+            SArea area = scene.GetOrCreateArea("{ilrs-internal}");
             const string eName = "[SingletonRoot]";
-            e = area.GetEntity(eName) ?? area.AddEntity(eName);
+            SEntity e = area.GetEntity(eName) ?? area.AddEntity(eName);
             SObjectDieTogether sod = e.GetComp<SObjectDieTogether>() ?? e.AddComp<SObjectDieTogether>();
             sod.AddObject(this);
         }
