@@ -101,7 +101,7 @@ namespace Main.ELLAZA.Scenes
         /// <summary>
         /// 睡觉场景结束，给妈妈看
         /// </summary>
-        string[] _sleepSceneVoiceCntents = new string[]
+        string[] _sleepSceneVoiceContents = new string[]
         {
             "喔~，JOJO睡得真香，谢谢你的帮助，晚安！",
             "你把JOJO照顾得真不错，谢谢你，明天见！",
@@ -140,8 +140,8 @@ namespace Main.ELLAZA.Scenes
         {
             // Async void: exceptions here are not seen by the caller, and complete runs only after
             // the sound has been fetched and has finished.
-            var uiTest = await MonoSingleton<AudioManager>.Ins.PlaySoundAsync(key, AudioPlayMode.OnceIfExist);
-            uiTest.Complete.AddListener(() => { complete?.Invoke(); });
+            var audio = await MonoSingleton<AudioManager>.Ins.PlaySoundAsync(key, AudioPlayMode.OnceIfExist);
+            audio.Complete.AddListener(() => { complete?.Invoke(); });
         }
         /// <summary>
         /// 播放音效,按照取得音频长度，播放
@@ -166,8 +166,8 @@ namespace Main.ELLAZA.Scenes
         /// <param name="key"></param>
         public async static void PlayLoopSound(string key)
         {
-            var uiTest = await MonoSingleton<AudioManager>.Ins.PlaySoundAsync(key, AudioPlayMode.OnceIfExist);
-            uiTest.IsLoop = true;
+            var audio = await MonoSingleton<AudioManager>.Ins.PlaySoundAsync(key, AudioPlayMode.OnceIfExist);
+            audio.IsLoop = true;
         }
 
         /// <summary>
@@ -176,8 +176,8 @@ namespace Main.ELLAZA.Scenes
         /// <param name="key"></param>
         public static async void PlayVoice(string key, Action complete)
         {
-            var uiTest = await MonoSingleton<AudioManager>.Ins.PlayVoiceAsync(key);
-            uiTest.Complete.AddListener(() => { complete?.Invoke(); });
+            var audio = await MonoSingleton<AudioManager>.Ins.PlayVoiceAsync(key);
+            audio.Complete.AddListener(() => { complete?.Invoke(); });
         }
         /// <summary>
         /// 播放背景音乐
@@ -187,8 +187,8 @@ namespace Main.ELLAZA.Scenes
         {
             // The third argument, true, is passed on to the audio manager together with the
             // default play mode.
-            var uiTest = await MonoSingleton<AudioManager>.Ins.PlayBgmAsync(key, default(AudioPlayMode), true);
-            uiTest.Complete.AddListener(() => { complete?.Invoke(); });
+            var audio = await MonoSingleton<AudioManager>.Ins.PlayBgmAsync(key, default(AudioPlayMode), true);
+            audio.Complete.AddListener(() => { complete?.Invoke(); });
         }
 
         /// <summary>
@@ -197,9 +197,9 @@ namespace Main.ELLAZA.Scenes
         /// <param name="key"></param>
         public static async Task<AudioData> PlayVoiceLength(string key, Action complete = null)
         {
-            var uiTest = await MonoSingleton<AudioManager>.Ins.PlayVoiceAsync(key);
-            uiTest.Complete.AddListener(() => { complete?.Invoke(); });
-            return uiTest;
+            var audio = await MonoSingleton<AudioManager>.Ins.PlayVoiceAsync(key);
+            audio.Complete.AddListener(() => { complete?.Invoke(); });
+            return audio;
         }
         #endregion
 
@@ -243,11 +243,11 @@ namespace Main.ELLAZA.Scenes
         {
             if (SaveData != null)
             {
-                string saveStr = JsonMapper.ToJson(SaveData); ;
+                string saveStr = JsonMapper.ToJson(SaveData);
 
                 // The JSON is written under the same key it is read from in InitSaveData, so
                 // changing DATA_DESC makes earlier saves impossible to find.
-                DataSave.SetValue(DATA_DESC, JsonMapper.ToJson(SaveData));
+                DataSave.SetValue(DATA_DESC, saveStr);
                 return;
             }
             DebugBuild.LogError($"存档数据为空!");
@@ -390,7 +390,7 @@ namespace Main.ELLAZA.Scenes
         }
         public string GetSleepOverContent()
         {
-            return _sleepSceneVoiceCntents[SaveData.StartVoiceContentIndex];
+            return _sleepSceneVoiceContents[SaveData.StartVoiceContentIndex];
         }
 
         #endregion

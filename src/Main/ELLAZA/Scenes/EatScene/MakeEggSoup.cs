@@ -185,14 +185,14 @@ namespace Main.ELLAZA.Scenes.EatScene
             {
                 case MakeEggSoupType.倒水开始:
 
-                    var vector3 = Towl_Water.localScale;
-                    var y = vector3.y;
+                    var scale = Towl_Water.localScale;
+                    var y = scale.y;
                     // The ripple effect rises toward local y 0 and is clamped there; once it is at
                     // or above 0 it stays at 0.
-                    var num1 = Towl_WaterEffect.localPosition.y;
-                    if (num1 >= 0)
+                    var effectY = Towl_WaterEffect.localPosition.y;
+                    if (effectY >= 0)
                     {
-                        num1 = 0;
+                        effectY = 0;
                     }
                     else
                     {
@@ -203,10 +203,10 @@ namespace Main.ELLAZA.Scenes.EatScene
 
                         // The ripple rises 0.05 over one AddTime of pouring: with AddTime 2 and t
                         // 0.02 that is 0.0005 per frame.
-                        num1 += 0.05f / _careBabyEat.AddTime * t;
+                        effectY += 0.05f / _careBabyEat.AddTime * t;
                     }
 
-                    Towl_WaterEffect.SetLocalY(num1);
+                    Towl_WaterEffect.SetLocalY(effectY);
                     // Water height stops at 0.46 on the y scale; past it the frame returns before
                     // scaling again.
                     if (y >= 0.46f)
@@ -214,7 +214,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     // Grows by 0.46 over one AddTime, so one full pour length fills the bowl: with
                     // AddTime 2 and t 0.02, 0.0046 per frame.
                     y = y + 0.46f / _careBabyEat.AddTime * t;
-                    Towl_Water.localScale = new UnityEngine.Vector3(vector3.x, y, vector3.z);
+                    Towl_Water.localScale = new UnityEngine.Vector3(scale.x, y, scale.z);
                     break;
             }
         }

@@ -1,5 +1,6 @@
 using Talmenix;
 using Talmenix.CodingTools;
+using Talmenix.CareBaby;
 using DG.Tweening;
 using ILRuntime.Redstone;
 using System;
@@ -252,9 +253,9 @@ namespace Main.ELLAZA.Scenes.EatScene
                         // The water colour blends from the light blue set in Init to the juice
                         // colour set on the cup in Init. Alpha is held at the cup's 0.7529412 so
                         // both liquids match.
-                        float r = Mathf.Lerp((float)160 / 255f, (float)170 / 255f, juiceProgress);
-                        float g = Mathf.Lerp((float)227 / 255f, (float)226 / 255f, juiceProgress);
-                        float b = Mathf.Lerp((float)236 / 255f, (float)29 / 255f, juiceProgress);
+                        float r = Mathf.Lerp(160f / 255f, 170f / 255f, juiceProgress);
+                        float g = Mathf.Lerp(227f / 255f, 226f / 255f, juiceProgress);
+                        float b = Mathf.Lerp(236f / 255f, 29f / 255f, juiceProgress);
                         Towl_WaterMat.SetColor("_MainColor", new Color(r, g, b, 0.7529412f));
                     }
 
@@ -308,19 +309,19 @@ namespace Main.ELLAZA.Scenes.EatScene
             switch (CurrentFruitType)
             {
                 case MakeFruitJuiceType.初始化:
-                    AudioManager.Ins.PlaySound(AudioName.YX1902050);//果汁机放到桌子上
+                    AudioManager.Ins.PlaySound(Sound.YX1902050);//果汁机放到桌子上
                     Juicer.gameObject.SetActive(true);
                     Juicer.GOPMove("榨汁机桌上位置", 1f).OnComplete(() =>
                     {
                         //音效果汁机声音
-                        AudioManager.Ins.PlaySound(AudioName.YX1902019);
+                        AudioManager.Ins.PlaySound(Sound.YX1902019);
                         JuicerAnimator.CrossFade("Open", 0);
                         CurrentFruitType = MakeFruitJuiceType.倒苹果开始;
                     });
                     break;
                 case MakeFruitJuiceType.倒苹果开始:
                     //啜到苹果音效
-                    AudioManager.Ins.PlaySound(AudioName.YX1904010);
+                    AudioManager.Ins.PlaySound(Sound.YX1904010);
                     ApplePanel.gameObject.SetActive(true);
                     ApplePanel.GOPMove("道具相机前位置", 1f).OnComplete(() =>
                     {
@@ -330,12 +331,12 @@ namespace Main.ELLAZA.Scenes.EatScene
                     break;
                 case MakeFruitJuiceType.苹果到达瓶口:
                     //果汁机做搅拌开始
-                    AudioManager.Ins.PlayVoice(AudioName.vYX1902013);
+                    AudioManager.Ins.PlayVoice(Voice.vYX1902013);
                     // The delay lets the voice line play before the juicer's squash-and-bounce.
                     // Each fruit uses its own delay.
                     MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                     {
-                        AudioManager.Ins.PlaySound(AudioName.YX1902028);
+                        AudioManager.Ins.PlaySound(Sound.YX1902028);
                         JuicerScale();
                     }, 1.2563f);
                     // Turning off kinematic lets the plate's fruit fall into the juicer under
@@ -351,7 +352,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     CurrentFruitType = MakeFruitJuiceType.倒猕猴桃开始;
                     break;
                 case MakeFruitJuiceType.倒猕猴桃开始:
-                    AudioManager.Ins.PlaySound(AudioName.YX1904010);
+                    AudioManager.Ins.PlaySound(Sound.YX1904010);
                     MiHouTaoPanel.gameObject.SetActive(true);
                     MiHouTaoPanel.GOPMove("道具相机前位置", 1.2f).OnComplete(() =>
                     {
@@ -361,10 +362,10 @@ namespace Main.ELLAZA.Scenes.EatScene
                     break;
                 case MakeFruitJuiceType.猕猴桃到达瓶口:
                     //果汁机做搅拌开始
-                    AudioManager.Ins.PlayVoice(AudioName.vYX1902011);
+                    AudioManager.Ins.PlayVoice(Voice.vYX1902011);
                     MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                     {
-                        AudioManager.Ins.PlaySound(AudioName.YX1902028);
+                        AudioManager.Ins.PlaySound(Sound.YX1902028);
                         JuicerScale();
                     }, 1.0831f);
                     for (int i = 0; i < MiHouTaoPanel.transform.Find("猕猴桃").childCount; i++)
@@ -376,7 +377,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     CurrentFruitType = MakeFruitJuiceType.倒柠檬开始;
                     break;
                 case MakeFruitJuiceType.倒柠檬开始:
-                    AudioManager.Ins.PlaySound(AudioName.YX1904010);
+                    AudioManager.Ins.PlaySound(Sound.YX1904010);
                     LemonPanel.gameObject.SetActive(true);
                     LemonPanel.GOPMove("道具相机前位置", 1f).OnComplete(() =>
                     {
@@ -386,10 +387,10 @@ namespace Main.ELLAZA.Scenes.EatScene
                     break;
                 case MakeFruitJuiceType.柠檬到达瓶口:
                     //果汁机做搅拌开始
-                    AudioManager.Ins.PlayVoice(AudioName.vYX1902012);
+                    AudioManager.Ins.PlayVoice(Voice.vYX1902012);
                     MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                     {
-                        AudioManager.Ins.PlaySound(AudioName.YX1902028);
+                        AudioManager.Ins.PlaySound(Sound.YX1902028);
                         JuicerScale();
                     }, 1.0525f);
                     for (int i = 0; i < LemonPanel.transform.Find("柠檬").childCount; i++)
@@ -403,13 +404,13 @@ namespace Main.ELLAZA.Scenes.EatScene
                 case MakeFruitJuiceType.倒柠檬结束:
                     MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                     {
-                        AudioManager.Ins.PlaySound(AudioName.YX1902025);//拿走柠檬盘
+                        AudioManager.Ins.PlaySound(Sound.YX1902025);//拿走柠檬盘
                         JuicerAnimator.CrossFade("Close", 0);
                         _careBabyEat.MAINCAM.transform.GOPMove("果汁-倒柠檬结束位置", 1).OnComplete(() =>
                         {
                             Juicer.Find("榨汁机按钮特效").gameObject.SetActive(true);
                             //开始倒果汁
-                            SSingleton<Global>.Ins.PlayTwiceSound(AudioName.YX1902029);
+                            SSingleton<Global>.Ins.PlayTwiceSound(Sound.YX1902029);
                             CurrentFruitType = MakeFruitJuiceType.榨汁机运行;
                         });
                     }, 1);
@@ -427,8 +428,8 @@ namespace Main.ELLAZA.Scenes.EatScene
                 // effect. One second later it moves to the pour stage.
                 case MakeFruitJuiceType.榨汁机运行结束:
                     _splash.Stop();
-                    SSingleton<Global>.Ins.StopTwiceSound(AudioName.YX1902029);
-                    AudioManager.Ins.DestroyAudio(AudioName.YX1902030);
+                    SSingleton<Global>.Ins.StopTwiceSound(Sound.YX1902029);
+                    AudioManager.Ins.DestroyAudio(Sound.YX1902030);
                     // With the press callbacks removed, further presses on the juicer have no
                     // effect after blending ends.
                     _longPressCheck.OnPressDownNotify = null;
@@ -438,7 +439,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     JuicerAnimator.CrossFade("BtnPop", 0);
                     Juicer.Find("榨汁机按钮特效").gameObject.SetActive(false);
                     _juicerTran.Find("果汁机榨汁完成").gameObject.SetActive(true);
-                    AudioManager.Ins.PlaySound(AudioName.YX1902031);
+                    AudioManager.Ins.PlaySound(Sound.YX1902031);
                     MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                     {
                         // Incrementing relies on the enum declaring 榨汁机出水 right after 榨汁机运行结束.
@@ -447,7 +448,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     }, 1f);
                     break;
                 case MakeFruitJuiceType.榨汁机出水:
-                    AudioManager.Ins.PlaySound(AudioName.YX1902032);
+                    AudioManager.Ins.PlaySound(Sound.YX1902032);
                     _juicerTran.Find("果汁机榨汁完成").gameObject.SetActive(false);
                     //果汁机榨汁完成
                     Juicer.Find("榨汁水果").gameObject.SetActive(true);
@@ -463,7 +464,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                    }, 2.5f);
                     break;
                 case MakeFruitJuiceType.榨汁机出水结束:
-                    AudioManager.Ins.DestroyAudio(AudioName.YX1902032);
+                    AudioManager.Ins.DestroyAudio(Sound.YX1902032);
                     // Clearing IsAdding stops the 出水 animation in Update, so the cup height no
                     // longer changes there before the tween below takes over.
                     _careBabyEat.IsAdding = false;
@@ -479,7 +480,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                    Juicer.DOMoveX(1, 1).OnComplete(() =>
                     {
                         Juicer.gameObject.SetActive(false);
-                        AudioManager.Ins.PlayVoice(AudioName.vYX1902007);
+                        AudioManager.Ins.PlayVoice(Voice.vYX1902007);
                         _eatFoodAni.PlayName("餐厅_宝宝_小开心1", 0.1f);
                         MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                         {
@@ -504,11 +505,11 @@ namespace Main.ELLAZA.Scenes.EatScene
                         MyCoroutine.Ins.InvokeWaitForSeconds(() =>
                         {
                             //餐厅_喷头_变小音效后喷水
-                            AudioManager.Ins.PlaySound(AudioName.YX1902033);
+                            AudioManager.Ins.PlaySound(Sound.YX1902033);
                         }, 0.46f);
                         MyCoroutine.Ins.StartCoroutine(PlayEndAnimation());
                         //美味的果汁声音
-                        AudioManager.Ins.PlaySound(AudioName.YX1902078);
+                        AudioManager.Ins.PlaySound(Sound.YX1902078);
                         JuiceTowl.gameObject.SetActive(false);
                     }).SetEase(Ease.Linear);
                     break;
@@ -555,11 +556,11 @@ namespace Main.ELLAZA.Scenes.EatScene
                    {
 
                        case "玩玩具":
-                           key = AudioName.vYX1902017;
+                           key = Voice.vYX1902017;
                            elementName = "玩具浮想UI";
                            break;
                        case "洗澡":
-                           key = AudioName.vYX1902016;
+                           key = Voice.vYX1902016;
                            elementName = "喷头浮想UI";
                            break;
                    }
@@ -588,10 +589,10 @@ namespace Main.ELLAZA.Scenes.EatScene
             switch (nextScene)
             {
                 case "玩玩具":
-                    Global.PlayVoice(AudioName.vYX1901008, () => { complete?.Invoke(); });
+                    Global.PlayVoice(Voice.vYX1901008, () => { complete?.Invoke(); });
                     break;
                 case "洗澡":
-                    Global.PlayVoice(AudioName.vYX1901009, () => { complete?.Invoke(); });
+                    Global.PlayVoice(Voice.vYX1901009, () => { complete?.Invoke(); });
                     break;
                 default:
                     break;
@@ -611,10 +612,10 @@ namespace Main.ELLAZA.Scenes.EatScene
                 switch (nextScene)
                 {
                     case "玩玩具":
-                        AudioManager.Ins.PlaySound(AudioName.YX1905030);
+                        AudioManager.Ins.PlaySound(Sound.YX1905030);
                         break;
                     case "洗澡":
-                        AudioManager.Ins.PlaySound(AudioName.YX1902097);
+                        AudioManager.Ins.PlaySound(Sound.YX1902097);
                         break;
                     default:
                         break;
@@ -642,9 +643,9 @@ namespace Main.ELLAZA.Scenes.EatScene
         {
             _splash.Init();
 
-            SSingleton<Global>.Ins.StopTwiceSound(AudioName.YX1902029);
-            AudioManager.Ins.PlaySound(AudioName.YX1902030);
-            AudioManager.Ins.PlaySound(AudioName.YX1902034);
+            SSingleton<Global>.Ins.StopTwiceSound(Sound.YX1902029);
+            AudioManager.Ins.PlaySound(Sound.YX1902030);
+            AudioManager.Ins.PlaySound(Sound.YX1902034);
             JuicerAnimator.CrossFade("Run", 0);
             Juicer.Find("榨汁机按钮特效").gameObject.SetActive(false);
             Juicer.Find("榨汁机运行特效").gameObject.SetActive(true);
@@ -660,8 +661,8 @@ namespace Main.ELLAZA.Scenes.EatScene
         {
             _splash.Stop();
             Towl_WaterMat.SetFloat("_Speed", 2);
-            SSingleton<Global>.Ins.PlayTwiceSound(AudioName.YX1902029);
-            AudioManager.Ins.DestroyAudio(AudioName.YX1902030);
+            SSingleton<Global>.Ins.PlayTwiceSound(Sound.YX1902029);
+            AudioManager.Ins.DestroyAudio(Sound.YX1902030);
             JuicerAnimator.CrossFade("BtnPop", 0);
             _careBabyEat.IsAdding = false;
             Juicer.Find("榨汁机运行特效").gameObject.SetActive(false);

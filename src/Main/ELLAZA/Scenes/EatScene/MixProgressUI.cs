@@ -36,18 +36,18 @@ namespace Main.ELLAZA.Scenes.EatScene
         /// Example: a value of 0.5 gives (1 - 0.5) * -275 = -137.5. Any value of 1 or more snaps
         /// the bar to 0.
         /// </summary>
-        public void AddProgressFill(float tmp_value)
+        public void AddProgressFill(float value)
         {
             // Once the bar is full, later calls do nothing until Init sets it back to -275.
             if (ProgressImg.anchoredPosition.y >= 0)
                 return;
-            if (tmp_value >= 1)
+            if (value >= 1)
             {
                 ProgressImg.SetAnchoredY(0);
                 return;
             }    
-            var oritation =(1-(float)tmp_value)*(-275);
-            ProgressImg.SetAnchoredY(oritation);
+            var y =(1-value)*(-275);
+            ProgressImg.SetAnchoredY(y);
         }
         public void Close()
         {

@@ -715,7 +715,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         private void PantsUP()
         {
             _ = MonoSingleton<AudioManager>.Ins.PlaySound("YX1904009", AudioPlayMode.Once);
-            DoTweenExtension.NumberChange((float)40, (float)0, 0.3f, (p) =>
+            DoTweenExtension.NumberChange(40f, 0f, 0.3f, (p) =>
             {
                 this._diaperSkinnedMeshRenderer.SetBlendShapeWeight((int)BendshapesType.STRETCH_FRONT, (int)p);
             }, () =>
@@ -730,7 +730,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             _ = MonoSingleton<AudioManager>.Ins.PlaySound("YX1904009", AudioPlayMode.Once);
             // Left stretch goes from 100 to 0 over 0.3 s. The weight is passed as an int, so a
             // value of 37.8 is applied as 37.
-            DoTweenExtension.NumberChange((float)100, (float)0, 0.3f, (p) =>
+            DoTweenExtension.NumberChange(100f, 0f, 0.3f, (p) =>
             {
                 this._diaperSkinnedMeshRenderer.SetBlendShapeWeight((int)BendshapesType.STRETCH_LEFT, (int)p);
             }, () =>
@@ -743,8 +743,8 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         {
             _ = MonoSingleton<AudioManager>.Ins.PlaySound("YX1904009", AudioPlayMode.Once);
             // Sets the right stretch to 0 before animating it from 100 down to 0.
-            _diaperSkinnedMeshRenderer.SetBlendShapeWeight((int)BendshapesType.STRETCH_RIGHT, (float)0);
-            DoTweenExtension.NumberChange((float)100, (float)0, 0.3f, (p) =>
+            _diaperSkinnedMeshRenderer.SetBlendShapeWeight((int)BendshapesType.STRETCH_RIGHT, 0f);
+            DoTweenExtension.NumberChange(100f, 0f, 0.3f, (p) =>
             {
 
                 this._diaperSkinnedMeshRenderer.SetBlendShapeWeight((int)BendshapesType.STRETCH_RIGHT, (int)p);
