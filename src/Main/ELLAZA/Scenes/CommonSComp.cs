@@ -71,7 +71,7 @@ namespace Main.ELLAZA.Scenes
 					_enabled = value;
 					if (_enabled)
 					{
-						OnEanble();
+						OnEnable();
 					}
 					else
 					{
@@ -83,8 +83,8 @@ namespace Main.ELLAZA.Scenes
 
 
 		/// <summary>
-		/// Order is OnAwake, Start, then OnEanble; _enabled is set true first without going through
-		/// the setter, so OnEanble runs exactly once here.
+		/// Order is OnAwake, Start, then OnEnable; _enabled is set true first without going through
+		/// the setter, so OnEnable runs exactly once here.
 		/// </summary>
 		protected override void Awake(object[] args)
 		{
@@ -100,7 +100,7 @@ namespace Main.ELLAZA.Scenes
 
 			Start(args);
 
-			OnEanble();
+			OnEnable();
 		}
 
 		protected virtual void OnAwake(object[] args)
@@ -112,7 +112,7 @@ namespace Main.ELLAZA.Scenes
 
 		}
 
-		protected virtual void OnEanble()
+		protected virtual void OnEnable()
 		{
 		}
 

@@ -40,7 +40,7 @@ namespace Main.ELLAZA.Scenes
             _showBackCurve = data.GetAnimationCurve("背景出现曲线");
         }
 
-        public void ShowDialogs(string[] audioNames ,string[] contents, string[] nextSceneName, 
+        public void ShowDialogs(string[] audioNames ,string[] contents, string[] momAniNames, 
             System.Action complete = null)
         {
             Complete = complete;
@@ -66,7 +66,7 @@ namespace Main.ELLAZA.Scenes
                     MonoSingleton<AudioManager>.Ins.PlaySound("YX1900004",AudioPlayMode.Cancel);
                     _back.DOScale(1, 0.45f).SetEase(_showBackCurve).OnComplete(() =>
                     {
-                        PlayVoices(audioNames, contents, nextSceneName);
+                        PlayVoices(audioNames, contents, momAniNames);
                     });
                 });
             },0.1f);
@@ -74,16 +74,16 @@ namespace Main.ELLAZA.Scenes
 
         /// <summary>
         /// Plays the first line and then recurses on the remaining arrays. A length mismatch is
-        /// only logged, so a shorter contents or nextSceneName array throws once the index runs
+        /// only logged, so a shorter contents or momAniNames array throws once the index runs
         /// past its end. An empty audioNames array throws immediately.
         /// </summary>
-        private void PlayVoices(string[] audioNames ,string[] contents, string[] nextSceneName)
+        private void PlayVoices(string[] audioNames ,string[] contents, string[] momAniNames)
         {
             if (audioNames.Length != contents.Length)
             {
                 DebugBuild.LogError("对话框语音与内容长度不匹配！");
             }
-            PlayVoice(audioNames[0],contents[0],nextSceneName[0], ()=>
+            PlayVoice(audioNames[0],contents[0],momAniNames[0], ()=>
             {
                 if (audioNames.Length <= 1)
                 {
@@ -101,14 +101,14 @@ namespace Main.ELLAZA.Scenes
                 // final branch runs.
                 var newAudioNames = new string[audioNames.Length - 1];
                 var newContents = new string[contents.Length - 1];
-                var newNextSceneName = new string[nextSceneName.Length - 1];
+                var newMomAniNames = new string[momAniNames.Length - 1];
                 for(var i = 0 ; i < audioNames.Length - 1; i++)
                 {
                     newAudioNames[i] = audioNames[i + 1];
                     newContents[i] = contents[i + 1];
-                    newNextSceneName[i] = nextSceneName[i + 1];
+                    newMomAniNames[i] = momAniNames[i + 1];
                 }
-                PlayVoices(newAudioNames,newContents,newNextSceneName);
+                PlayVoices(newAudioNames,newContents,newMomAniNames);
             });
         }
 
@@ -116,9 +116,9 @@ namespace Main.ELLAZA.Scenes
         /// Despite the name, the value picks the mother's talking animation. Unknown values leave
         /// the current animation unchanged.
         /// </summary>
-        private void PlayMomAni(string nextSceneName)
+        private void PlayMomAni(string momAniName)
         {
-            switch (nextSceneName)
+            switch (momAniName)
             {
                 case "期待":
                     _ellazaMom.Play("通用_妈妈_期待说话");
@@ -135,7 +135,7 @@ namespace Main.ELLAZA.Scenes
             }
         }
 
-        public void ShowDialog(string audioName, string content, string nextSceneName, System.Action complete = null)
+        public void ShowDialog(string audioName, string content, string momAniName, System.Action complete = null)
         {
             Complete = complete;
             _ani.AddAnimationEvent("对话框下落",0.4f,AnimationEvent,"回调");
@@ -155,7 +155,7 @@ namespace Main.ELLAZA.Scenes
                     MonoSingleton<AudioManager>.Ins.PlaySound("YX1900004",AudioPlayMode.Cancel);
                     _back.DOScale(1, 0.45f).SetEase(_showBackCurve).OnComplete(() =>
                     {
-                        PlayVoice(audioName,content,nextSceneName, ()=>
+                        PlayVoice(audioName,content,momAniName, ()=>
                         {
                             Time.AddTimeout(this, () =>
                             {
@@ -189,7 +189,7 @@ namespace Main.ELLAZA.Scenes
         /// async void: any exception after the await cannot be caught by the caller. A missing clip
         /// is only logged and complete is never called, so the dialog sequence stops there.
         /// </summary>
-        private async void PlayVoice(string audioName ,string content , string nextSceneName, System.Action complete)
+        private async void PlayVoice(string audioName ,string content , string momAniName, System.Action complete)
         {
             var data = await MonoSingleton<AudioManager>.Ins.PlayVoiceAsync(audioName,AudioPlayMode.KeyUI);
             if (data == null)
@@ -200,7 +200,7 @@ namespace Main.ELLAZA.Scenes
             {
                 var time = data.Length;
                 var str = string.Empty;
-                PlayMomAni(nextSceneName);
+                PlayMomAni(momAniName);
                 // The typing duration equals the clip length, so the text finishes with the voice.
                 // A 3 s clip with 30 characters shows roughly 10 characters per second.
                 _textTweener = DOTween.To(()=>str, x=>str= x, content, time)

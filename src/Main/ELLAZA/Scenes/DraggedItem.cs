@@ -16,7 +16,7 @@ namespace Main.ELLAZA.Scenes
         private bool _isEnter;
         private bool _isDragComplete;
 
-        private Talmenix.CodingTools.DragEvent3D _dragEvent;
+        private DragEvent3D _dragEvent;
         private MonoOnTrigger _onTrigger;
 
         private Vector3 _originalScale;
@@ -52,7 +52,7 @@ namespace Main.ELLAZA.Scenes
             _isDragComplete = false;
             Target.gameObject.SetActive(true);
             _dragEvent = transform.OnDrag3D(Camera.main, OnDown,OnDrag,OnUp);
-            _onTrigger = Target.OnTrigger(OnTriggerEnter,null,OnTirggerExit);
+            _onTrigger = Target.OnTrigger(OnTriggerEnter,null,OnTriggerExit);
             
         }
 
@@ -79,7 +79,7 @@ namespace Main.ELLAZA.Scenes
             StartCommonTip(startWait, reStartWait, tipAction);
         }
         
-        private void OnDown(Talmenix.CodingTools.DragEvent3D dragEvent3D)
+        private void OnDown(DragEvent3D dragEvent3D)
         {
             if (!enabled) return;
             if (_isDragging) return;
@@ -94,7 +94,7 @@ namespace Main.ELLAZA.Scenes
             MonoSingleton<AudioManager>.Ins.PlaySound("YX1902063",AudioPlayMode.Cancel);
         }
 
-        private void OnDrag(Talmenix.CodingTools.DragEvent3D dragEvent3D)
+        private void OnDrag(DragEvent3D dragEvent3D)
         {
             if (!enabled) return;
             if (!_isDragging) return;
@@ -102,7 +102,7 @@ namespace Main.ELLAZA.Scenes
             
         }
 
-        private void OnUp(Talmenix.CodingTools.DragEvent3D dragEvent3D)
+        private void OnUp(DragEvent3D dragEvent3D)
         {
             if (!enabled) return;
             if (!_isDragging) return;
@@ -143,7 +143,7 @@ namespace Main.ELLAZA.Scenes
             }
         }
 
-        private void OnTirggerExit(Collider collider)
+        private void OnTriggerExit(Collider collider)
         {
             if (!enabled) return;
             if (!_isEnter) return;

@@ -35,9 +35,9 @@ namespace Main.ELLAZA.Scenes
         /// Must be called before Update takes effect; until then the origin is the zero vector, and
         /// the item would snap to it.
         /// </summary>
-        public void Init(bool isIsLocalPosition)
+        public void Init(bool isLocalPosition)
         {
-            IsLocalPosition = isIsLocalPosition;
+            IsLocalPosition = isLocalPosition;
             if (IsLocalPosition)
             {
                 _originPosition = _transform.localPosition;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine.AddressableAssets;
 using UnityEngine.SceneManagement;
-using Main.ELLAZA.Scenes;
 using System;
 using System.Collections;
 using System.Collections.Generic;

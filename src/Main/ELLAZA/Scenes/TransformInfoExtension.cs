@@ -37,8 +37,8 @@ namespace Main.ELLAZA.Scenes
 		private static Tweener LocalMove(this Transform tf, Transform moveObj, string toDesc, float moveTime, string fromDesc, Ease ease = Ease.Unset, bool isWorldPosition = false)
 		{
 			//如果有fromDesc就直接 取出fromDesc 直接用
-			Talmenix.CodingTools.TransformInfo.Information toTransformInformation = null;
-			Talmenix.CodingTools.LocalTransformInfo.Information toLocalTransformInformation = null;
+			TransformInfo.Information toTransformInformation = null;
+			LocalTransformInfo.Information toLocalTransformInformation = null;
 			if (isWorldPosition)
 			{
 				toTransformInformation = tf.GetTransformInformation(toDesc);
@@ -89,8 +89,8 @@ namespace Main.ELLAZA.Scenes
 		private static Tweener LocalSpeedMove(this Transform tf, Transform moveObj, string toDesc, float moveTime, string fromDesc, Ease ease = Ease.Unset, bool isWorldPosition = false)
 		{
 			//如果有fromDesc就直接 取出fromDesc 直接用
-			Talmenix.CodingTools.TransformInfo.Information toTransformInformation = null;
-			Talmenix.CodingTools.LocalTransformInfo.Information toLocalTransformInformation = null;
+			TransformInfo.Information toTransformInformation = null;
+			LocalTransformInfo.Information toLocalTransformInformation = null;
 			if (isWorldPosition)
 			{
 				toTransformInformation = tf.GetTransformInformation(toDesc);

@@ -20,8 +20,8 @@ namespace Main.ELLAZA.Scenes.MainScene
         /// </summary>
         private bool _buttonState = true;
         private GameObject _title;
-        private GameObject _obj1;
-        private GameObject _obj2;
+        private GameObject _lemon;
+        private GameObject _cheese;
         private GameObject _enterGameButton;
         private GameObject _playVideoButton;
 
@@ -47,12 +47,12 @@ namespace Main.ELLAZA.Scenes.MainScene
             
             _title = ILRSObjectRegistry.GetByID( "标题" );
             _title.transform.SetLocalPosition( "初始" );
-            _obj1 = ILRSObjectRegistry.GetByID( "柠檬" );
-            _obj1.transform.SetLocalPosition( "初始" );
-            _obj1.Hide();
-            _obj2 = ILRSObjectRegistry.GetByID( "奶酪" );
-            _obj2.transform.SetLocalPosition( "初始" );
-            _obj2.Hide();
+            _lemon = ILRSObjectRegistry.GetByID( "柠檬" );
+            _lemon.transform.SetLocalPosition( "初始" );
+            _lemon.Hide();
+            _cheese = ILRSObjectRegistry.GetByID( "奶酪" );
+            _cheese.transform.SetLocalPosition( "初始" );
+            _cheese.Hide();
             
             _parentCenterButton = ILRSObjectRegistry.GetByID("家长中心");
 
@@ -169,10 +169,10 @@ namespace Main.ELLAZA.Scenes.MainScene
             _playVideoButton.transform.DOScale( Vector3.one * 1.1f , 0.5f ).SetEase( Ease.OutBack );
             
             yield return Yielders.GetWaitForSeconds( 0.5f );
-            _obj1.Show();
-            _obj1.transform.DOLocalMove( _obj1.transform.GetLocalPosition( "目地" ) , 0.5f ).SetEase( Ease.OutBack );
-            _obj2.Show();
-            _obj2.transform.DOLocalMove( _obj2.transform.GetLocalPosition( "目地" ) , 0.5f ).SetEase( Ease.OutBack );
+            _lemon.Show();
+            _lemon.transform.DOLocalMove( _lemon.transform.GetLocalPosition( "目地" ) , 0.5f ).SetEase( Ease.OutBack );
+            _cheese.Show();
+            _cheese.transform.DOLocalMove( _cheese.transform.GetLocalPosition( "目地" ) , 0.5f ).SetEase( Ease.OutBack );
         }
         
         /// <summary>

@@ -44,9 +44,9 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
                     _sceneData.GetGameObject("积木房子特效").SetActive(true);
                 },6.5f);
                 var showEffect = _sceneData.GetGameObject("积木展示特效");
-                var g = _sceneData.GetGameObject("庆祝特效");
+                var effect = _sceneData.GetGameObject("庆祝特效");
                 showEffect.SetActive(true);
-                g.SetActive(true);
+                effect.SetActive(true);
                 AudioManager.Ins.PlaySound("YX1903013",AudioPlayMode.Repeat);
                 AudioManager.Ins.PlaySound("YX1903004",AudioPlayMode.Repeat);
                 AudioManager.Ins.PlayVoice("vYX1903003");

@@ -25,7 +25,7 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
         private Transform _jojoShadow;
         private ToyType _toyType;
         private RectTransform[] _options;
-        private Vector3 _initPostion;
+        private Vector3 _initPosition;
         private Vector3 _initAngle;
         private GameObject[] _triggers;
         protected Camera _mainCamera;
@@ -103,15 +103,15 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
         /// </summary>
         private void ComponentInit()
         {
-            GameObject[] cubeTfs = _sceneDataArray.GetGameObject("组件");
+            GameObject[] slots = _sceneDataArray.GetGameObject("组件");
             List<GameObject> toys = _sceneDataArray.GetGameObject(_toyType.ToString() + "组件").ToList();
-            foreach (var item in cubeTfs)
+            foreach (var item in slots)
             {
-                GameObject rt = toys.GetRandomRemove();
-                rt.transform.SetParent(item.transform);
-                rt.transform.SetLocalTransformInfo("初始");
-                item.name = rt.name;
-                rt.SetActive(true);
+                GameObject toy = toys.GetRandomRemove();
+                toy.transform.SetParent(item.transform);
+                toy.transform.SetLocalTransformInfo("初始");
+                item.name = toy.name;
+                toy.SetActive(true);
 
                 DragEvent3D de = item.OnDrag3D(_uiCamera, OnDown, null, OnDragEnd);
                 _dragEvent3Ds.Add(de);
@@ -123,9 +123,9 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
         /// <summary>
         /// A waitDuration of exactly 0 calls complete right away without starting a timer.
         /// </summary>
-        private void CameraStartMove(string name, float moveDurtion, float waitDuration, System.Action complete = null)
+        private void CameraStartMove(string name, float moveDuration, float waitDuration, System.Action complete = null)
         {
-            Global.CameraMove(_mainCamera, name, moveDurtion, () =>
+            Global.CameraMove(_mainCamera, name, moveDuration, () =>
            {
                if (waitDuration == 0)
                {
@@ -151,7 +151,7 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
             tf.localScale = Vector3.one * 1.5f;
             // Start pose is saved so a missed drop can tween back to it.
             _initAngle = tf.eulerAngles;
-            _initPostion = tf.position;
+            _initPosition = tf.position;
             tf.gameObject.SetLayer(10);
             tf.localEulerAngles = Vector3.zero;
             tf.Find(tf.name).SetLocalTransformInfo("点击");
@@ -220,7 +220,7 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
                 TipColorBack();
 
                 tf.DOScale(Vector3.one, 0.35f);
-                tf.DOMove(_initPostion, 0.35f);
+                tf.DOMove(_initPosition, 0.35f);
                 tf.DORotate(_initAngle, 0.35f).OnComplete(() =>//动画回去
                 {
                     // Dragging comes back only when the return tween has ended, so a part cannot
@@ -440,9 +440,8 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
 
         private string SetBabyState(string nextSceneName)
         {
-            SceneData jojoData = null;
             GameObject jojo = _sceneData.GetGameObject("JOJO");
-            jojoData = jojo.GetComponent<SceneData>();
+            SceneData jojoData = jojo.GetComponent<SceneData>();
 
             string key = string.Empty;
             switch (nextSceneName)

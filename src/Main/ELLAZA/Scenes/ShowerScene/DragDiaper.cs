@@ -91,7 +91,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         private void StartTip()
         {
             StopTip();
-            _tipCoroutine = MonoBehaviourExtension.InvokeRepeatingWaitForSeconds(MyCoroutine.Ins, Tip, 3);
+            _tipCoroutine = MyCoroutine.Ins.InvokeRepeatingWaitForSeconds(Tip, 3);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             transform = obj.transform;
             // The first tip fires from this call; a drop restarts it in the return tween's
             // callback.
-            _tipCoroutine = MonoBehaviourExtension.InvokeRepeatingWaitForSeconds(MyCoroutine.Ins, Tip, 3);
+            _tipCoroutine = MyCoroutine.Ins.InvokeRepeatingWaitForSeconds(Tip, 3);
             _effect = transform.Find("香皂泡泡特效");
             _target = transform.parent.Find("位置记录/抹肥皂位置");
             // The target is shown only while this drag is live; CancelListen hides it again.
@@ -61,12 +61,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         
         private void OnDrag(DragEvent3D dragEvent3D)
         {
-            bool isInTarget = false;
-            if (IsInTarget1Top(transform.position))
-            {
-                isInTarget = true;
-
-            }
+            bool isInTarget = IsInTargetTop(transform.position);
             if (isInTarget)
             {
                 // Drag events come every frame, so each sound is started only when it is not
@@ -104,7 +99,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                 _effect.gameObject.SetActive(false);
                 // The old coroutine was stopped in OnDown, so only one tip loop runs after each
                 // drop.
-                _tipCoroutine = MonoBehaviourExtension.InvokeRepeatingWaitForSeconds(MyCoroutine.Ins, Tip, 3);
+                _tipCoroutine = MyCoroutine.Ins.InvokeRepeatingWaitForSeconds(Tip, 3);
             });
             transform.DOScale(Vector3.one, 0.3f);
             dragUpNotify?.Invoke();
@@ -136,9 +131,9 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             transform.DOScale(Vector3.one * 1.2f, 0.15f).SetLoops(6, LoopType.Yoyo);
         }
         
-        public bool IsInTarget1Top(Vector3 pos)
+        public bool IsInTargetTop(Vector3 pos)
         {
-            if (RayExtension.IsRayHit(_target.gameObject, _camera, pos))
+            if (_target.gameObject.IsRayHit(_camera, pos))
             {
                 return true;
             }

@@ -124,7 +124,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         {
             // Stopping first keeps repeated StartTip calls from stacking tip loops.
             StopTip();
-            _tipCoroutine = MonoBehaviourExtension.InvokeRepeatingWaitForSeconds(MyCoroutine.Ins, Tip, 3);
+            _tipCoroutine = MyCoroutine.Ins.InvokeRepeatingWaitForSeconds(Tip, 3);
         }
     }
 }

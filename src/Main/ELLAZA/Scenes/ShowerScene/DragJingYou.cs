@@ -35,7 +35,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             transform = obj.transform;
             DragTarget1 = target1;
             DragTarget2 = target2;
-            _tipCoroutine = MonoBehaviourExtension.InvokeRepeatingWaitForSeconds(MyCoroutine.Ins, Tip, 3);
+            _tipCoroutine = MyCoroutine.Ins.InvokeRepeatingWaitForSeconds(Tip, 3);
             // Uses the up axis from the moment of Init, not from any later rotation.
             obj.OnDrag3D(camera, OnDown, OnDrag, OnDragEnd).SetAxisLimit(LimitShaft.Normal, obj.transform.up);
         }
@@ -80,7 +80,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             transform.DOMove(transform.GetTransformInformation("初始").position, 0.3f).OnComplete(() =>
             {
                 gameObject.SetLayer(0);
-                _tipCoroutine = MonoBehaviourExtension.InvokeRepeatingWaitForSeconds(MyCoroutine.Ins, Tip, 3);
+                _tipCoroutine = MyCoroutine.Ins.InvokeRepeatingWaitForSeconds(Tip, 3);
                 dragEvent3D.enabled = true;
             });
             transform.DOScale(Vector3.one, 0.3f);

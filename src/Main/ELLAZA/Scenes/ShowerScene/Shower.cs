@@ -23,12 +23,12 @@ namespace Main.ELLAZA.Scenes.ShowerScene
 
         private GameObject _fogEffect;
 
-        private GameObject _bB_pants;
+        private GameObject _babyPants;
         /// <summary>
         /// Seconds used as the base rate for soap and shower progress. With 3, the shower fills in
         /// 3 s of contact and the soap in 4 s.
         /// </summary>
-        private readonly float _ReduceTime = 3f;
+        private readonly float _reduceTime = 3f;
 
         private GameObject _pants;
 
@@ -144,8 +144,8 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             _feiZao = _sceneData.GetGameObject("香皂");
             _huaSa = _sceneData.GetGameObject("花洒");
             _fogEffect = _sceneData.GetGameObject("雾气特效");
-            _bB_pants = _sceneData.GetGameObject("尿布");
-            _diaperSkinnedMeshRenderer = _bB_pants.GetComponent<SkinnedMeshRenderer>();
+            _babyPants = _sceneData.GetGameObject("尿布");
+            _diaperSkinnedMeshRenderer = _babyPants.GetComponent<SkinnedMeshRenderer>();
             _pants = _sceneData.GetGameObject("纸尿裤");
             _yuJinObj = _sceneData.GetGameObject("浴巾");
             _yuJinAni = _yuJinObj.GetComponent<Animator>();
@@ -183,7 +183,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                    
                     // The bottle slides in first, and dragging is only set up after the slide, in
                     // the 倒精油 step.
-                    ShortcutExtensions.DOMove(this._jingYouPing.transform, this._jingYouPing.transform.GetPosition("里"), 0.5f)
+                    this._jingYouPing.transform.DOMove(this._jingYouPing.transform.GetPosition("里"), 0.5f)
                         .OnComplete(() =>
                         {
                             _ = MonoSingleton<AudioManager>.Ins.PlayVoice("vYX1904002", AudioPlayMode.Queue);
@@ -218,7 +218,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                     _ = MonoSingleton<AudioManager>.Ins.PlaySound("YX1904010", AudioPlayMode.Once);
                     // Drag listening is created in OnComplete, so the soap cannot be dragged while
                     // it is still sliding in.
-                    ShortcutExtensions.DOMove(this._feiZao.transform, this._feiZao.transform.GetPosition("里"), 0.5f)
+                    this._feiZao.transform.DOMove(this._feiZao.transform.GetPosition("里"), 0.5f)
                         .OnComplete(() =>
                         {
                             // Progress resets before the drag exists, so the foam starts from
@@ -253,7 +253,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                     // The shower prop moves only after the camera reaches the shower view.
                     Global.CameraMove(this._mainCamera, "花洒", 1, () =>
                     {
-                        ShortcutExtensions.DOMove(this._huaSa.transform, this._huaSa.transform.GetPosition("里"), 0.5f)
+                        this._huaSa.transform.DOMove(this._huaSa.transform.GetPosition("里"), 0.5f)
                         .OnComplete(() =>
                         {
                             this._dragHuaSa = new DragHuaSa();
@@ -318,7 +318,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                     Global.Ins.LinkName = "穿尿布";
                     Global.CollectSendUA("JOJO033", "洗澡场景穿尿布进入数");
                     _jojoAnimator.CrossFade("待机", 0.25f);
-                    ShortcutExtensions.DOMove(this._pants.transform, this._pants.transform.GetPosition("里"), 0.5f)
+                    this._pants.transform.DOMove(this._pants.transform.GetPosition("里"), 0.5f)
                         .OnComplete(() =>
                         {
                             _ = MonoSingleton<AudioManager>.Ins.PlayVoice("vYX1904003", AudioPlayMode.Queue);
@@ -444,7 +444,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             this._jingYouPing.transform.localEulerAngles = Vector3.zero;
             this._jingYouGuan.transform.parent = transform;
 
-            ShortcutExtensions.DOMove(this._jingYouPing.transform, this._jingYouPing.transform.GetPosition("初始"), 0.5f)
+            this._jingYouPing.transform.DOMove(this._jingYouPing.transform.GetPosition("初始"), 0.5f)
             .OnComplete(() =>
             {
                 this._jingYouPing.gameObject.SetActive(false);
@@ -490,7 +490,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                 // while it moves away.
                 this._dragJingYou.CancelListen();
                 DOTween.Kill(_jingYouGuan, false);
-                ShortcutExtensions.DOMove(this._jingYouGuan.transform, this._jingYouPing.transform.GetPosition("初始"), 0.35f)
+                this._jingYouGuan.transform.DOMove(this._jingYouPing.transform.GetPosition("初始"), 0.35f)
                     .OnComplete(() =>
                     {
                         this._jingYouGuan.gameObject.SetActive(false);
@@ -568,7 +568,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
 
                 this._dragFeiZao.CancelListen();
                 DOTween.Kill(_feiZao, false);
-                ShortcutExtensions.DOMove(this._feiZao.transform, this._feiZao.transform.GetPosition("初始"), 0.3f)
+                this._feiZao.transform.DOMove(this._feiZao.transform.GetPosition("初始"), 0.3f)
                     .OnComplete(() =>
                     {
                         this._feiZao.gameObject.SetActive(false);
@@ -652,7 +652,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                 }, 2.0f);
                 // Only the height is tweened back, so the shower leaves straight upward from
                 // wherever it was dragged.
-                ShortcutExtensions.DOMoveY(this._huaSa.transform, this._huaSa.transform.GetPosition("初始").y, 0.35f)
+                this._huaSa.transform.DOMoveY(this._huaSa.transform.GetPosition("初始").y, 0.35f)
                     .OnComplete(() =>
                     {
                         // Closes the bath module statistics before the towel step. The diaper part
@@ -696,7 +696,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
         {
             this._pants.gameObject.SetActive(false);
             _ = MonoSingleton<AudioManager>.Ins.PlaySound("YX1904009", AudioPlayMode.Once);
-            this._bB_pants.gameObject.SetActive(true);
+            this._babyPants.gameObject.SetActive(true);
             ILRSObjectRegistry.GetByID("照顾JOJO-小毛巾").SetActive(false);
 
             // Assumes the renderer has at least two materials, because index 1 is read.
@@ -790,7 +790,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                 case Step.抹肥皂:
                     // The soap fills at 1.5 / 3 × 0.5 = 0.25 per second, so 4 s of contact reaches
                     // 1. The foam appears at 0.1, after 0.4 s.
-                    this._feiZaoProgress += 1.5f / this._ReduceTime * Time.deltaTime*0.5f;
+                    this._feiZaoProgress += 1.5f / this._reduceTime * Time.deltaTime*0.5f;
                     this._feiZaoProgress = Mathf.Clamp(this._feiZaoProgress, 0, 1);
                     if(this._feiZaoProgress >= 0.1f && ! this.transform.Find("泡沫特效").gameObject.activeSelf)
                     {
@@ -804,7 +804,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                 case Step.花洒:
                     // The shower clears at 1/3 per second, and the foam shrinks as 1 − progress.
                     // At 0.5 s the foam is at 0.83 scale.
-                    this._huaSaProgress += 1f / this._ReduceTime * Time.deltaTime;
+                    this._huaSaProgress += 1f / this._reduceTime * Time.deltaTime;
                     this._huaSaProgress = Mathf.Clamp(this._huaSaProgress, 0, 1);
                     for (int i = 0; i < this.transform.Find("泡沫特效").transform.childCount; i++)
                     {

@@ -24,10 +24,10 @@ namespace Main.ELLAZA.Scenes.ShowerScene
 
         private void StartMove(float minValue,float maxValue,float time)
         {
-            var tmpvalue=Random.Range(minValue, maxValue);
+            var offset=Random.Range(minValue, maxValue);
             // For example, with a start x of 2 and a pick of 0.5, it moves to 1.5 and back to 2,
             // taking the given time each way.
-            _showTweener = transform.DOLocalMoveX(_startValue - tmpvalue, time).SetLoops(2, LoopType.Yoyo)
+            _showTweener = transform.DOLocalMoveX(_startValue - offset, time).SetLoops(2, LoopType.Yoyo)
                 .SetEase(Ease.Linear).OnComplete(() =>
                 {
                     StartMove(minValue,maxValue,time);

@@ -121,8 +121,7 @@ namespace Main.ELLAZA.Scenes.StartScene
 
         void SetBabyState(string nextSceneName)
         {
-            SceneData sceneData = null;
-            sceneData = ILRSObjectRegistry.GetByID("JOJO_NOani_0").GetComponent<SceneData>();
+            SceneData sceneData = ILRSObjectRegistry.GetByID("JOJO_NOani_0").GetComponent<SceneData>();
             switch (nextSceneName)
             {
                 case "洗澡":
@@ -155,9 +154,9 @@ namespace Main.ELLAZA.Scenes.StartScene
 
         /// <summary>
         /// Speak stays true until the voice ends; an unknown needItem leaves Speak on and never
-        /// calls compelete.
+        /// calls complete.
         /// </summary>
-        void PlayJOJOAni(string needItem, Action compelete)
+        void PlayJOJOAni(string needItem, Action complete)
         {
             ILRSObjectRegistry.GetByID("JOJO_NOani_0").GetComponent<Animator>().SetBool("Speak", true);
             switch (needItem)
@@ -166,21 +165,21 @@ namespace Main.ELLAZA.Scenes.StartScene
                     Global.PlayVoice("vYX1901008", () =>
                     {
                         ILRSObjectRegistry.GetByID("JOJO_NOani_0").GetComponent<Animator>().SetBool("Speak", false);
-                        compelete?.Invoke();
+                        complete?.Invoke();
                     });
                     break;
                 case "洗澡":
                     Global.PlayVoice("vYX1901009", () =>
                     {
                         ILRSObjectRegistry.GetByID("JOJO_NOani_0").GetComponent<Animator>().SetBool("Speak", false);
-                        compelete?.Invoke();
+                        complete?.Invoke();
                     });
                     break;
                 case "喂食":
                     Global.PlayVoice("vYX1902022", () =>
                     {
                         ILRSObjectRegistry.GetByID("JOJO_NOani_0").GetComponent<Animator>().SetBool("Speak", false);
-                        compelete?.Invoke();
+                        complete?.Invoke();
                     });
                     break;
             }
