@@ -282,7 +282,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     {
                         transform.DOKill();
                         AudioManager.Ins.PlaySound("YX1902061");
-                        transform.GOPMove(transName).OnComplete((() =>
+                        transform.GOPMove(transName).OnComplete(() =>
                         {
                             switch (_careBabyEat.CurrentMake)
                             {
@@ -296,7 +296,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                                     _makeSaLad.CurrentSaladType++;
                                     break;
                             }
-                        }));
+                        });
                     }
                 }
             }

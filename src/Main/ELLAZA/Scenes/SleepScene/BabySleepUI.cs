@@ -27,8 +27,8 @@ namespace Main.ELLAZA.Scenes.SleepScene
             var data = SleepCommon.Ins.UIData;
             SleepPanel = data.GetGameObject("哄睡Panel");
             ShadePanel = data.GetGameObject("遮罩Panel");
-            var b = data.GetGameObject("返回");
-            Global.Ins.AddBackButtonEvent(b);
+            var backButton = data.GetGameObject("返回");
+            Global.Ins.AddBackButtonEvent(backButton);
             
             
             

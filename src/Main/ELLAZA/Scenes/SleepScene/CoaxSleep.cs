@@ -171,7 +171,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
                     NightLight.gameObject.SetActive(true);
                     // Waits 1.5s so the bed rock started in BeiziNearNotify plays before the night
                     // light appears.
-                    MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds((() =>
+                    MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
                     {
                         Mask.SetActive(true);
                         NightLight.GOPMove("小夜灯相机前位置").OnComplete(() =>
@@ -192,7 +192,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
                                 _nightLightCDDragNotify.Init(false);
                             });
                         });
-                    }),1.5f);
+                    },1.5f);
                     break;
                 case CoaxSleepStep.完成:
                     Global.CollectSendAiolo("0811169E-25DC-6237-0A49-C6F7BEB4DEBF", "睡觉场景", "哄睡", "私有统计-模块完成数");
@@ -301,7 +301,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             NightLight.gameObject.SetLayer(0,true);
             // Timings after the press: 1s, then a 2s move to the chair, 2s to sleepOver, 8.5s to
             // the dialog, then 0.5s after it closes to 完成.
-            MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds((() =>
+            MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
             {
                 _sleepControl.ToNightNoLight();
                 var info = NightLight.GetLocalTransformInformation("小夜灯椅子位置");
@@ -319,26 +319,26 @@ namespace Main.ELLAZA.Scenes.SleepScene
                     MonoSingleton<AudioManager>.Ins.PlayVoice("vYX1905011");
                     NightLight.Find("音符反馈特效").gameObject.SetLayer(10, true);
                     NightLight.Find("音符反馈特效").gameObject.SetActive(true);
-                    MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds((() =>
+                    MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
                     {
                         BabyAni.SetBool("sleepOver", true);
                         QuiltAni.SetBool("sleepOver", true);
                         BabyAni.transform.Find("睡觉的特效").gameObject.SetActive(true);
                         Global.PlayLoopSound("YX1905097");
-                        MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds((() =>
+                        MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
                         {
                             SSingleton<Global>.Ins.AddDialogBoxScomp(Entity.ParentScene).ShowDialog(SSingleton<Global>.Ins.GetSleepOverVoice(),
                                 SSingleton<Global>.Ins.GetSleepOverContent(), "欣慰", () =>
                                 {
-                                    MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds((() =>
+                                    MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
                                     {
                                         CurrentCoaxSleepStep = CoaxSleepStep.完成;
-                                    }),0.5f);
+                                    },0.5f);
                                });
-                        }), 8.5f);
-                    }), 2.0f);
+                        }, 8.5f);
+                    }, 2.0f);
                 });
-            }),1.0f);
+            },1.0f);
         }
 
         /// <summary>

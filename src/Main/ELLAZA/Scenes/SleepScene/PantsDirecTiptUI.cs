@@ -16,13 +16,13 @@ namespace Main.ELLAZA.Scenes.SleepScene
             TipUI = data.GetRectTransform("旋奶盖箭头提示", "TipUI");
         }
 
-        public void BeginTip(PantsTipUIDir tmpDir,float start,float end)
+        public void BeginTip(PantsTipUIDir dir,float start,float end)
         {
             // Kills any running loop first so that switching direction does not stack two tweens
             // on TipUI.
             TipUI.DOKill(false);
             TipUI.gameObject.SetActive(true);
-            switch (tmpDir)
+            switch (dir)
             {
                 case PantsTipUIDir.朝上:
                     // Up and down use the Y axis. Left and right use X, and the angle turns the

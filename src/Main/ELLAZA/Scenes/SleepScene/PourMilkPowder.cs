@@ -5,7 +5,6 @@ using Talmenix.Uno;
 using Talmenix.Uno.Lib;
 using DG.Tweening;
 using ILRuntime.Redstone;
-using Main.ELLAZA.Scenes;
 using TinyIoC;
 using UnityEngine;
 
@@ -195,7 +194,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             {
                 AudioManager.Ins.DestroyAudio("YX1905005");
                 PourEffect.SetActive(false);
-                transform.transform.DOScale(_originalScale, 0.4f);
+                transform.DOScale(_originalScale, 0.4f);
                 transform.DORotate(_originalEulerAngles, 0.4f);
                 gameObject.Move(_originalPos, 0.4f, () =>
                 {

@@ -100,8 +100,8 @@ namespace Main.ELLAZA.Scenes.SleepScene
                 }
             }
             MeshRenderer waijing = SleepCommon.Ins.MainData.GetMeshRenderer("通用", "外景");
-            Texture wajingtexture = SleepCommon.Ins.MainData.GetTexture("通用", "卧室背景");
-            waijing.material.SetTexture("_MainTex",wajingtexture);
+            Texture waijingTexture = SleepCommon.Ins.MainData.GetTexture("通用", "卧室背景");
+            waijing.material.SetTexture("_MainTex",waijingTexture);
         }
         
         /// <summary>

@@ -576,7 +576,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
                         }
                     }
                 })
-                .OnComplete(() => { complete?.Invoke(); }); ;
+                .OnComplete(() => { complete?.Invoke(); });
         }
 
         public void NaiPingContentChange(Transform milkPowerInBottle, int milkBottleShakeTimes)

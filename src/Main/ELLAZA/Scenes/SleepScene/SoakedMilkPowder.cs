@@ -62,7 +62,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
         /// <summary>
         /// 拖拽方向监听实体
         /// </summary>
-        SEntity _dragMilkBottileEntity;
+        SEntity _dragMilkBottleEntity;
         /// <summary>
         /// 摇晃奶瓶
         /// </summary>
@@ -182,9 +182,9 @@ namespace Main.ELLAZA.Scenes.SleepScene
             _milkLidEntity.UnityObject = _milkLid.gameObject;
             _fingerDirection = SSingleton<SleepCommon>.Ins.SleepFingerDirection;
             _dragMilkBottle = sceneData.GetGameObject("奶瓶", "拖拽事件监听");
-            _dragMilkBottileEntity = _milkBottleEntity.AddChild("拖拽事件监听");
-            _dragMilkBottileEntity.UnityObject = _dragMilkBottle;
-            _shakeMilkBottle = _dragMilkBottileEntity.AddComp<ShakeMilkBottle>();
+            _dragMilkBottleEntity = _milkBottleEntity.AddChild("拖拽事件监听");
+            _dragMilkBottleEntity.UnityObject = _dragMilkBottle;
+            _shakeMilkBottle = _dragMilkBottleEntity.AddComp<ShakeMilkBottle>();
             MilkBottleShadow = sceneData.GetGameObject("奶瓶", "奶瓶影子");
             #endregion
 
@@ -376,8 +376,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             NaiGaiRotationTimes++;
             // This is a relative 360° turn. Each swipe adds one full visible revolution instead of
             // rotating to a fixed angle.
-            var x = 360f;
-            _milkLid.DOLocalRotate(new Vector3(0, x, 0), 1, RotateMode.Fast).SetRelative(true).OnUpdate(() =>
+            _milkLid.DOLocalRotate(new Vector3(0, 360f, 0), 1, RotateMode.Fast).SetRelative(true).OnUpdate(() =>
             {
                 // NaiGaiPros is never reset, so it keeps adding across all three turns. Each turn
                 // lasts about 1 s, so the lid's local Y drops from about 0.03 to 0.02, then 0.01,
