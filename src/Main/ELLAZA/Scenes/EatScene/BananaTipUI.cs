@@ -21,14 +21,14 @@ namespace Main.ELLAZA.Scenes.EatScene
             Tip4 = sceneData.GetRectTransform("剥香蕉箭头提示", "Tip4");
         }
 
-        public void ShowBananaTip(int tipindex)
+        public void ShowBananaTip(int tipIndex)
         {
             // Hides and stops every arrow first, so only one hint shows at a time.
             StopBananaTip();
             RectTransform rectTransform = null;
             // Only indices 1 to 4 are handled; any other value leaves the transform null and the
             // next line throws.
-            switch (tipindex)
+            switch (tipIndex)
             {
                 case 1:
                     rectTransform = Tip1;

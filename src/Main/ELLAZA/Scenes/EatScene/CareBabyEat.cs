@@ -204,7 +204,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     Global.CollectSendUA("JOJO012", "做饭喂食场景做水果沙拉进入数");
                     // The target pose is read now, before the timeout, and the closure keeps it.
                     // The fruit juice branch reuses this local.
-                    LocalTransformInfo.Information goi = MAINCAM.transform.GetLocalTransformInformation("沙拉-初始镜头");
+                    LocalTransformInfo.Information cameraInfo = MAINCAM.transform.GetLocalTransformInformation("沙拉-初始镜头");
                     Time.AddTimeout(this, () =>
                     {
                         _eatFoodAni.PlayName("餐厅_宝宝_说话");
@@ -224,8 +224,8 @@ namespace Main.ELLAZA.Scenes.EatScene
                         {
                             // The camera tween and the cooking step both last WaitTime (1.5 s by
                             // default), so they finish together.
-                            MAINCAM.transform.DOLocalMove(goi.localPosition, WaitTime).SetEase(Ease.Linear);
-                            MAINCAM.transform.DOLocalRotate(goi.localEulerAngles, WaitTime).SetEase(Ease.Linear);
+                            MAINCAM.transform.DOLocalMove(cameraInfo.localPosition, WaitTime).SetEase(Ease.Linear);
+                            MAINCAM.transform.DOLocalRotate(cameraInfo.localEulerAngles, WaitTime).SetEase(Ease.Linear);
                             MonoSingleton<AudioManager>.Ins.PlayVoice("vYX1902008", AudioPlayMode.CancelCurrent);
                             _makeSaLad.StartState(WaitTime);
                             Salad.SetActive(true);
@@ -237,7 +237,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     CollectSendAioloBegin("2DC0AAC0-CAFF-A39A-B628-47F66BE922AF", "做饭喂食场景", "做果汁", "私有统计-模块时长");
                     SSingleton<Global>.Ins.LinkName = "果汁";
                     Global.CollectSendUA("JOJO015", "做饭喂食场景做果汁进入数");
-                    goi = MAINCAM.transform.GetLocalTransformInformation("果汁-初始镜头");
+                    cameraInfo = MAINCAM.transform.GetLocalTransformInformation("果汁-初始镜头");
                     Time.AddTimeout(this, () =>
                     {
                         _eatFoodAni.PlayName("餐厅_宝宝_说话");
@@ -252,8 +252,8 @@ namespace Main.ELLAZA.Scenes.EatScene
                         }
                         Global.PlayVoice("vYX1902021", () =>
                         {
-                            MAINCAM.transform.DOLocalMove(goi.localPosition, WaitTime).SetEase(Ease.Linear);
-                            MAINCAM.transform.DOLocalRotate(goi.localEulerAngles, WaitTime).SetEase(Ease.Linear);
+                            MAINCAM.transform.DOLocalMove(cameraInfo.localPosition, WaitTime).SetEase(Ease.Linear);
+                            MAINCAM.transform.DOLocalRotate(cameraInfo.localEulerAngles, WaitTime).SetEase(Ease.Linear);
                             MonoSingleton<AudioManager>.Ins.PlayVoice("vYX1902006", AudioPlayMode.CancelCurrent);
                             _makeFruitJuice.StartState(WaitTime);
                             FruitJuice.SetActive(true);

@@ -68,7 +68,7 @@ namespace Main.ELLAZA.Scenes.EatScene
         /// first. Init also resets cutCount, so calling it again restarts the count for the new
         /// fruit.
         /// </summary>
-        public void Init(Transform _cutParent, GameObject effect)
+        public void Init(Transform cutParent, GameObject effect)
         {
             // Must be read here, not in OnAwake, because the DepthZ line below needs a valid
             // camera.
@@ -77,7 +77,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             _showClickTip.BeginTip();
             cutCount = 0;
             //切割父物体
-            CuttingParent = _cutParent;
+            CuttingParent = cutParent;
             //当前第一个切割的水果
             CurrentFruit = CuttingParent.GetChild(0).gameObject;
             //切割点显示深度
@@ -255,12 +255,12 @@ namespace Main.ELLAZA.Scenes.EatScene
                         // finger reappears at x = -125.
                         if(cutCount == 1)
                         {
-                            var a = go[0].gameObject.GetComponent<TargetUvMapper>();
-                            var b = go[1].gameObject.GetComponent<TargetUvMapper>();
-                            a.tiling = new Vector2(0.08f, 0.24f);
-                            a.offset = new Vector2(0.09f, 0.09f);
-                            b.tiling = new Vector2(0.08f, 0.24f);
-                            b.offset = new Vector2(0.09f, 0.09f);
+                            var firstMapper = go[0].GetComponent<TargetUvMapper>();
+                            var secondMapper = go[1].GetComponent<TargetUvMapper>();
+                            firstMapper.tiling = new Vector2(0.08f, 0.24f);
+                            firstMapper.offset = new Vector2(0.09f, 0.09f);
+                            secondMapper.tiling = new Vector2(0.08f, 0.24f);
+                            secondMapper.offset = new Vector2(0.09f, 0.09f);
                             go[0].GetComponent<Rigidbody>().isKinematic = false;
                             go[1].GetComponent<Rigidbody>().isKinematic = false;
                             CurrentFruit = go[1];

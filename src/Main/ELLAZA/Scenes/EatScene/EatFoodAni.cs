@@ -8,7 +8,7 @@ namespace Main.ELLAZA.Scenes.EatScene
 {
     public class EatFoodAni : CommonSComp
     {
-        private CareBabyEat _ins_CareBabyEat;
+        private CareBabyEat _careBabyEat;
         public Transform Baby_Idle_Trans;
 
         public Transform Cup_Trans;
@@ -31,7 +31,7 @@ namespace Main.ELLAZA.Scenes.EatScene
         {
             // Registering on EatCommon lets the scene's other components reach this instance.
             ILRuntime.Redstone.SSingleton<EatCommon>.Ins.EatFoodAni = this;
-            _ins_CareBabyEat = ILRuntime.Redstone.SSingleton<EatCommon>.Ins.CareBabyEat;
+            _careBabyEat = ILRuntime.Redstone.SSingleton<EatCommon>.Ins.CareBabyEat;
             var mainData = ILRuntime.Redstone.SSingleton<EatCommon>.Ins.MainData;
             Baby_Idle_Trans = mainData.GetTransform("动作", "Idle类动画物体");
             Cup_Trans = mainData.GetTransform("动作", "杯子动画物体");
@@ -258,17 +258,13 @@ namespace Main.ELLAZA.Scenes.EatScene
             // The effect is picked for CurrentMake only when none is cached. PlayHappy clears the
             // cache after 3 s, so the next meal picks again.
             if(_eatEffect==null)
-                _eatEffect = _eatEffectTF.Find(_ins_CareBabyEat.CurrentMake.ToString()).gameObject;
+                _eatEffect = _eatEffectTF.Find(_careBabyEat.CurrentMake.ToString()).gameObject;
             // Turning the effect off and on again restarts it even if it is still active from the
             // last bite.
             _eatEffect.SetActive(false);
             _eatEffect.SetActive(true);
-            bool happy = false;
             // There is an even chance that the eat state goes on to the happy branch.
-            if (Random.value < 0.5f)
-            {
-                happy = true;
-            }
+            bool happy = Random.value < 0.5f;
 
             _babyIdleAnimator.SetBool("eat", happy);
         }

@@ -60,13 +60,13 @@ namespace Main.ELLAZA.Scenes.EatScene
             FeedPanel.transform.Find("剥香蕉箭头提示").gameObject.SetActive(false);
             FeedPanel.gameObject.SetActive(false);
         }
-        public void ShowJuiceProgress(float tempvalue)
+        public void ShowJuiceProgress(float value)
         {
-            if (tempvalue == 0)
+            if (value == 0)
             {
                 SSingleton<EatCommon>.Ins.MixProgressUI.Init();
             }
-            SSingleton<EatCommon>.Ins.MixProgressUI.AddProgressFill(tempvalue);
+            SSingleton<EatCommon>.Ins.MixProgressUI.AddProgressFill(value);
         }
 
         public void HideJuiceProgress()

@@ -7,14 +7,14 @@ namespace Main.ELLAZA.Scenes.EatScene
     /// built later through InitModel and InitUI.
     /// </summary>
     [SceneEntrance("喂食")]
-    public class EatScene : ILRuntime.Redstone.SScene
+    public class EatScene : SScene
     {
-        public ILRuntime.Redstone.SArea ModelArea;
+        public SArea ModelArea;
 
         public SEntity CareBabyEat;
         public SEntity EatFoodAni;
         public SEntity EatFoodFanEntity;
-        public ILRuntime.Redstone.SArea UIArea;
+        public SArea UIArea;
         public SEntity UI;
 
         protected override void Awake()

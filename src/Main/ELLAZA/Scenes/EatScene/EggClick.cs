@@ -54,9 +54,9 @@ namespace Main.ELLAZA.Scenes.EatScene
             // Stop any earlier hint loop first, so that calling Init again never leaves two shake
             // loops running.
             if (_tipCoroutine != null)
-                Talmenix.CodingTools.MonoSingleton<MyCoroutine>.Ins.StopCoroutine(_tipCoroutine);
+                MonoSingleton<MyCoroutine>.Ins.StopCoroutine(_tipCoroutine);
             _tipCoroutine =
-                Talmenix.CodingTools.MonoSingleton<MyCoroutine>.Ins.StartCoroutine(Tip(startWait: 5f, reStartWait: 5f));
+                MonoSingleton<MyCoroutine>.Ins.StartCoroutine(Tip(startWait: 5f, reStartWait: 5f));
             // Init is where the click handler is registered, so each call to Init registers it
             // again.
             transform.OnClick(OnPointerClick);
@@ -147,7 +147,7 @@ namespace Main.ELLAZA.Scenes.EatScene
         {
             transform.DOKill();
             if (_tipCoroutine != null)
-                Talmenix.CodingTools.MonoSingleton<MyCoroutine>.Ins.StopCoroutine(_tipCoroutine);
+                MonoSingleton<MyCoroutine>.Ins.StopCoroutine(_tipCoroutine);
             transform.GetComponent<BoxCollider>().enabled = false;
             EggContent.SetActive(false);
             LeftEgg.transform.localPosition = new Vector3(-0.01f, 0, 0);

@@ -12,7 +12,7 @@ namespace Main.ELLAZA.Scenes.EatScene
     public class MakeEggSoup : CommonSComp
     {
         private CareBabyEat _careBabyEat;
-        private ILRuntime.Redstone.SEntity _eggClickEntity;
+        private SEntity _eggClickEntity;
         private EatFoodAni _eatFoodAni;
         public UnityEngine.Transform Towl;
         public UnityEngine.Transform Towl_Egg;
@@ -35,14 +35,14 @@ namespace Main.ELLAZA.Scenes.EatScene
 
         private DraggedItem _boliwanDragToMicroWave;
         private EggClick _eggClick;
-        private ILRuntime.Redstone.SEntity _microWaveEntity;
-        private ILRuntime.Redstone.SEntity _pourSaltEntity;
-        private ILRuntime.Redstone.SEntity _pourWaterTowlEntity;
+        private SEntity _microWaveEntity;
+        private SEntity _pourSaltEntity;
+        private SEntity _pourWaterTowlEntity;
         private Pour _pourSalt;
         private Pour _pourWaterTowl;
-        private ILRuntime.Redstone.SEntity _rotationTriggerEntity;
+        private SEntity _rotationTriggerEntity;
         private RotationTrigger _rotationTrigger;
-        private ILRuntime.Redstone.SEntity _towlEntity;
+        private SEntity _towlEntity;
         private MicroWave _microWave;
 
         /// <summary>

@@ -14,8 +14,7 @@ namespace Main.ELLAZA.Scenes.EatScene
     {
         private MakeEggSoup _makeEggSoup;
 
-        private DraggedItem
-            _boliwanDragToMicroWave;
+        private DraggedItem _boliwanDragToMicroWave;
 
         /// <summary>
         ///  当前拖拽目标的位置
@@ -60,10 +59,10 @@ namespace Main.ELLAZA.Scenes.EatScene
             _waveAnimator.CrossFade("打开", 0);
             // Dragging is enabled only after the 0.5s open animation, so the bowl is never dropped
             // while the door is still opening.
-            MonoSingleton<MyCoroutine>.Ins.StartCoroutine(OpenMicroVaveOver());
+            MonoSingleton<MyCoroutine>.Ins.StartCoroutine(OpenMicroWaveOver());
         }
 
-        private IEnumerator OpenMicroVaveOver()
+        private IEnumerator OpenMicroWaveOver()
         {
             MonoSingleton<AudioManager>.Ins.PlaySound("YX1902010");
             yield return new WaitForSeconds(0.5f);
@@ -87,7 +86,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                         // are blended over 0.8s toward the final pose inside the microwave.
                         if (count == 1)
                         {
-                            Talmenix.CodingTools.MonoSingleton<AudioManager>.Ins.PlaySound("YX1902006");
+                            MonoSingleton<AudioManager>.Ins.PlaySound("YX1902006");
                             // Moves the bowl to layer 0, taking it off whatever layer it used
                             // while being dragged.
                             _boliwanDragToMicroWave.gameObject.SetLayer(0);
@@ -150,7 +149,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             Global.PlayLoopSound("YX1902009");
            
             // 0.567s gives the button-press animation time to play before cooking starts.
-            Talmenix.CodingTools.MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds( () =>
+            MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds( () =>
             {
                 transform.Find("微波炉运行特效").gameObject.SetActive(true);
                 var progress = 0f;
@@ -171,9 +170,9 @@ namespace Main.ELLAZA.Scenes.EatScene
                     var g = Mathf.Lerp(0.8039216f, 1, progress);
                     var b = Mathf.Lerp(0.5058824f, 1, progress);
                     var a = Mathf.Lerp(1, 1, progress);
-                    var mixVaule = Mathf.Lerp(1, 0, progress);
+                    var mixValue = Mathf.Lerp(1, 0, progress);
                     endModel.GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(r, g, b, a));
-                    endModel.GetComponent<MeshRenderer>().materials[0].SetFloat("_MixValue", mixVaule);
+                    endModel.GetComponent<MeshRenderer>().materials[0].SetFloat("_MixValue", mixValue);
                 }).OnComplete(() =>
                 {
                     //关闭指示道具
@@ -181,7 +180,7 @@ namespace Main.ELLAZA.Scenes.EatScene
 
                     //开启热气特效
                     _makeEggSoup.Towl.Find("热气特效").gameObject.SetActive(true);
-                    Talmenix.CodingTools.MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
+                    MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
                     {
                         MonoSingleton<AudioManager>.Ins.DestroyAudio("YX1902009");
                         _waveAnimator.CrossFade("按钮弹出", 0.1f);

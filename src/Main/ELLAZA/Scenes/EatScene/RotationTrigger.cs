@@ -16,8 +16,7 @@ namespace Main.ELLAZA.Scenes.EatScene
         private CareBabyEat _careBabyEat;
         private MakeEggSoup _makeEggSoup;
         private MixProgressUI _mixProgressUI;
-        private TurnEvent
-            _turnEvent;
+        private TurnEvent _turnEvent;
 
         public Camera mainCamera;
         public GameObject towlContent;
