@@ -219,9 +219,8 @@ namespace Main.ELLAZA.Scenes.EatScene
             _isFinish = true;
             // Reparenting happens before the slide, so NeedChangeParent no longer follows this
             // item while it leaves.
-            NeedChangeParent.transform.parent = NewParent;
+            NeedChangeParent.parent = NewParent;
             AudioManager.Ins.PlaySound("YX1902061");
-            var r = 1f;
             if (_careBabyEat.CurrentMake == NowMakeType.米糊)
             {
                 // Rice paste disables its collider before sliding away, while egg soup does so
@@ -229,7 +228,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 if (GetComponent<MeshCollider>() != null) GetComponent<MeshCollider>().enabled = false;
             }
             // The slide is relative, one unit to the left from wherever the pour left the item.
-            transform.DOMoveX(-1f, r).SetRelative().SetEase(Ease.Unset).OnComplete(() =>
+            transform.DOMoveX(-1f, 1f).SetRelative().SetEase(Ease.Unset).OnComplete(() =>
             {
                 switch (_careBabyEat.CurrentMake)
                 {

@@ -39,7 +39,7 @@ namespace Main.ELLAZA.Scenes.EatScene
         /// The parameter is never read; the return position is taken from the current world
         /// position at the time of the call.
         /// </summary>
-        public void Init(Vector3 _tempOrgPos)
+        public void Init(Vector3 originalPos)
         {
             _origiScale = transform.localScale;
             _origiPos = transform.position;

@@ -155,7 +155,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             // The pickup pose is set directly, so a running tween must not overwrite it.
             DOTween.Kill(_dragObject);//这里一定要杀掉动画序列，因为拿起和捧起判断位置是否在碗口
             LocalTransformInfo.Information pickUp = _dragObject.GetLocalTransformInformation("拿起");
-            _dragObject.transform.localEulerAngles = pickUp.localEulerAngles;
+            _dragObject.localEulerAngles = pickUp.localEulerAngles;
             AudioManager.Ins.PlaySound("YX1902042");
             _food.SetActive(true);
             // Bowl states run one ahead of the bites: with 0 bites the first scoop shows "状态1",
@@ -235,10 +235,9 @@ namespace Main.ELLAZA.Scenes.EatScene
                 case NowMakeType.果汁:
                     if (_mouthHit.IsRayHit(_careBabyEat.MAINCAM, dragEvent3D.transform.position))
                     {
-                        MakeFruitJuiceType n = _makeFruitJuice.CurrentFruitType;
                         // A cup dropped on the mouth advances the juice step by one enum value,
                         // which moves the game on.
-                        _makeFruitJuice.CurrentFruitType = n + 1;
+                        _makeFruitJuice.CurrentFruitType++;
                     }
                     else
                     {
@@ -288,18 +287,15 @@ namespace Main.ELLAZA.Scenes.EatScene
                                     switch (_careBabyEat.CurrentMake)
                                     {
                                         case NowMakeType.鸡蛋羹:
-                                            MakeEggSoupType t = _makeEggSoup.CurrentEggSoupType;
                                             // Each dish keeps its own step enum; adding 1 moves to
                                             // the next step of that dish.
-                                            _makeEggSoup.CurrentEggSoupType = t + 1;
+                                            _makeEggSoup.CurrentEggSoupType++;
                                             break;
                                         case NowMakeType.米糊:
-                                            MakeRicePasteType r = _makeRicePaste.CurrentRicePasteType;
-                                            _makeRicePaste.CurrentRicePasteType = r + 1;
+                                            _makeRicePaste.CurrentRicePasteType++;
                                             break;
                                         case NowMakeType.水果沙拉:
-                                            MakeSaLadType p = _makeSaLad.CurrentSaladType;
-                                            _makeSaLad.CurrentSaladType = p + 1;
+                                            _makeSaLad.CurrentSaladType++;
                                             break;
                                     }
                                 });
