@@ -100,19 +100,18 @@ namespace Main.ELLAZA.Scenes.EatScene
             // Registers itself in EatCommon so other components can reach this step and advance
             // its state.
             EatCommon.Ins.MakeEggSoup = this;
-            var scene = Entity.UnityObject.GetComponent<Talmenix.CodingTools.SceneData>();
-            var parentArea = Entity.ParentArea;
+            var sceneData = Entity.UnityObject.GetComponent<Talmenix.CodingTools.SceneData>();
             _careBabyEat = EatCommon.Ins.CareBabyEat;
             _eatFoodAni = EatCommon.Ins.EatFoodAni;
             _fan= EatCommon.Ins.EatFoodFan;
-            Towl = scene.GetTransform("制作鸡蛋羹", "道具碗");
-            Towl_Egg = scene.GetTransform("制作鸡蛋羹", "碗内蛋");
-            ClickEgg = scene.GetTransform("制作鸡蛋羹", "点击的鸡蛋");
-            WaterTowl = scene.GetTransform("制作鸡蛋羹", "水壶");
-            Salt = scene.GetTransform("制作鸡蛋羹", "盐瓶");
-            RotationTrigger = scene.GetTransform("制作鸡蛋羹", "转圈触发器");
-            MicroWave = scene.GetTransform("制作鸡蛋羹", "微波炉");
-            Towl_Water = scene.GetTransform("制作鸡蛋羹", "碗内水");
+            Towl = sceneData.GetTransform("制作鸡蛋羹", "道具碗");
+            Towl_Egg = sceneData.GetTransform("制作鸡蛋羹", "碗内蛋");
+            ClickEgg = sceneData.GetTransform("制作鸡蛋羹", "点击的鸡蛋");
+            WaterTowl = sceneData.GetTransform("制作鸡蛋羹", "水壶");
+            Salt = sceneData.GetTransform("制作鸡蛋羹", "盐瓶");
+            RotationTrigger = sceneData.GetTransform("制作鸡蛋羹", "转圈触发器");
+            MicroWave = sceneData.GetTransform("制作鸡蛋羹", "微波炉");
+            Towl_Water = sceneData.GetTransform("制作鸡蛋羹", "碗内水");
 
             #region Entity           
 
@@ -122,31 +121,31 @@ namespace Main.ELLAZA.Scenes.EatScene
             _towlEntity.UnityObject = Towl.gameObject;
             _boliwanDragToMicroWave = _towlEntity.AddComp<DraggedItem>();
             var dragToFeed = _towlEntity.AddComp<DragToFeed>();
-            var mouth = scene.GetGameObject("碗", "嘴巴碰撞区");
-            var dragObject = scene.GetTransform("碗", "拖动物体");
-            var towlState = scene.GetTransform("碗", "碗里食物状态");
-            var masMixCollider = scene.GetGameObject("碗", "碗碰撞区");
-            this.Towl_WaterEffect = scene.GetTransform("碗", "鸡蛋羹静止波纹特效");
-            var towlMesh = scene.GetGameObject("碗", "碗MeshCollider").GetComponent<UnityEngine.MeshCollider>();
-            var startAnimation = scene.GetAnimationCurve("碗", "水果沙拉特殊表现");
-            dragToFeed.InitObject(mouth, dragObject, towlState, masMixCollider, towlMesh, startAnimation);
+            var mouth = sceneData.GetGameObject("碗", "嘴巴碰撞区");
+            var dragObject = sceneData.GetTransform("碗", "拖动物体");
+            var towlState = sceneData.GetTransform("碗", "碗里食物状态");
+            var bowlHit = sceneData.GetGameObject("碗", "碗碰撞区");
+            this.Towl_WaterEffect = sceneData.GetTransform("碗", "鸡蛋羹静止波纹特效");
+            var towlMesh = sceneData.GetGameObject("碗", "碗MeshCollider").GetComponent<UnityEngine.MeshCollider>();
+            var startAnimation = sceneData.GetAnimationCurve("碗", "水果沙拉特殊表现");
+            dragToFeed.InitObject(mouth, dragObject, towlState, bowlHit, towlMesh, startAnimation);
 
             _microWaveEntity = Entity.AddChild("微波炉");
             _microWaveEntity.UnityObject = MicroWave.gameObject;
             // The microwave gets the bowl's DraggedItem so it can react to the bowl being dragged
             // onto it.
-            _microWave =   _microWaveEntity.AddComp<MicroWave>(scene, _boliwanDragToMicroWave);
+            _microWave =   _microWaveEntity.AddComp<MicroWave>(sceneData, _boliwanDragToMicroWave);
 
             _rotationTriggerEntity = Entity.AddChild("旋转");
             _rotationTriggerEntity.UnityObject = RotationTrigger.gameObject;
-            _rotationTrigger = _rotationTriggerEntity.AddComp<RotationTrigger>(scene);
+            _rotationTrigger = _rotationTriggerEntity.AddComp<RotationTrigger>(sceneData);
 
             _eggClickEntity = Entity.AddChild("点击的鸡蛋");
             _eggClickEntity.UnityObject = ClickEgg.gameObject;
-            _eggClick = _eggClickEntity.AddComp<EggClick>(scene);
+            _eggClick = _eggClickEntity.AddComp<EggClick>(sceneData);
             // Both the kettle and the salt bottle aim at this one bowl area, so they share the
             // same pour target.
-            var mark = scene.GetGameObject("碗", "射线检测区域");
+            var mark = sceneData.GetGameObject("碗", "射线检测区域");
 
             _pourWaterTowlEntity = Entity.AddChild("水壶");
             _pourWaterTowlEntity.UnityObject = WaterTowl.gameObject;
@@ -246,7 +245,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     AudioManager.Ins.PlaySound("YX1902043", AudioPlayMode.反复循环);
                     // The egg is made non-kinematic before being shown so it falls into the bowl
                     // under physics.
-                    Towl_Egg.transform.GetComponent<UnityEngine.Rigidbody>().isKinematic = false;
+                    Towl_Egg.GetComponent<UnityEngine.Rigidbody>().isKinematic = false;
                     Towl_Egg.gameObject.SetActive(true);
                     CurrentEggSoupType = MakeEggSoupType.倒水开始;
                     break;

@@ -77,40 +77,40 @@ namespace Main.ELLAZA.Scenes.EatScene
             _careBabyEat = SSingleton<EatCommon>.Ins.CareBabyEat;
             _eatFoodAni = SSingleton<EatCommon>.Ins.EatFoodAni;
             _eatFoodUI = SSingleton<EatCommon>.Ins.EatFoodUI;
-            var scene = Entity.UnityObject.GetComponent<SceneDataArray>();
-            Juicer = scene.GetTransform("制作果汁", "榨汁机")[0];
-            ApplePanel = scene.GetTransform("制作果汁", "苹果盘")[0];
-            MiHouTaoPanel = scene.GetTransform("制作果汁", "猕猴桃盘")[0];
-            LemonPanel = scene.GetTransform("制作果汁", "柠檬盘")[0];
-            Towl_Water = scene.GetTransform("制作果汁", "水特效")[0];
-            JuiceTowl = scene.GetTransform("制作果汁", "盛果子水杯")[0];
+            var sceneDataArray = Entity.UnityObject.GetComponent<SceneDataArray>();
+            Juicer = sceneDataArray.GetTransform("制作果汁", "榨汁机")[0];
+            ApplePanel = sceneDataArray.GetTransform("制作果汁", "苹果盘")[0];
+            MiHouTaoPanel = sceneDataArray.GetTransform("制作果汁", "猕猴桃盘")[0];
+            LemonPanel = sceneDataArray.GetTransform("制作果汁", "柠檬盘")[0];
+            Towl_Water = sceneDataArray.GetTransform("制作果汁", "水特效")[0];
+            JuiceTowl = sceneDataArray.GetTransform("制作果汁", "盛果子水杯")[0];
 
             //Juicer
             _juicerEntity = Entity.AddChild("榨汁机");
             _juicerEntity.UnityObject = Juicer.gameObject;
             _longPressCheck = _juicerEntity.AddComp<LongPressCheck>();
             _splash = _juicerEntity.AddComp<Splash>();
-            GameObject splashPrefab = scene.GetGameObject("Splash", "Prefab")[0];
-            Color splashColor = scene.GetColor("Splash", "Color")[0];
-            Texture[] textures = scene.GetTexture("Splash", "TextureList");
+            GameObject splashPrefab = sceneDataArray.GetGameObject("Splash", "Prefab")[0];
+            Color splashColor = sceneDataArray.GetColor("Splash", "Color")[0];
+            Texture[] textures = sceneDataArray.GetTexture("Splash", "TextureList");
             _splash.InitObject(splashPrefab, splashColor, new List<Texture>(textures));
 
             //托盘
             _waterTowlEntity = Entity.AddChild("水杯");
             _waterTowlEntity.UnityObject = JuiceTowl.gameObject;
             _dragToFeed = _waterTowlEntity.AddComp<DragToFeed>();
-            GameObject mouthCollider = scene.GetGameObject("水杯", "嘴巴碰撞区")[0];
-            Transform dragTarget = scene.GetTransform("水杯", "拖动物体")[0];
+            GameObject mouthCollider = sceneDataArray.GetGameObject("水杯", "嘴巴碰撞区")[0];
+            Transform dragTarget = sceneDataArray.GetTransform("水杯", "拖动物体")[0];
             _dragToFeed.InitObject(mouthCollider, dragTarget, null, null, null, null);
 
-            GameObject autoPourTarget = scene.GetGameObject("AutoPour公用", "目标")[0];
-            Transform newParent = scene.GetTransform("AutoPour公用", "新父节点")[0];
+            GameObject autoPourTarget = sceneDataArray.GetGameObject("AutoPour公用", "目标")[0];
+            Transform newParent = sceneDataArray.GetTransform("AutoPour公用", "新父节点")[0];
             Transform newTransform = null;
             //ApplePanelPour
             _applePanelEntity = Entity.AddChild("苹果盘");
             _applePanelEntity.UnityObject = ApplePanel.gameObject;
             _applePanelPour = _applePanelEntity.AddComp<AutoPour>();
-            newTransform = scene.GetTransform("AutoPour公用", "苹果盘更改物体")[0];
+            newTransform = sceneDataArray.GetTransform("AutoPour公用", "苹果盘更改物体")[0];
             // All three plates share the same pour parameters and the same pour target and new
             // parent. Only the object swapped in differs.
             _applePanelPour.SetValue(0.3f, 0.4f, 0.01f, 0.13f);
@@ -120,7 +120,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             _kiwifruitPanelEntity = Entity.AddChild("猕猴桃盘");
             _kiwifruitPanelEntity.UnityObject = MiHouTaoPanel.gameObject;
             _kiwifruitPanelPour = _kiwifruitPanelEntity.AddComp<AutoPour>();
-            newTransform = scene.GetTransform("AutoPour公用", "猕猴桃盘更改物体")[0];
+            newTransform = sceneDataArray.GetTransform("AutoPour公用", "猕猴桃盘更改物体")[0];
             _kiwifruitPanelPour.SetValue(0.3f, 0.4f, 0.01f, 0.13f);
             _kiwifruitPanelPour.SetObject(autoPourTarget, newTransform, newParent);
 
@@ -128,7 +128,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             _lemonPanelEntity = Entity.AddChild("柠檬盘");
             _lemonPanelEntity.UnityObject = LemonPanel.gameObject;
             _lemonPanelPour = _lemonPanelEntity.AddComp<AutoPour>();
-            newTransform = scene.GetTransform("AutoPour公用", "柠檬盘更改物体")[0];
+            newTransform = sceneDataArray.GetTransform("AutoPour公用", "柠檬盘更改物体")[0];
             _lemonPanelPour.SetValue(0.3f, 0.4f, 0.01f, 0.13f);
             _lemonPanelPour.SetObject(autoPourTarget, newTransform, newParent);
         }
@@ -205,8 +205,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     // Progress advances only while the button is held (IsAdding). A full bar takes
                     // AddTime * 2 seconds of holding: with AddTime 3, each second adds 1/6, so six
                     // seconds fill it.
-                    var a = 1f / (_careBabyEat.AddTime * 2) * t;
-                    juiceProgress += a;
+                    juiceProgress += 1f / (_careBabyEat.AddTime * 2) * t;
                     // Once the bar reaches 1 it is clamped and the release handler runs. Because
                     // progress is at least 1, that handler moves to 榨汁机运行结束 even if the player is
                     // still holding.
@@ -224,8 +223,8 @@ namespace Main.ELLAZA.Scenes.EatScene
                         Towl_SMR.SetBlendShapeWeight(0, juiceProgress * 70);
                         // The splash effect slides linearly from the "初始" pose to the "完成" pose as
                         // the bar fills.
-                        _fruitEffectGOP.transform.localPosition = _fruitEffectDown.localPosition + (_fruitEffectUp.localPosition - _fruitEffectDown.localPosition) * juiceProgress;
-                        Juicer.Find("父节点").transform.localEulerAngles += new Vector3(0, 300 * t, 0);
+                        _fruitEffectGOP.localPosition = _fruitEffectDown.localPosition + (_fruitEffectUp.localPosition - _fruitEffectDown.localPosition) * juiceProgress;
+                        Juicer.Find("父节点").localEulerAngles += new Vector3(0, 300 * t, 0);
                         // For the first three quarters of the bar the fruit group shrinks in X and
                         // Z. At 0.75 its scale is 1 - 0.75 * 0.55 = 0.5875.
                         if (juiceProgress < 0.75)
@@ -236,17 +235,17 @@ namespace Main.ELLAZA.Scenes.EatScene
                         {
                             // From 0.75 on, the fruit stops shrinking and fades instead. Alpha is
                             // 1 - progress, so it goes from 0.25 down to 0 when the bar is full.
-                            for (int i = 0; i < Juicer.transform.Find("父节点/苹果").childCount; i++)
+                            for (int i = 0; i < Juicer.Find("父节点/苹果").childCount; i++)
                             {
-                                Juicer.transform.Find("父节点/苹果").GetChild(i).GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(1, 1, 1, 1 - juiceProgress));
+                                Juicer.Find("父节点/苹果").GetChild(i).GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(1, 1, 1, 1 - juiceProgress));
                             }
-                            for (int i = Juicer.transform.Find("父节点/猕猴桃").childCount - 1; i >= 0; i--)
+                            for (int i = Juicer.Find("父节点/猕猴桃").childCount - 1; i >= 0; i--)
                             {
-                                Juicer.transform.Find("父节点/猕猴桃").GetChild(i).GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(1, 1, 1, 1 - juiceProgress));
+                                Juicer.Find("父节点/猕猴桃").GetChild(i).GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(1, 1, 1, 1 - juiceProgress));
                             }
-                            for (int i = Juicer.transform.Find("父节点/柠檬").childCount - 1; i >= 0; i--)
+                            for (int i = Juicer.Find("父节点/柠檬").childCount - 1; i >= 0; i--)
                             {
-                                Juicer.transform.Find("父节点/柠檬").GetChild(i).GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(1, 1, 1, 1 - juiceProgress));
+                                Juicer.Find("父节点/柠檬").GetChild(i).GetComponent<MeshRenderer>().materials[0].SetColor("_Color", new Color(1, 1, 1, 1 - juiceProgress));
                             }
                         }
                         ResizeEmpty(Juicer.Find("父节点"));
@@ -263,24 +262,24 @@ namespace Main.ELLAZA.Scenes.EatScene
                 case MakeFruitJuiceType.榨汁机出水:
                     // The cup's liquid height rises from 0 to 0.045 over AddTime seconds and is
                     // then held there.
-                    var JuiceTowlWaterV = JuiceTowl_WaterMat.GetFloat("_high");
-                    if (JuiceTowlWaterV < 0.045f)
+                    var juiceTowlWaterHeight = JuiceTowl_WaterMat.GetFloat("_high");
+                    if (juiceTowlWaterHeight < 0.045f)
                     {
-                        JuiceTowlWaterV += 0.045f / _careBabyEat.AddTime * t;
+                        juiceTowlWaterHeight += 0.045f / _careBabyEat.AddTime * t;
                     }
                     else
                     {
-                        JuiceTowlWaterV = 0.045f;
+                        juiceTowlWaterHeight = 0.045f;
                     }
-                    JuiceTowl_WaterMat.SetFloat("_high", JuiceTowlWaterV);
-                    var TowlWaterV = Towl_SMR.GetBlendShapeWeight(0);
+                    JuiceTowl_WaterMat.SetFloat("_high", juiceTowlWaterHeight);
+                    var towlWaterWeight = Towl_SMR.GetBlendShapeWeight(0);
                     // The juicer's water drains from the blend weight reached while blending
                     // toward 40, at 40 / AddTime per second. Once it is at or below 40 the method
                     // returns early. The cup height has already been written above that check.
-                    if (TowlWaterV <= 40)
+                    if (towlWaterWeight <= 40)
                         return;
-                    TowlWaterV -= 40 / _careBabyEat.AddTime * t;
-                    Towl_SMR.SetBlendShapeWeight(0, TowlWaterV);
+                    towlWaterWeight -= 40 / _careBabyEat.AddTime * t;
+                    Towl_SMR.SetBlendShapeWeight(0, towlWaterWeight);
                     break;
             }
         }
@@ -341,9 +340,9 @@ namespace Main.ELLAZA.Scenes.EatScene
                     }, 1.2563f);
                     // Turning off kinematic lets the plate's fruit fall into the juicer under
                     // physics once the plate reaches the opening.
-                    for (int i = 0; i < ApplePanel.transform.Find("苹果").childCount; i++)
+                    for (int i = 0; i < ApplePanel.Find("苹果").childCount; i++)
                     {
-                        ApplePanel.transform.Find("苹果").GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
+                        ApplePanel.Find("苹果").GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
                     }
                     break;
                 // Each 结束 stage immediately starts the next plate. The order is apple, kiwi,
@@ -368,9 +367,9 @@ namespace Main.ELLAZA.Scenes.EatScene
                         AudioManager.Ins.PlaySound(Sound.YX1902028);
                         JuicerScale();
                     }, 1.0831f);
-                    for (int i = 0; i < MiHouTaoPanel.transform.Find("猕猴桃").childCount; i++)
+                    for (int i = 0; i < MiHouTaoPanel.Find("猕猴桃").childCount; i++)
                     {
-                        MiHouTaoPanel.transform.Find("猕猴桃").GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
+                        MiHouTaoPanel.Find("猕猴桃").GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
                     }
                     break;
                 case MakeFruitJuiceType.倒猕猴桃结束:
@@ -393,9 +392,9 @@ namespace Main.ELLAZA.Scenes.EatScene
                         AudioManager.Ins.PlaySound(Sound.YX1902028);
                         JuicerScale();
                     }, 1.0525f);
-                    for (int i = 0; i < LemonPanel.transform.Find("柠檬").childCount; i++)
+                    for (int i = 0; i < LemonPanel.Find("柠檬").childCount; i++)
                     {
-                        LemonPanel.transform.Find("柠檬").GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
+                        LemonPanel.Find("柠檬").GetChild(i).GetComponent<Rigidbody>().isKinematic = false;
                     }
 
                     break;

@@ -128,14 +128,14 @@ namespace Main.ELLAZA.Scenes.EatScene
             _ricePasteBowlEntity.UnityObject = DOUJIANGWAN.gameObject;
             _dragToFeed = _ricePasteBowlEntity.AddComp<DragToFeed>();
 
-            GameObject _collisionArea = sceneDataArray.GetGameObject("盛米糊碗", "嘴巴碰撞区")[0];
-            Transform _dragObject = sceneDataArray.GetTransform("盛米糊碗", "拖动物体")[0];
-            Transform _bowlObject = sceneDataArray.GetTransform("盛米糊碗", "碗里食物状态")[0];
-            GameObject _placeCollisionArea = sceneDataArray.GetGameObject("盛米糊碗", "碗碰撞区")[0];
+            GameObject collisionArea = sceneDataArray.GetGameObject("盛米糊碗", "嘴巴碰撞区")[0];
+            Transform dragObject = sceneDataArray.GetTransform("盛米糊碗", "拖动物体")[0];
+            Transform bowlObject = sceneDataArray.GetTransform("盛米糊碗", "碗里食物状态")[0];
+            GameObject placeCollisionArea = sceneDataArray.GetGameObject("盛米糊碗", "碗碰撞区")[0];
             // No source collider is given to DragToFeed here.
-            MeshCollider _sourceCollider = null;
+            MeshCollider sourceCollider = null;
             AnimationCurve curve = sceneDataArray.GetAnimationCurve("盛米糊碗", "AnimationCurve")[0];
-            _dragToFeed.InitObject(_collisionArea, _dragObject, _bowlObject, _placeCollisionArea, _sourceCollider,curve);
+            _dragToFeed.InitObject(collisionArea, dragObject, bowlObject, placeCollisionArea, sourceCollider,curve);
             EnableUpdate();
         }
 
@@ -216,7 +216,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                         mixProgress = 1f;
                         DOUJIANGJI.Find("父节点").gameObject.SetActive(false);
                     }
-                    DOUJIANGJI.Find("父节点").transform.localEulerAngles += new Vector3(0, 800 * t, 0);
+                    DOUJIANGJI.Find("父节点").localEulerAngles += new Vector3(0, 800 * t, 0);
                     // The flour shrinks from 0.6 toward 0. ResizeEmpty keeps each axis at least
                     // 0.01, so the scale never reaches zero.
                     DOUJIANGJI.Find("父节点/面粉堆/面粉").localScale = Vector3.one * (1.0f - mixProgress) * 0.6f;

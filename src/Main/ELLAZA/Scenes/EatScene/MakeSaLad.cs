@@ -131,14 +131,14 @@ namespace Main.ELLAZA.Scenes.EatScene
 
             _tableEntity = Entity.AddChild("案板");
             _tableEntity.UnityObject = Table.gameObject;
-            _fruitJuiceManager = _tableEntity.AddComp<FruitJuiceManager>() as FruitJuiceManager;
-            GameObject[] DishesMesh = data.GetGameObject("案板", "果汁面片");
-            Color banana_color = data.GetColor("案板", "香蕉颜色")[0];
-            Color apple_color = data.GetColor("案板", "苹果颜色")[0];
-            Color strawberry_color = data.GetColor("案板", "草莓颜色")[0];
+            _fruitJuiceManager = _tableEntity.AddComp<FruitJuiceManager>();
+            GameObject[] dishesMesh = data.GetGameObject("案板", "果汁面片");
+            Color bananaColor = data.GetColor("案板", "香蕉颜色")[0];
+            Color appleColor = data.GetColor("案板", "苹果颜色")[0];
+            Color strawberryColor = data.GetColor("案板", "草莓颜色")[0];
             // The juice colours are read per fruit and passed in a fixed order: banana, apple,
             // strawberry.
-            _fruitJuiceManager.InitFruitJuiceManager(new List<GameObject>(DishesMesh), banana_color, apple_color, strawberry_color);
+            _fruitJuiceManager.InitFruitJuiceManager(new List<GameObject>(dishesMesh), bananaColor, appleColor, strawberryColor);
             _cuttingFruit.SetFruitJuiceManager(_fruitJuiceManager);
 
             _towlEntity = Entity.AddChild("碗");
@@ -146,45 +146,45 @@ namespace Main.ELLAZA.Scenes.EatScene
             TowlShadow = data.GetGameObject("碗", "影子")[0];
             _milkMeshRenderer = data.GetMeshRenderer("碗", "酸奶碗模型")[0];
             _shakeOverMat = data.GetMaterial("碗", "酸奶碗完成材质")[0];
-            _shakeFruitTowl = _towlEntity.AddComp<ShakeFruitTowl>() as ShakeFruitTowl;
+            _shakeFruitTowl = _towlEntity.AddComp<ShakeFruitTowl>();
             _shakeFruitTowl.MainCam = data.GetCamera("碗", "主相机")[0];
             _shakeFruitTowl._effect = data.GetGameObject("碗", "Effect")[0];
-            _dragToFeed = _towlEntity.AddComp<DragToFeed>() as DragToFeed;
-            GameObject Mouth = data.GetGameObject("碗", "嘴巴碰撞区")[0];
-            Transform DragParentNode = data.GetTransform("碗", "拖动物体")[0];
-            Transform StateNode = data.GetTransform("碗", "碗里食物状态")[0];
+            _dragToFeed = _towlEntity.AddComp<DragToFeed>();
+            GameObject mouth = data.GetGameObject("碗", "嘴巴碰撞区")[0];
+            Transform dragParentNode = data.GetTransform("碗", "拖动物体")[0];
+            Transform stateNode = data.GetTransform("碗", "碗里食物状态")[0];
             GameObject trigger = data.GetGameObject("碗", "碗碰撞区")[0];
             Transform collider = data.GetTransform("碗", "碗MeshCollider")[0];
-            GameObject[] Fruits = data.GetGameObject("碗", "水果沙拉特殊表现");
+            GameObject[] fruits = data.GetGameObject("碗", "水果沙拉特殊表现");
             AnimationCurve wave = data.GetAnimationCurve("碗", "Curve")[0];
-            _dragToFeed.InitFruitList(new List<GameObject>(Fruits));
+            _dragToFeed.InitFruitList(new List<GameObject>(fruits));
 
-            _dragToFeed.InitObject(Mouth, DragParentNode, StateNode, trigger, collider.GetComponent<MeshCollider>(), wave);
+            _dragToFeed.InitObject(mouth, dragParentNode, stateNode, trigger, collider.GetComponent<MeshCollider>(), wave);
 
             //苹果
             _appleEntity = Entity.AddChild("苹果");
             _appleEntity.UnityObject = Apple.gameObject;
-            _appleToTowl = _appleEntity.AddComp<DragFruitToTowl>(Towl) as DragFruitToTowl;
+            _appleToTowl = _appleEntity.AddComp<DragFruitToTowl>(Towl);
 
             _bananaEntity = Entity.AddChild("香蕉");
             _bananaEntity.UnityObject = Banana.gameObject;
-            _bananaToTowl = _bananaEntity.AddComp<DragFruitToTowl>(Towl) as DragFruitToTowl;
+            _bananaToTowl = _bananaEntity.AddComp<DragFruitToTowl>(Towl);
 
             _strawBerryAEntity = Entity.AddChild("草莓A");
             _strawBerryAEntity.UnityObject = StrawBerryA.gameObject;
-            _strawBerryAToTowl = _strawBerryAEntity.AddComp<DragFruitToTowl>(Towl) as DragFruitToTowl;
+            _strawBerryAToTowl = _strawBerryAEntity.AddComp<DragFruitToTowl>(Towl);
 
             _strawBerryBEntity = Entity.AddChild("草莓B");
             _strawBerryBEntity.UnityObject = StrawBerryB.gameObject;
-            _strawBerryBToTowl = _strawBerryBEntity.AddComp<DragFruitToTowl>(Towl) as DragFruitToTowl;
+            _strawBerryBToTowl = _strawBerryBEntity.AddComp<DragFruitToTowl>(Towl);
 
             _milkEntity = Entity.AddChild("酸奶");
             _milkEntity.UnityObject = Milk.gameObject;
             _milkEntity.EnableUpdate();
-            _milkPour = _milkEntity.AddComp<Pour>() as Pour;
-            GameObject target_ = data.GetGameObject("酸奶", "目标")[0];
-            GameObject effect_ = data.GetGameObject("酸奶", "倒的特效")[0];
-            _milkPour.SetTargetAndEffect(target_, effect_);
+            _milkPour = _milkEntity.AddComp<Pour>();
+            GameObject target = data.GetGameObject("酸奶", "目标")[0];
+            GameObject effect = data.GetGameObject("酸奶", "倒的特效")[0];
+            _milkPour.SetTargetAndEffect(target, effect);
         }
 
 
@@ -400,7 +400,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     break;
                 case MakeSaLadType.剥香蕉结束:
 
-                    Banana.transform.Find("照顾JOJO-香蕉肉").gameObject.SetActive(true);
+                    Banana.Find("照顾JOJO-香蕉肉").gameObject.SetActive(true);
                     GameObject.Destroy(Banana.Find("动画").gameObject);
                     // Advances to the next enum member, so the order of MakeSaLadType members is
                     // the order of the steps. Reordering the enum changes what runs next.
@@ -422,7 +422,7 @@ namespace Main.ELLAZA.Scenes.EatScene
 
                     AudioManager.Ins.PlaySound("YX1904010", AudioPlayMode.EffectLong);
 
-                    Towl.transform.GOPMove("碗相机前位置").OnComplete(() =>
+                    Towl.GOPMove("碗相机前位置").OnComplete(() =>
                     {
                         _bananaToTowl.enabled = true;
                         // The banana's current position is passed to the drag component when
@@ -500,9 +500,9 @@ namespace Main.ELLAZA.Scenes.EatScene
                         // Waits 0.1 s before freezing the strawberry pieces. Every child must
                         // carry a Rigidbody, otherwise GetComponent returns null and this line
                         // throws.
-                        for (int i = 0; i < StrawBerryB.transform.childCount; i++)
+                        for (int i = 0; i < StrawBerryB.childCount; i++)
                         {
-                            StrawBerryB.transform.GetChild(i).GetComponent<Rigidbody>().isKinematic = true;
+                            StrawBerryB.GetChild(i).GetComponent<Rigidbody>().isKinematic = true;
                         }
                         _strawBerryBToTowl.enabled = true;
                         _strawBerryBToTowl.Init(StrawBerryB.position);
