@@ -42,7 +42,7 @@ namespace Main.ELLAZA.Scenes
             {
                 // Layer 10 is set so the drag raycast can pick up the item; pass false if the
                 // layer is already configured.
-                gameObject.SetLayer(10);
+                gameObject.SetLayer(GameLayer.道具);
             }
             Target = target;
             DownScale = downScale;

@@ -138,7 +138,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             if (_tipCoroutine != null) MyCoroutine.Ins.StopCoroutine(_tipCoroutine);
             // Layer 10 is used while dragging and layer 0 is restored when the item returns or
             // begins to tip.
-            gameObject.SetLayer(10);
+            gameObject.SetLayer(GameLayer.道具);
             // The screen offset between the item and the pointer is kept so the item does not jump
             // to centre under the finger while dragging.
             _offset = (Vector2)_careBabyEat.MAINCAM.WorldToScreenPoint(transform.position) - eventData.position;
@@ -209,7 +209,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 _curDragEvent.SetUpdatePositionState(true);
                 _isDraging = false;
                 _isPouring = false;
-                gameObject.SetLayer(0);
+                gameObject.SetLayer(GameLayer.Default);
             });
         }
 
@@ -270,7 +270,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     var dstEulerAngle = transform.GetLocalTransformInformation("倾倒角度");
                     transform.DOLocalRotate(dstEulerAngle.localEulerAngles, duration, RotateMode.Fast).OnStart(() =>
                     {
-                        Entity.UnityObject.SetLayer(0);
+                        Entity.UnityObject.SetLayer(GameLayer.Default);
                     }).OnComplete(() =>
                     {
                         _isPouring = false;

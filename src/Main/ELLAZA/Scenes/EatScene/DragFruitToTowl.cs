@@ -44,7 +44,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             _origiScale = transform.localScale;
             _origiPos = transform.position;
             transform.GetComponent<BoxCollider>().enabled = true;
-            Entity.UnityObject.SetLayer(0);
+            Entity.UnityObject.SetLayer(GameLayer.Default);
             if (_tipCoroutine != null)
             {
                 MonoSingleton<MyCoroutine>.Ins.StopCoroutine(_tipCoroutine);
@@ -68,7 +68,7 @@ namespace Main.ELLAZA.Scenes.EatScene
 
             // Layer 10 is set after layer 0 above, so the fruit ends up on layer 10 while it waits
             // to be dragged.
-            gameObject.SetLayer(10);
+            gameObject.SetLayer(GameLayer.道具);
             transform.OnDrag3D(_careBabyEat.MAINCAM, OnDown, OnDrag, OnEndDrag);
 
         }

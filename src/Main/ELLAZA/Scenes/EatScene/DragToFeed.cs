@@ -143,7 +143,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 GetFood();
             }
             // Layer 10 is used while the item is held; the return paths set it back to 0.
-            _dragObject.gameObject.SetLayer(10);
+            _dragObject.gameObject.SetLayer(GameLayer.道具);
         }
 
         /// <summary>
@@ -252,7 +252,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                         {
                             // The cup returns to layer 0 only after it lands, and the hint loop
                             // restarts from its 3s delay.
-                            Entity.UnityObject.SetLayer(0);
+                            Entity.UnityObject.SetLayer(GameLayer.Default);
                             if (_tipCoroutine != null)
                             {
                                 MyCoroutine.Ins.StopCoroutine(_tipCoroutine);
@@ -307,7 +307,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                             {
                                 dragEvent3D.enabled = true;
                                 _bowlBoxCollider.enabled = false;
-                                _dragObject.gameObject.SetLayer(0);
+                                _dragObject.gameObject.SetLayer(GameLayer.Default);
                                 if (_tipCoroutine != null)
                                 {
                                     MyCoroutine.Ins.StopCoroutine(_tipCoroutine);

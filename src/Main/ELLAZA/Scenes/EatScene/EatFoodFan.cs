@@ -45,7 +45,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             _posName = posName;
             // The steam is looked up by name on every Init and must exist in the scene.
             _waterVapour1 = GameObject.Find("热气特效").GetComponent<ParticleSystem>();
-            _waterVapour1.gameObject.SetLayer(10);
+            _waterVapour1.gameObject.SetLayer(GameLayer.道具);
             AudioManager.Ins.PlaySound("YX1904010");
             transform.GOPMove(_posName).OnComplete(() =>
             {
@@ -92,7 +92,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             transform.localScale *= 1.2f;
             _draging = true;
             _waterVapour1.Stop();
-            gameObject.SetLayer(10);
+            gameObject.SetLayer(GameLayer.道具);
             AudioManager.Ins.PlaySound("YX190203334");
             Global.PlayLoopSound("YX190203335");
         }
@@ -107,7 +107,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             PlayEffect(false);
             AudioManager.Ins.DestroyAudio("YX190203334");
             AudioManager.Ins.DestroyAudio("YX190203335");
-            gameObject.SetLayer(0);
+            gameObject.SetLayer(GameLayer.Default);
             // Dragging stays off while the fan slides back to its post. It is switched on again
             // only when that move completes.
             eventData.enabled = false;

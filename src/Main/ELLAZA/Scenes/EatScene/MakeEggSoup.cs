@@ -349,7 +349,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     Towl_WaterEffect.gameObject.SetActive(false);
                     Towl.Find("成品").GetComponent<UnityEngine.MeshRenderer>().materials[0].SetFloat("_MixValue", 0);
                     // The steam effect is moved to layer 10 before the bowl leaves the microwave.
-                    Towl.Find("热气特效").gameObject.SetLayer(10);
+                    Towl.Find("热气特效").gameObject.SetLayer(GameLayer.道具);
                     Towl.GOPMove("从微波炉里出来位置", 1f).OnComplete(() =>
                     {
                         // The microwave slides away on X while the bowl moves on to the fan,

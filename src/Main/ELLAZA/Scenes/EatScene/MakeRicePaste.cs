@@ -430,7 +430,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     {
                         DOUJIANGJI.Find("红米糊飞溅特效").gameObject.SetActive(true);
                         _splash.Init();
-                        Towl_Water.gameObject.SetLayer(0);
+                        Towl_Water.gameObject.SetLayer(GameLayer.Default);
                         Towl_WaterMat.DOFloat(1.33f, "_Intensity", _careBabyEat.AddTime);
                     }, 1);
                     // A high _Speed drives the water motion while the blender runs. 豆浆机运行结束 sets

@@ -581,13 +581,13 @@ namespace Main.ELLAZA.Scenes.EatScene
 
                     Towl.Find("碗盖").DOLocalMoveY(0, 0.3f).OnStart(() =>
                      {
-                         Towl.Find("碗盖").gameObject.SetLayer(10);//改变父节点的layer 会导致里面的渲染节点的layer全部改变 这里强行改回默认layer
+                         Towl.Find("碗盖").gameObject.SetLayer(GameLayer.道具);//改变父节点的layer 会导致里面的渲染节点的layer全部改变 这里强行改回默认layer
                      }).OnComplete(() =>
                      {
                          Towl.Find("父节点").gameObject.SetActive(false);
                          // Restores the default layer once the lid is down, undoing the temporary
                          // layer 10 set at the start.
-                         Towl.Find("碗盖").gameObject.SetLayer(0);
+                         Towl.Find("碗盖").gameObject.SetLayer(GameLayer.Default);
                          CurrentSaladType = MakeSaLadType.摇晃沙拉开始;
                      });
                     break;
@@ -616,7 +616,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                             GameObject go = Towl.Find("食物展示特效").gameObject;
                             // Layer 10 is set before activation, so the effect renders on that
                             // layer from its first frame.
-                            go.SetLayer(10);
+                            go.SetLayer(GameLayer.道具);
                             go.SetActive(true);
 
                             AudioManager.Ins.PlaySound("YX1902027", AudioPlayMode.EffectLong);

@@ -89,7 +89,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                             MonoSingleton<AudioManager>.Ins.PlaySound("YX1902006");
                             // Moves the bowl to layer 0, taking it off whatever layer it used
                             // while being dragged.
-                            _boliwanDragToMicroWave.gameObject.SetLayer(0);
+                            _boliwanDragToMicroWave.gameObject.SetLayer(GameLayer.Default);
                             LocalTransformInfo.Information 
                                 endInfo = _boliwanDragToMicroWave.transform.GetLocalTransformInformation("微波炉里的位置");
                             _boliwanDragToMicroWave.transform.DOScale(endInfo.localScale, 0.8f).SetEase(Ease.Linear);

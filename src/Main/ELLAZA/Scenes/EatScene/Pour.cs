@@ -105,10 +105,10 @@ namespace Main.ELLAZA.Scenes.EatScene
                 MyCoroutine.Ins.StopCoroutine(_tipCoroutine);
             }
             // Layer 10 is set while the tool is held, and PourEffect is put on layer 0.
-            Entity.UnityObject.SetLayer(10);
+            Entity.UnityObject.SetLayer(GameLayer.道具);
             if (PourEffect != null)
             {
-                PourEffect.SetLayer(0);
+                PourEffect.SetLayer(GameLayer.Default);
             }
             transform.localScale *= 1.1f;
             switch (dragEvent3D.gameObject.name)
@@ -152,7 +152,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 transform.GOPMove("倒", 0.3f).OnComplete(() =>
                 {
 
-                    Entity.UnityObject.SetLayer(0);
+                    Entity.UnityObject.SetLayer(GameLayer.Default);
                     switch (dragEvent3D.gameObject.name)
                     {
                         case "水壶":
@@ -164,7 +164,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                             {
                                 // For rice paste, the kettle goes back to layer 10 after the
                                 // general reset to layer 0 just above.
-                                Entity.UnityObject.SetLayer(10);
+                                Entity.UnityObject.SetLayer(GameLayer.道具);
                                 AudioManager.Ins.PlaySound("YX1902014");
                             }
                             break;
@@ -233,7 +233,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                     MyCoroutine.Ins.StopCoroutine(_tipCoroutine);
                 }
                 _tipCoroutine = MyCoroutine.Ins.StartCoroutine(Tip(3, 5));
-                Entity.UnityObject.SetLayer(0);
+                Entity.UnityObject.SetLayer(GameLayer.Default);
                 // Dragging is switched back on only after the return move, so a grab mid-flight is
                 // ignored.
                 dragEvent3D.enabled = true;

@@ -63,7 +63,7 @@ namespace Main.ELLAZA.Scenes.EatScene
             }
             _tipCoroutine = MonoSingleton<MyCoroutine>.Ins.StartCoroutine(Tip(3f, 5f));
             startEnterPos = transform.position;
-            Entity.UnityObject.SetLayer(10);
+            Entity.UnityObject.SetLayer(GameLayer.道具);
         }
 
         private IEnumerator Tip(float startWait, float reStartWait)
@@ -159,7 +159,7 @@ namespace Main.ELLAZA.Scenes.EatScene
                 _isDraging = false;
                 MonoSingleton<AudioManager>.Ins.DestroyAudio("YX1902026");
                 transform.GetComponent<BoxCollider>().enabled = false;
-                Entity.UnityObject.SetLayer(0);
+                Entity.UnityObject.SetLayer(GameLayer.Default);
                 // The salad step advances only from 摇晃沙拉开始, so extra shakes cannot skip later
                 // steps.
                 if (_makeSaLad.CurrentSaladType == MakeSaLadType.摇晃沙拉开始)

@@ -152,7 +152,7 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
             // Start pose is saved so a missed drop can tween back to it.
             _initAngle = tf.eulerAngles;
             _initPosition = tf.position;
-            tf.gameObject.SetLayer(10);
+            tf.gameObject.SetLayer(GameLayer.道具);
             tf.localEulerAngles = Vector3.zero;
             tf.Find(tf.name).SetLocalTransformInfo("点击");
 
@@ -227,7 +227,7 @@ namespace Main.ELLAZA.Scenes.PlayToysScene
                     // be grabbed mid flight.
                     OpenDragEvent();
                     OpenDragTip();
-                    tf.gameObject.SetLayer(5);
+                    tf.gameObject.SetLayer(GameLayer.UI);
                 });
             }
         }

@@ -53,7 +53,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             // release.
             transform.eulerAngles = transform.GetTransformInformation("拿起").eulerAngles;
             // Layer 10 is held until the return tween ends, then reset to 0.
-            gameObject.SetLayer(10);
+            gameObject.SetLayer(GameLayer.道具);
             OnPointDownNotify?.Invoke();
             // Runs the near test at once so listeners learn the state before the first move.
             OnDrag(dragEvent3D);
@@ -79,7 +79,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             transform.eulerAngles = transform.GetTransformInformation("初始").eulerAngles;
             transform.DOMove(transform.GetTransformInformation("初始").position, 0.3f).OnComplete(() =>
             {
-                gameObject.SetLayer(0);
+                gameObject.SetLayer(GameLayer.Default);
                 _tipCoroutine = MyCoroutine.Ins.InvokeRepeatingWaitForSeconds(Tip, 3);
                 dragEvent3D.enabled = true;
             });

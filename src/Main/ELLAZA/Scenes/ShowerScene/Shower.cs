@@ -288,7 +288,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                     _ = MonoSingleton<AudioManager>.Ins.PlaySound("YX1904016", AudioPlayMode.Once);
                     // The towel is put on layer 10 for this step and moved back to layer 0 when
                     // the bath ends.
-                    _yuJinObj.SetLayer(10, true);
+                    _yuJinObj.SetLayer(GameLayer.道具, true);
                     _yuJinObj.SetActive(true);
                     _jojoAnimator.Play("浴室_宝宝_盖浴巾_遮盖");
                     _ = MonoSingleton<AudioManager>.Ins.DestroyAudio("YX1904019");
@@ -871,7 +871,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
                         return;
                     }
                     _isGameEnd = true;
-                    _yuJinObj.SetLayer(0, true);
+                    _yuJinObj.SetLayer(GameLayer.Default, true);
                     _ = MonoSingleton<AudioManager>.Ins.PlaySound("YX1903013", AudioPlayMode.Once);
                     _sceneData.GetGameObject("洗澡最终结算特效").SetActive(true);
                     // After a 3 s pause for the finish effect, the next scene decides which prompt

@@ -347,7 +347,7 @@ namespace Main.ELLAZA.Scenes.ShowerScene
             DOTween.Kill(_diaper);
 
             // Layer 0 is set before it is hidden.
-            _diaper.gameObject.SetLayer(0);
+            _diaper.gameObject.SetLayer(GameLayer.Default);
             _diaper.gameObject.SetActive(false);
 
             Transform dirtyDiaper = _trash.Find("垃圾桶纸尿裤");

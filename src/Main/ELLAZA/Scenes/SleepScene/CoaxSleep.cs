@@ -223,14 +223,14 @@ namespace Main.ELLAZA.Scenes.SleepScene
             
             // Layer 10 for 0.5s, then back to 0, keeps the quilt animation drawn on that layer
             // while the cover animation starts.
-            QuiltAni.gameObject.SetLayer(10,true);
+            QuiltAni.gameObject.SetLayer(GameLayer.道具,true);
             QuiltAni.gameObject.SetActive(true);
 
             // Three rocks, each 1.25 + 2.5 + 1.25 = 5s with the default duration.
             _shakeBed.InitShakeCount(3);
             Time.AddTimeout(this, () =>
             {
-                QuiltAni.gameObject.SetLayer(0,true);
+                QuiltAni.gameObject.SetLayer(GameLayer.Default,true);
             }, 0.5f);
             Time.AddTimeout(this, () =>
             {
@@ -268,7 +268,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             {
                 MonoSingleton<AudioManager>.Ins.PlaySound("YX1905013");
                 // Layer 10 while it moves into the light; it is deactivated after the second move.
-                NightLightCD.gameObject.SetLayer(10,true);
+                NightLightCD.gameObject.SetLayer(GameLayer.道具,true);
                 NightLightCD.DOMove(NightLight.Find("吃掉光盘的位置").position, 1.0f).OnComplete(()=>
                 {
                     NightLightCD.gameObject.SetActive(false);
@@ -298,7 +298,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             NightLight.Find("按钮发光特效").gameObject.SetActive(false);
             MonoSingleton<AudioManager>.Ins.PlaySound("YX1905015");
             Mask.SetActive(false);
-            NightLight.gameObject.SetLayer(0,true);
+            NightLight.gameObject.SetLayer(GameLayer.Default,true);
             // Timings after the press: 1s, then a 2s move to the chair, 2s to sleepOver, 8.5s to
             // the dialog, then 0.5s after it closes to 完成.
             MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
@@ -317,7 +317,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
                     // Background music is removed so the lullaby loop plays alone.
                     MonoSingleton<AudioManager>.Ins.DestroyAudio("bgm4");
                     MonoSingleton<AudioManager>.Ins.PlayVoice("vYX1905011");
-                    NightLight.Find("音符反馈特效").gameObject.SetLayer(10, true);
+                    NightLight.Find("音符反馈特效").gameObject.SetLayer(GameLayer.道具, true);
                     NightLight.Find("音符反馈特效").gameObject.SetActive(true);
                     MonoSingleton<MyCoroutine>.Ins.InvokeWaitForSeconds(() =>
                     {

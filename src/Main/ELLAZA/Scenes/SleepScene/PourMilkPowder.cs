@@ -99,7 +99,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             transform.DOScale(1, 0.2f);
             transform.DORotate(Vector3.zero, 0.1f).OnComplete(() =>
             {
-                gameObject.SetLayer(10);
+                gameObject.SetLayer(GameLayer.道具);
             });
             AudioManager.Ins.PlaySound("YX1905004");
         }

@@ -89,7 +89,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             }
             if (_isSetLayer)
             {
-                gameObject.SetLayer(10);
+                gameObject.SetLayer(GameLayer.道具);
             }
 
             if (_tipCoroutine != null)
@@ -117,7 +117,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
                 NearNotify?.Invoke();
                 if (_isSetLayer)
                 {
-                    gameObject.SetLayer(0);
+                    gameObject.SetLayer(GameLayer.Default);
                 }
             }
         }
@@ -139,7 +139,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
                 NearNotify?.Invoke();
                 if (_isSetLayer)
                 {
-                    gameObject.SetLayer(0);
+                    gameObject.SetLayer(GameLayer.Default);
                 }
             }
             
@@ -437,8 +437,8 @@ namespace Main.ELLAZA.Scenes.SleepScene
                 MyCoroutine.Ins.StopCoroutine(_tipCoroutine);
             }
 
-            gameObject.SetLayer(10);
-            PourEffect?.SetLayer(0);
+            gameObject.SetLayer(GameLayer.道具);
+            PourEffect?.SetLayer(GameLayer.Default);
             transform.localScale *= 1.1f;
             _onTrigger.enabled = true;
             AudioManager.Ins.PlaySound("YX1902045");
@@ -492,7 +492,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
             transform.GOPMove("道具相机前位置", 0.3f).OnComplete(() =>
             {
                 _tipCoroutine = MyCoroutine.Ins.StartCoroutine(Tip(3f, 5f));
-                gameObject.SetLayer(0);
+                gameObject.SetLayer(GameLayer.Default);
                 dragEvent3D.enabled = true;
                 _isDown = false;
             });

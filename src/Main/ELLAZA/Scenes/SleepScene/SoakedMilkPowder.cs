@@ -340,7 +340,7 @@ namespace Main.ELLAZA.Scenes.SleepScene
                     MilkBottleShadow.GetComponent<MeshRenderer>().material.DOColor(grayColor, 0.2f);
                     MonoSingleton<AudioManager>.Ins.PlayVoice("vYX1905007", AudioPlayMode.Force);
                     _fingerDirection.StopListen();
-                    MilkBottle.gameObject.SetLayer(10, true);
+                    MilkBottle.gameObject.SetLayer(GameLayer.道具, true);
                     // Switching the layer and enabling the collider make the bottle draggable only
                     // from the feeding stage on.
                     MilkBottle.GetComponent<BoxCollider>().enabled = true;
